@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Runtime.CompilerServices;
+
+namespace garneLixGame.mod
+{
+	public class DModData
+	{
+		public string name;
+
+		public DataTable data;
+
+		public bool isNewLine;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DModData()
+		{
+			name = "";
+			data = null;
+			isNewLine = false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DModData(IRWFile rd)
+		{
+			name = "";
+			data = null;
+			isNewLine = false;
+			name = rd.ReadString();
+			string text = rd.ReadString();
+			if (text == "Table")
+			{
+				data = new DataTable();
+				int num = rd.ReadInt();
+				int num2 = rd.ReadInt();
+				for (int i = 0; i < num2; i++)
+				{
+					DataRow dataRow = data.NewRow();
+					for (int j = 0; j < num; j++)
+					{
+						string text2 = rd.ReadString();
+						if (i == 0)
+						{
+							data.Columns.Add(text2);
+						}
+						else
+						{
+							dataRow[j] = text2;
+						}
+					}
+					if (i != 0)
+					{
+						data.Rows.Add(dataRow);
+					}
+				}
+			}
+			isNewLine = rd.ReadBool();
+		}
+	}
+	public class DModDllItem
+	{
+		public string file;
+
+		public int index;
+
+		public bool isCheck;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DModDllItem()
+		{
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DModDllItem(IRWFile rd)
+		{
+			file = rd.ReadString();
+			index = rd.ReadInt();
+			isCheck = rd.ReadBool();
+		}
+	}
+	public class DModJs
+	{
+		public List<DModDllItem> js;
+
+		public string initJs;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DModJs()
+		{
+			js = new List<DModDllItem>();
+			initJs = "";
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DModJs(IRWFile rd)
+		{
+			js = new List<DModDllItem>();
+			initJs = "";
+			int num = rd.ReadInt();
+			for (int i = 0; i < num; i++)
+			{
+				js.Add(new DModDllItem(rd));
+			}
+			initJs = rd.ReadString();
+		}
+	}
+}

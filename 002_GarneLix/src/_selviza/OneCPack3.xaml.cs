@@ -1,0 +1,278 @@
+using GarneLix.Data;
+using GarneLix.Root;
+using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media.Imaging;
+
+namespace garneLix._selviza
+{
+    /// <summary>
+    /// OneCPack3.xaml 的交互逻辑
+    /// </summary>
+    public partial class OneCPack3 : UserControl
+    {
+        private int addIndex = 1;
+        private List<OneCtrlPack2> list;
+        public OneWPackMain win;
+
+        private OneDPack data;
+
+        public OneCPack3(OneWPackMain main, OneDPack data)
+        {
+            InitializeComponent();
+
+            list = new List<OneCtrlPack2>();
+            win = main;
+            this.data = data;
+        }
+
+        private BackgroundWorker w1;
+        private BackgroundWorker w2;
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            //加载色块按钮
+            w1 = new BackgroundWorker();
+            w1.RunWorkerCompleted += W1_RunWorkerCompleted;
+            w1.DoWork += W1_DoWork;
+
+            //加载图标
+            w2 = new BackgroundWorker();
+            w2.RunWorkerCompleted += W2_RunWorkerCompleted;
+            w2.DoWork += W2_DoWork;
+
+
+            for (int i = 0; i < data.roles.Count; i++)
+            {
+                OneCtrlPack2 ctrl = new OneCtrlPack2(addIndex, this, data.roles[i]);
+                ctrl.onDel += Ctrl_onDel;
+                // The last child of actor is the "+" border, so new rows go before it and it stays
+                // at the end.
+                actor.Children.Insert(actor.Children.Count - 1, ctrl);
+                list.Add(ctrl);
+                addIndex++;
+            }
+
+            // Buttons are disabled only while the icon loads; W2_RunWorkerCompleted enables them
+            // again.
+            if (data.appIcon.Length > 0 || data.roles.Count > 0)
+            {
+                w2.RunWorkerAsync();
+                win.enbaleND(false);
+            }
+        }
+
+        private void Border_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            OneCtrlPack2 ctrl = new OneCtrlPack2(addIndex, this, new OneDPackActor());
+            ctrl.onDel += Ctrl_onDel;
+            actor.Children.Insert(actor.Children.Count - 1, ctrl);
+            list.Add(ctrl);
+            addIndex++;
+        }
+
+        private void Ctrl_onDel(OneCtrlPack2 ctrl)
+        {
+            actor.Children.Remove(ctrl);
+            list.Remove(ctrl);
+
+            int index = 1;
+            for (int i = 0; i < list.Count; i++)
+            {
+                // Renumbers by position in actor.Children, which holds the rows in the same order
+                // as list, with the "+" border after them; the loop runs list.Count times so it
+                // never reaches that border.
+                OneCtrlPack2 lctrl = actor.Children[i] as OneCtrlPack2;
+                lctrl.setIndex(index);
+                index++;
+            }
+            // After renumbering, the next new row takes count + 1, e.g. three rows left gives
+            // addIndex 4.
+            addIndex = index;
+        }
+
+        private void Rectangle_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            win.showTips(sender as UIElement, "建议上传500像素*500像素的色块 PNG图片", "", RF.loadBitmapFormApp("应用.色块"), 2.5f);
+        }
+
+        private void Border_MouseDown_1(object sender, MouseButtonEventArgs e)
+        {
+            // Ignores clicks while an upload or the initial icon load is running, since both
+            // workers share the upload fields and the enable state.
+            if (w1.IsBusy || w2.IsBusy)
+                return;
+
+            var ret = win.selectFile("选择色块图标", 120, 120, 200);
+            if (ret != null)
+            {
+                this.c1.Visibility = Visibility.Visible;
+                upFileName = ret.Item1;
+                upFileMD5 = ret.Item2;
+                upFileEnd = ".png";
+
+                nowCtrlImage = this.i1;
+                nowCtrlGrid = this.c1;
+
+                w1.RunWorkerAsync();
+            }
+            // This runs even when no file was chosen; then no worker will complete to enable the
+            // buttons again.
+            win.enbaleND(false);
+        }
+
+        private string upFileName;
+        private string upFileMD5;
+        private string upFileEnd;
+        private int upStatus = -1;
+        private BitmapImage upImage;
+        private Image nowCtrlImage;
+        private Grid nowCtrlGrid;
+
+        private void Cloud_onFild()
+        {
+            upStatus = 0;
+        }
+
+        private void Cloud_onSuccess()
+        {
+            upStatus = 1;
+        }
+
+        private void Cloud_onUpLoad(long completed, long total)
+        {
+        }
+
+        /// <summary>
+        /// Runs on a worker thread: asks for upload credentials named by the file MD5 and
+        /// extension, then polls until a cloud callback sets upStatus.
+        /// </summary>
+        private void W1_DoWork(object sender, DoWorkEventArgs e)
+        {
+            DJo djo = RN.getAvgrEscosKey(upFileMD5 + upFileEnd);
+            if (djo.code == 0)
+            {
+                string xId = (djo.json as JToken).Value<string>("apiid");
+                string xKey = (djo.json as JToken).Value<string>("key");
+                string xSceret = (djo.json as JToken).Value<string>("secret");
+                string xBucket = (djo.json as JToken).Value<string>("bucket");
+                string xRegion = (djo.json as JToken).Value<string>("regin");
+                string xUpKey = (djo.json as JToken).Value<string>("key");
+                string xUrl = (djo.json as JToken).Value<string>("domain");
+                long xDelta = (djo.json as JToken).Value<long>("delta");
+                string outUrl = (djo.json as JToken).Value<string>("url");
+
+                //上传---------------------------------------------------------
+                OneCloud cloud = new OneCloud(xId, xKey, xSceret, xBucket, xRegion, xDelta);
+                cloud.bucketName = xUrl;
+                cloud.onUpLoad += Cloud_onUpLoad;
+                cloud.onSuccess += Cloud_onSuccess;
+                cloud.onFild += Cloud_onFild;
+                // Reset before starting so a result left from an earlier upload is not read as
+                // this one's.
+                upStatus = -1;
+                cloud.upLoadFileAsync(xUpKey, this.upFileName);
+                // Loops every 10 ms with no timeout; if neither onSuccess nor onFild fires, this
+                // worker never finishes.
+                while (true)
+                {
+                    System.Threading.Thread.Sleep(10);
+                    if (upStatus == 1)
+                    {
+                        // Stores the returned public url, not the uploaded key, as the app icon.
+                        data.appIcon = outUrl;
+                        e.Result = "yes";
+                        break;
+                    }
+                    else if (upStatus == 0)
+                    {
+                        e.Result = "no";
+                        break;
+                    }
+                }
+                //-------------------------------------------------------------------
+            }
+            else
+            {
+                e.Result = "no";
+            }
+        }
+
+        private void W1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Result as string == "yes")
+            {
+                // Shows the local file that was uploaded, so nothing is downloaded back.
+                nowCtrlImage.Source = RF.LoadBitmapImage(upFileName, 0, 0);
+            }
+            // The overlay is hidden and the buttons enabled whether the upload succeeded or
+            // failed.
+            nowCtrlGrid.Visibility = Visibility.Hidden;
+            win.enbaleND(true);
+        }
+
+        private BitmapImage b1;
+        private BitmapImage b2;
+
+        private void W2_DoWork(object sender, DoWorkEventArgs e)
+        {
+            // Only downloads when a url was saved; with roles but no icon, b1 stays null and the
+            // image is left empty.
+            if (data.appIcon.Length > 0)
+            {
+                b1 = RF.LoadUrlImage(data.appIcon);
+            }
+        }
+
+        private void W2_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (b1 != null)
+            {
+                i1.Source = b1;
+            }
+            win.enbaleND(true);
+        }
+
+        /// <summary>
+        /// Stops at the first role missing a name, intro, avatar or colour block, and shows that
+        /// role's id. Saves only when all pass, and returns false in every case.
+        /// </summary>
+        public bool doPage()
+        {
+            List<OneDPackActor> actors = new List<OneDPackActor>();
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (list[i].data.name.Length <= 0)
+                {
+                    MessageBox.Show("第" + list[i].data.id + "个角色中名称不能为空");
+                    return false;
+                }
+                else if (list[i].data.intro.Length <= 0)
+                {
+                    MessageBox.Show("第" + list[i].data.id + "个角色中简介不能为空");
+                    return false;
+                }
+                else if (list[i].data.avatar.Length <= 0)
+                {
+                    MessageBox.Show("第" + list[i].data.id + "个角色中头像不能为空");
+                    return false;
+                }
+                else if (list[i].data.pic.Length <= 0)
+                {
+                    MessageBox.Show("第" + list[i].data.id + "个角色中色块不能为空");
+                    return false;
+                }
+                actors.Add(list[i].data);
+            }
+            // Replaces the saved roles with the list in its current order, so deleted rows are
+            // dropped.
+            data.roles = actors;
+            data.save();
+            return false;
+        }
+    }
+}
