@@ -199,7 +199,7 @@ namespace garneLixGame
         public void CloseSocket()
         {
             if (status != 1) return;
-            socket.Shutdown(SocketShutdown.Both);
+            if (!isServer) socket.Shutdown(SocketShutdown.Both);
             socket.Close();
             status = 0;
             if (getMessage != null)
@@ -219,7 +219,6 @@ namespace garneLixGame
             if (clients.ContainsKey(key))
             {
                 clients[key].Close();
-                SendToAllClient(0, "system", "byebye", key);
             }
         }
 
@@ -275,7 +274,15 @@ namespace garneLixGame
             System.Console.WriteLine("Server startted");
             while (true)
             {
-                Socket sc = socket.Accept();
+                Socket sc = null;
+                try
+                {
+                    sc = socket.Accept();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
                 string key = MakerKey();
                 clients.Add(key, sc);
                 SendToAllClient(0, "system", "hello", key);
@@ -346,7 +353,8 @@ namespace garneLixGame
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ReceiveData(Socket sc, string key)
         {
-            System.Console.WriteLine(sc.RemoteEndPoint.ToString() + " 님 입장 (Key)" + key);
+            string ep = sc.RemoteEndPoint.ToString();
+            System.Console.WriteLine(ep + " 님 입장 (Key)" + key);
 
             // 새로 입장한 사람에게 자신의 키 정보를 보냄
             SendToClient(key, 0, "system", "connect", key);
@@ -375,7 +383,7 @@ namespace garneLixGame
                     clients.Remove(key);
                     SendToAllClient(0, "system", "byebye", key);
                     getMessage?.Invoke(0, "system", "byebye", key);
-                    System.Console.WriteLine(sc.RemoteEndPoint.ToString() + " 님 퇴장하셨습니다.(Key)" + key);
+                    System.Console.WriteLine(ep + " 님 퇴장하셨습니다.(Key)" + key);
                     return;
                 }
             }

@@ -156,6 +156,8 @@ namespace garneLixGame
 						}
 					}
 				}
+				logic = new Thread(updateLogic) { IsBackground = true };
+				logic.Start();
 				return;
 			}
 			try
@@ -175,6 +177,8 @@ namespace garneLixGame
 				}
 				STOP = true;
 			}
+			logic = new Thread(updateLogic) { IsBackground = true };
+			logic.Start();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -28,7 +28,7 @@ namespace garneLixGame.mod
 			isNewLine = false;
 			name = rd.ReadString();
 			string text = rd.ReadString();
-			if (text == "Table")
+			if (text == "dataMap")
 			{
 				data = new DataTable();
 				int num = rd.ReadInt();

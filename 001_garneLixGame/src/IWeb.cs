@@ -1,0 +1,6 @@
+namespace garneLixGame
+{
+	public class IWeb
+	{
+	}
+}

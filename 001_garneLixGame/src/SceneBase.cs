@@ -1,0 +1,11 @@
+namespace garneLixGame
+{
+	public abstract class SceneBase
+	{
+		public abstract void init();
+
+		public abstract void update();
+
+		public abstract void dispose();
+	}
+}

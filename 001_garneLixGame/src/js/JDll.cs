@@ -1,0 +1,6 @@
+namespace garneLixGame.js
+{
+    public class JDll
+    {
+    }
+}

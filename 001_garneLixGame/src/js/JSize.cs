@@ -1,0 +1,8 @@
+namespace garneLixGame.js
+{
+    public class JSize
+    {
+        public int width;
+        public int height;
+    }
+}

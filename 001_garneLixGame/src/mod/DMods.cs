@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace garneLixGame.mod
+{
+	// data.mods: Int32 count, then count × Mod
+	public class DMods
+	{
+		public List<Mod> mods;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public DMods(IRWFile rd)
+		{
+			mods = new List<Mod>();
+			int num = rd.ReadInt();
+			for (int i = 0; i < num; i++)
+			{
+				mods.Add(new Mod(rd));
+			}
+		}
+
+		// Mod: DModProject, then DScript (as in the editor's DModOut)
+		public class Mod
+		{
+			public DModProject project;
+
+			public DScript script;
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public Mod(IRWFile rd)
+			{
+				project = new DModProject(rd);
+				script = new DScript(rd);
+			}
+		}
+	}
+}

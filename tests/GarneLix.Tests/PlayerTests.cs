@@ -1,0 +1,217 @@
+using garneLixGame;
+using garneLixGame.mod;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace GarneLix.Tests
+{
+    /// <summary>The game player started as Program.Main starts it, on a game folder made here (needs a display: xvfb-run).</summary>
+    public class PlayerTests : IDisposable
+    {
+        private readonly string game = Path.Combine(Path.GetTempPath(), "gl-game-" + Guid.NewGuid().ToString("N"));
+
+        private class Player : GameForm
+        {
+            public void Key(Keys key, bool down)
+            {
+                if (down) OnKeyDown(new KeyEventArgs(key)); else OnKeyUp(new KeyEventArgs(key));
+            }
+            public void MouseUpAt(int x, int y) => OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+        }
+
+        public PlayerTests()
+        {
+            Directory.CreateDirectory(game);
+            // xunit runs a shadow copy of the assemblies: the V8 native library must sit beside that copy too
+            string native = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ClearScriptV8.linux-x64.so");
+            string copy = Path.Combine(Path.GetDirectoryName(typeof(Microsoft.ClearScript.V8.V8ScriptEngine).Assembly.Location), "ClearScriptV8.linux-x64.so");
+            if (File.Exists(native) && !File.Exists(copy)) File.Copy(native, copy);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(game, true); } catch (IOException) { }
+        }
+
+        private static byte[] Str(string s)
+        {
+            byte[] b = Encoding.UTF8.GetBytes(s);
+            return BitConverter.GetBytes(b.Length).Concat(b).ToArray();
+        }
+
+        // Int32 count, then name and code of each script: the layout of Scripts.rvdata2 and of a mod's script list
+        private static byte[] ScriptList(params string[] codes)
+        {
+            return BitConverter.GetBytes(codes.Length).Concat(codes.SelectMany((c, i) => Str("s" + i).Concat(Str(c)))).ToArray();
+        }
+
+        private Player Start(string js)
+        {
+            File.WriteAllBytes(Path.Combine(game, "Scripts.rvdata2"), ScriptList(js));
+            IVal.DEBUG = true;
+            Program.load(new[] { game, "320", "240", "2" });
+            return new Player();
+        }
+
+        // Runs frames until the script has written file and done(text) holds, or 10 s pass.
+        private string Until(Player p, string file, Func<string, bool> done)
+        {
+            string path = Path.Combine(game, file);
+            for (int i = 0; i < 500; i++)
+            {
+                p.step();
+                try
+                {
+                    if (File.Exists(path) && done(File.ReadAllText(path))) return File.ReadAllText(path);
+                }
+                catch (IOException) { }
+                Thread.Sleep(20);
+            }
+            return File.Exists(path) ? File.ReadAllText(path) : null;
+        }
+
+        [Fact]
+        public void ScriptsDrawASpriteInsideAViewportIntoTheFrame()
+        {
+            Player p = Start(@"
+function FINI() {
+  var v = JViewport.creatView(10, 10, 60, 50, -1);
+  var s = JSprite.creatISpriteBitmap(JBitmap.creatBitmap(80, 40), v);
+  JSprite.drawRect(s, 0, 0, 80, 20, 255, 0, 0, 255);
+  JSprite.drawTextQ(s, 'WW', 0, 22, 0, 255, 0, 255, 16);
+  JSprite.setX(s, 5);
+  JSprite.setY(s, 5);
+}");
+            p.step();
+            Bitmap f = p.frame;
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0), f.GetPixel(20, 20));
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0), f.GetPixel(65, 34));
+            Assert.Equal(Color.FromArgb(255, 0, 0, 0), f.GetPixel(75, 20));   // past the viewport's right edge
+            Assert.Equal(Color.FromArgb(255, 0, 0, 0), f.GetPixel(12, 12));   // inside the viewport, before the sprite
+            int green = 0;
+            for (int x = 15; x < 70; x++)
+                for (int y = 36; y < 56; y++)
+                    if (f.GetPixel(x, y).G > 150 && f.GetPixel(x, y).R < 100) green++;
+            Assert.True(green > 10, "text pixels: " + green);
+        }
+
+        [Fact]
+        public void KeyboardAndMouseReachTheScripts()
+        {
+            Player p = Start(@"
+function UPDate() {
+  if (IInput.isKeyDown(65) && IInput.onMouseUp) {
+    IInput.onMouseUp = false;
+    IRWFile.WriteFile('input.txt', IInput.mouseX + ',' + IInput.mouseY);
+  }
+}");
+            p.step();
+            Assert.False(File.Exists(Path.Combine(game, "input.txt")));
+            p.Key(Keys.A, true);
+            p.MouseUpAt(30, 20);
+            p.step();
+            p.Key(Keys.A, false);
+            Assert.Equal("30,20", File.ReadAllText(Path.Combine(game, "input.txt")));
+            Assert.False(IInput.onMouseUp);
+            Assert.False(IInput.isKeyDown(65));
+        }
+
+        [Fact]
+        public void UPLOGICRunsOnTheLogicThread()
+        {
+            Player p = Start("var n = 0; function UPLOGIC() { n++; if (n == 3) IRWFile.WriteFile('logic.txt', 'ran'); }");
+            Assert.Equal("ran", Until(p, "logic.txt", t => t == "ran"));
+        }
+
+        [Fact]
+        public void JThreadRunsAScript()
+        {
+            Player p = Start("function FINI() { JThread.start(JThread.creatThread(\"IRWFile.WriteFile('thread.txt', 'ran')\")); }");
+            Assert.Equal("ran", Until(p, "thread.txt", t => t == "ran"));
+        }
+
+        // The server and the client exchange a message through the scripts' callback; then the server drops the
+        // client (which must not end the game) and closes (status 0).
+        [Fact]
+        public void ServerAndClientExchangeAMessageThenDisconnectAndClose()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Player p = Start(@"
+var log = [], srv, cli, key = null, sent = false, dropped = false;
+function onMsg(type, from, a, b) {
+  log.push(type + ',' + from + ',' + a + ',' + b);
+  if (a == 'connect') key = b;
+  IRWFile.WriteFile('log.txt', log.join('\n'));
+}
+function FINI() {
+  srv = JSocket.creatISocket();
+  cli = JSocket.creatISocket();
+  JSocket.CallMessage(srv, 'onMsg');
+  JSocket.CallMessage(cli, 'onMsg');
+  JSocket.StartServerSocket(srv, '127.0.0.1', PORT);
+  JSocket.StartClientSocket(cli, '127.0.0.1', PORT);
+}
+function UPDate() {
+  if (key != null && !sent) { sent = true; JSocket.SendToServer(cli, 0, '', 'hi', 'there'); }
+  if (!dropped && log.filter(function (l) { return l == '0,' + key + ',hi,there'; }).length == 2) {
+    dropped = true;
+    JSocket.Disconnect(srv, key);
+  }
+  if (dropped && log.join('\n').indexOf('byebye') >= 0 && JSocket.GetStatus(srv) == 1) {
+    JSocket.CloseSocket(srv);
+    IRWFile.WriteFile('status.txt', 'status ' + JSocket.GetStatus(srv));
+  }
+}".Replace("PORT", port.ToString()));
+            string log = Until(p, "log.txt", t => t.Contains("byebye"));
+            string[] lines = log.Split('\n');
+            string key = lines.First(l => l.StartsWith("0,system,connect,")).Substring(17);
+            Assert.Contains("0,system,hello," + key, lines);
+            Assert.Equal(2, lines.Count(l => l == "0," + key + ",hi,there"));   // the server's and the broadcast to the client
+            Assert.Single(lines, "0,system,byebye," + key);
+            Assert.Equal("status 0", Until(p, "status.txt", t => t.Length > 0));
+        }
+
+        [Fact]
+        public void AModInDataModsIsLoadedAndItsInitScriptRuns()
+        {
+            byte[] mod = BitConverter.GetBytes(1)                                          // one mod
+                .Concat(Str("Demo"))                                                       // project name
+                .Concat(BitConverter.GetBytes(0))                                          // js: no DLL items
+                .Concat(Str("IRWFile.WriteFile('mod.txt', modHello() + ',' + finimod)"))  // initJs
+                .Concat(ScriptList("function modHello() { return 'Demo mod'; }"))          // the mod's scripts
+                .ToArray();
+            File.WriteAllBytes(Path.Combine(game, "data.mods"), mod);
+            Start("var finimod = 0; function FINIMOD() { finimod++; }");
+            Assert.Equal("Demo", IVal.Mod.mods[0].project.name);
+            Assert.Equal("Demo mod,1", File.ReadAllText(Path.Combine(game, "mod.txt")));
+        }
+
+        // A record with a table ("dataMap", as the editor writes it) and one without ("notMap") read in step.
+        [Fact]
+        public void DModDataReadsTheEditorsTableMarker()
+        {
+            byte[] data = Str("table").Concat(Str("dataMap")).Concat(BitConverter.GetBytes(2)).Concat(BitConverter.GetBytes(2))
+                .Concat(Str("a")).Concat(Str("b")).Concat(Str("1")).Concat(Str("2")).Concat(new byte[] { 1 })
+                .Concat(Str("plain")).Concat(Str("notMap")).Concat(new byte[] { 0 }).ToArray();
+            IRWFile rd = new IRWFile(data);
+            DModData first = new DModData(rd);
+            DModData second = new DModData(rd);
+            Assert.Equal("2", first.data.Rows[0]["b"]);
+            Assert.True(first.isNewLine);
+            Assert.Equal("plain", second.name);
+            Assert.Null(second.data);
+        }
+    }
+}
