@@ -114,6 +114,7 @@ namespace GarneLix
                     Root.RW.CloseMainWin(null);
                 }
             }
+            StartupUri = new Uri("/iFVN;component/src/MainWindow.xaml", UriKind.Relative);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -9,15 +9,12 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using GarneLix.window;
-using GarneLix.Data.Map;
 using garneLix;
 using Microsoft.Win32;
 using GarneLix.Root;
-using GarneLix.xClass.script;
 using GarneLix.Data;
 using Newtonsoft.Json.Linq;
 using GarneLix.Contrl;
-using GarneLix.Data.Project;
 using System.Threading;
 using System.Diagnostics;
 using garneLix.mod;
@@ -325,10 +322,10 @@ namespace GarneLix
                 RV.TUser = new DUser();
                 RV.TUser.facePath = qu.figureurl_qq_2;
                 RV.TUser.username = qu.nickname;
-                // buyTime -999 and uid selviza mark a user signed in this way, kept apart from the -1
+                // buyTime -999 and uid 1001 mark a user signed in this way, kept apart from the -1
                 // "not logged in" values set in updateGo.
                 RV.TUser.buyTime = -999;
-                RV.TUser.uid = selviza;
+                RV.TUser.uid = 1001L;
                 RV.TUser.token = token;
                 RV.TUser.openId = openId;
                 RV.TUser.userId = userId;

@@ -21,6 +21,7 @@ using System.Windows.Input;
 
 namespace garneLix.ContrlAVG
 {
+    using Root = GarneLix.Root;
     /// <summary>
     /// EventPlane.xaml 的交互逻辑
     /// </summary>

@@ -13,7 +13,6 @@ using System.Windows.Threading;
 using garneLix.DataAvg;
 using garneLix.WindowAVG;
 using GarneLix.Data;
-using GarneLix.Resource;
 using GarneLix.Root;
 using GarneLix.Trigger;
 using GarneLix.Trigger.avg;

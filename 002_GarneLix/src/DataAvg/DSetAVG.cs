@@ -1,6 +1,6 @@
 using garneLix._selviza;
 using GarneLix.Data;
-using GarneLix.Data.DSet;
+using static GarneLix.Data.DSet;
 using GarneLix.Root;
 using Newtonsoft.Json;
 using System;
@@ -357,12 +357,12 @@ namespace garneLix.DataAvg
             }
         }
         /// <summary>
-        /// Writes the full binary form to avg.cscg in the working folder. When RV.Is1001 is set,
+        /// Writes the full binary form to Config.tmp in the working folder, where RP.openProject reads it. When RV.Is1001 is set,
         /// write() saves the one-project settings first.
         /// </summary>
         public void save()
         {
-            WriteData.writeFile(write(), RV.WorkPath + "/avg.cscg");
+            WriteData.writeFile(write(), RV.WorkPath + "/Config.tmp");
         }
     }
     [Serializable()]

@@ -20,6 +20,7 @@ namespace GarneLix.Root
 {
     public class RP
     {
+        public static string AVG = "Background/"; // AVG 背景图目录（相对工程目录）
         /// <summary>
         /// 打开项目
         /// </summary>

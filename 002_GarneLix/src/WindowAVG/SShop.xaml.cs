@@ -10,9 +10,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Root = GarneLix.Root;
 
 namespace garneLix.WindowAVG {
+	using Root = GarneLix.Root;
 	/// <summary>
 	/// SShop.xaml 的交互逻辑
 	/// </summary>

@@ -12,10 +12,10 @@ using System.Data.OleDb;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows;
-using Root = GarneLix.Root;
 
 namespace garneLix.WindowAVG
 {
+    using Root = GarneLix.Root;
     /// <summary>
     /// WTextInP.xaml 的交互逻辑
     /// </summary>

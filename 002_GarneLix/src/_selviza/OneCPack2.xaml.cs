@@ -12,6 +12,7 @@ using System.Windows.Media;
 
 namespace garneLix._selviza
 {
+    using Root = GarneLix.Root;
     /// <summary>
     /// OneCPack2.xaml 的交互逻辑
     /// </summary>

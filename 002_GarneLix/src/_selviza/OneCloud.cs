@@ -30,7 +30,7 @@ namespace garneLix._selviza
             /// The base values are all empty, so IsNeedUpdateNow reports true on the first request
             /// and Refresh fills in the real credentials before anything is signed.
             /// </summary>
-            public CustomQCloudCredentialProvider(string secretId, string secretKey, string secretToken, long time) : base(null, null, 0, null)
+            public CustomQCloudCredentialProvider(string secretId, string secretKey, string secretToken, long time) : base(null, null, 0, 0, null)
             {
                 this.secretId = secretId;
                 this.secretKey = secretKey;
@@ -169,7 +169,7 @@ namespace garneLix._selviza
         public event OneCloudDelegateOver onFild;
 
         /// <summary>
-        /// Requests use HTTPS against the region given. The credential window starts an hour after
+        /// Requests use HTTPS against the region given. The credential window runs for an hour from
         /// the time passed in.
         /// </summary>
         public OneCloud(string appid, string region, string secretId, string secretKey, string secretToken, long time)
@@ -181,7 +181,7 @@ namespace garneLix._selviza
             .SetDebugLog(true)  //显示日志
             .Build();  //创建 CosXmlConfig 对象
 
-            QCloudCredentialProvider cosCredentialProvider = new DefaultSessionQCloudCredentialProvider(secretId, secretKey, time + 3600, secretToken);
+            QCloudCredentialProvider cosCredentialProvider = new DefaultSessionQCloudCredentialProvider(secretId, secretKey, time, time + 3600, secretToken);
 
             //初始化 CosXmlServer
             cosXml = new CosXmlServer(config, cosCredentialProvider);

@@ -8,6 +8,7 @@ using System.Web;
 
 namespace garneLix._selviza
 {
+    using Root = GarneLix.Root;
     /// <summary>
     /// Whole project as held in config.data; save() writes this object as JSON and load() reads it
     /// back, so the public fields make up the file format.

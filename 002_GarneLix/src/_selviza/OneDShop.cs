@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace garneLix._selviza
 {
+    using Root = GarneLix.Root;
     /// <summary>
     /// One shop item. The numeric codes for type, status, discountType and couponType are listed on
     /// each field.

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace garneLix._selviza
 {
+    using Root = GarneLix.Root;
     /// <summary>
     /// Music categories from a JSON array; each category loads its items page by page through
     /// getItems.
@@ -93,7 +94,7 @@ namespace garneLix._selviza
                 dic.Add("length", length.ToString() ?? "");
                 // A failed request (code not 0) leaves offset and isOver as they were, so the next
                 // call asks for the same page again.
-                var aa = Root.RN.SendPostUrlencoded(Root.RN.Get1001BaseUrl() + "main/package/music/filter/label", dic);
+                var aa = Root.RN.SendPostUrlencoded(Root.RN.Get1001BaseUrl() + "main/package/music/filter/label", dic, true);
                 if (aa.code == 0)
                 {
                     JArray datas = aa.json.Value<JArray>("packageList");
@@ -188,7 +189,7 @@ namespace garneLix._selviza
                 dic.Add("purchaseType", types[type]);
 
 
-                var aa = Root.RN.SendPostUrlencoded(Root.RN.Get1001BaseUrl() + "main/package/music/purchase", dic);
+                var aa = Root.RN.SendPostUrlencoded(Root.RN.Get1001BaseUrl() + "main/package/music/purchase", dic, true);
                 if (aa.code == 0)
                 {
                     // url is stored only on success; on failure "" is returned and any earlier url

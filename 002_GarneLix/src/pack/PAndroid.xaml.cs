@@ -12,7 +12,6 @@ using GarneLix.Root;
 using GarneLix.window;
 using garneLix.pinfo;
 using garneLix.pack;
-using GarneLix.Root.json;
 using System.Threading;
 using System.IO;
 

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Windows.Media.Imaging;
+
+namespace garneLix.Root
+{
+    /// <summary>
+    /// 缓存的图片：记住文件的修改时间，文件变化后可以重新读取
+    /// a、b 是解码宽高（0 为原尺寸），c 是旋转（0-3，每级 90 度）
+    /// </summary>
+    public class RC
+    {
+        public BitmapImage bi;
+        private DateTime time;
+
+        public RC(string key, int a, int b, int c)
+        {
+            updateFile(key, a, b, c);
+        }
+
+        /// <summary>
+        /// 文件在读取后被改过
+        /// </summary>
+        public bool checkFile(string key)
+        {
+            return File.GetLastWriteTime(key) != time;
+        }
+
+        public void updateFile(string key, int a, int b, int c)
+        {
+            time = File.GetLastWriteTime(key);
+            bi = Load(key, a, b, c);
+        }
+
+        // 读入整个文件后解码（不锁文件，可跨线程使用）
+        internal static BitmapImage Load(string path, int a, int b, int c)
+        {
+            BitmapImage image = new BitmapImage();
+            image.BeginInit();
+            image.CacheOption = BitmapCacheOption.OnLoad;
+            image.StreamSource = new MemoryStream(File.ReadAllBytes(path));
+            if (a > 0) image.DecodePixelWidth = a;
+            if (b > 0) image.DecodePixelHeight = b;
+            image.Rotation = (Rotation)(c & 3);
+            image.EndInit();
+            image.Freeze();
+            return image;
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Text;
+using GarneLix.Data;
+using garneLix.Data;
+using garneLix.DataAvg;
+using garneLix.Root;
+using garneLix.SelfUI.Data;
+using garneLix.pinfo;
+using garneLix._selviza;
+
+namespace GarneLix.Root
+{
+    /// <summary>
+    /// 全局变量
+    /// </summary>
+    public static class RV
+    {
+        // 版本开关：调试、selviza(AVG1001) 版、Steam 版
+        public static bool DEBUG = false;
+        public static bool Is1001 = false;
+        public static bool IsSteam = false;
+        public static bool SteamInit = false;
+
+        // 启动参数给出的工程路径
+        public static string startPath = "";
+        // 当前工程目录（以 \ 结尾）
+        public static string WorkPath = "";
+        public static DProject NowProject;
+        public static DScript NowScript;
+        public static DSet NowSetting;
+        public static DSetAVG NowSettingAVG;
+        public static DRes NowRes;
+        public static DUI UIs;
+        public static DMods Mods;
+        public static PMain PInfo;
+        public static DTools TInfo;
+        public static DUser TUser;
+
+        // 编辑器主窗口（GarneLix.MainWindow）。类型写成 dynamic，这样 RP 等数据代码不必和主窗口（它要用到编辑器的几乎所有窗口）一起编译
+        public static dynamic MainWindow;
+
+        public static bool isSave = true;
+        public static bool isDropAvg = false;
+        public static bool lockTools = false;
+
+        // 工程里的文件名
+        public static string Pro = "qiufen.fires";
+        public static string ProMods = "data.mods";
+        public static string ProTemplate = "play.png";
+
+        public static string open_self_pay = "";
+        public static string teachUrl = "http://help.example/html";
+
+        // 字体
+        public static FontFamily Font;
+        public static PrivateFontCollection fonts;
+        public static Dictionary<string, string> FontIndex = new Dictionary<string, string>();
+
+        // 图片缓存
+        public static Dictionary<string, RC> CB = new Dictionary<string, RC>();
+        public static Dictionary<string, RC> CBB = new Dictionary<string, RC>();
+
+        public static List<byte[]> MapCut = new List<byte[]>();
+
+        // 音乐播放（字段类型用 object，使本类不依赖 WPF 也能加载）
+        public static System.Windows.Media.MediaPlayer MPlayer { get { return (System.Windows.Media.MediaPlayer)mPlayer; } set { mPlayer = value; } }
+        private static object mPlayer;
+        public static NAudio.Wave.WaveOut WPlayer;
+        public static OneMusic Music1001;
+
+        // 角色形象展示
+        public static Dictionary<string, DShow> ShowBase;
+        public static List<DShowElement>[] HairInfo;
+        public static List<DShowElement>[] FaceInfo;
+        public static List<DShowElement>[] ClothesInfo;
+        public static List<DShowElement>[] TrousersInfo;
+        public static List<DShowElement>[] ShoesInfo;
+        public static List<DShowElement>[] AccessoriesInfo;
+        public static List<DShowElement>[] ArmsInfo;
+        public static List<DShowElement> AtkInfo;
+        public static List<DShowElement> ShootInfo;
+    }
+}
