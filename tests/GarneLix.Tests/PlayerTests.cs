@@ -31,10 +31,6 @@ namespace GarneLix.Tests
         public PlayerTests()
         {
             Directory.CreateDirectory(game);
-            // xunit runs a shadow copy of the assemblies: the V8 native library must sit beside that copy too
-            string native = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ClearScriptV8.linux-x64.so");
-            string copy = Path.Combine(Path.GetDirectoryName(typeof(Microsoft.ClearScript.V8.V8ScriptEngine).Assembly.Location), "ClearScriptV8.linux-x64.so");
-            if (File.Exists(native) && !File.Exists(copy)) File.Copy(native, copy);
         }
 
         public void Dispose()

@@ -19,22 +19,16 @@ namespace garneLix.Data
             public DScript script;
             public DUI uis;
             /// <summary>
-            /// 布局与 DModOut 包的前三块相同：工程、脚本，工程版本 101 起再有 UI 块。key 取工程的 key。
+            /// 布局与播放器的 data.mods 相同（见 README）：工程名、DModJs 块、DScript 块。
             /// </summary>
             public Mod(ReadData rd, bool readoverrideUI)
             {
                 project = new DModProject();
-                project.load(rd, readoverrideUI);
+                project.name = rd.ReadString();
+                project.js = new DModJs(rd);
                 key = project.key;
                 script = new DScript(rd);
-                if (project.codeNow >= 101)
-                {
-                    uis = new DUI(rd);
-                }
-                else
-                {
-                    uis = new DUI("");
-                }
+                uis = new DUI("");
             }
         }
 
@@ -45,8 +39,7 @@ namespace garneLix.Data
             mods = new List<Mod>();
         }
         /// <summary>
-        /// 读取 MOD 表：个数，然后逐个 MOD。flag 传给 DModProject.load：false 时工程块不带尾部的
-        /// overrideUI（与 DModOut 包中的工程块相同）。
+        /// 读取 MOD 表：个数，然后逐个 MOD。
         /// </summary>
         public void load(string file, bool flag)
         {
