@@ -28,7 +28,7 @@ namespace garneLixGame
 
 		public static string BasePath = AppDomain.CurrentDomain.BaseDirectory;
 
-		// 1 中文（默认），2 English, as the editor numbers its languages
+		// 1 简体中文（默认），2 繁體中文, as the editor numbers its languages (b.xaml, c.xaml)
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal static Dictionary<string, string> Language(int language)
 		{
@@ -36,12 +36,12 @@ namespace garneLixGame
 			{
 				return new Dictionary<string, string>
 				{
-					{ "SCRIPT_INIT", "Initialising the script host" },
-					{ "SCRIPT_UNZIP_MAIN", "Reading the main scripts" },
-					{ "SCRIPT_RUN_MAIN", "Running the main scripts" },
+					{ "SCRIPT_INIT", "初始化腳本環境" },
+					{ "SCRIPT_UNZIP_MAIN", "讀取主腳本" },
+					{ "SCRIPT_RUN_MAIN", "運行主腳本" },
 					{ "SCRIPT_V8", "V8" },
-					{ "SCRIPT_WORD_LOAD", "loaded" },
-					{ "SCRIPT_ERROR", "Script error" }
+					{ "SCRIPT_WORD_LOAD", "已加載" },
+					{ "SCRIPT_ERROR", "腳本錯誤" }
 				};
 			}
 			return new Dictionary<string, string>
