@@ -353,7 +353,17 @@ namespace garneLixGame
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ReceiveData(Socket sc, string key)
         {
-            string ep = sc.RemoteEndPoint.ToString();
+            string ep;
+            try
+            {
+                ep = sc.RemoteEndPoint.ToString();
+            }
+            catch (Exception)
+            {
+                // the client closed before its receiver started
+                clients.Remove(key);
+                return;
+            }
             System.Console.WriteLine(ep + " 님 입장 (Key)" + key);
 
             // 새로 입장한 사람에게 자신의 키 정보를 보냄

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Runtime.CompilerServices;
@@ -46,6 +47,11 @@ namespace GarneLix
                 Application.Current.Shutdown();
                 // Shutdown only queues the exit, so without return the code below would still run.
                 return;
+            }
+            // The launcher puts "garneLixLaunch" before the arguments it was started with.
+            if (@args[0] == "garneLixLaunch" && @args.Length > 1 && @args[1] == "-pwd")
+            {
+                @args = @args.Skip(1).ToArray();
             }
             if (@args[0] == "-pwd")
             {

@@ -180,6 +180,36 @@ function UPDate() {
         }
 
         [Fact]
+        public void AHostSurvivesAConnectAndCloseProbeAndStillRelays()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Player p = Start(@"
+var srv, c1, c2, keys = 0, got = 0, sent = false;
+function onMsg(type, from, a, b) {   // one callback for both clients: the last CallMessage names it
+  if (a == 'connect') keys++;
+  if (a == 'hi') IRWFile.WriteFile('got.txt', 'got ' + (++got));
+}
+function FINI() {
+  srv = JSocket.creatISocket();
+  JSocket.StartServerSocket(srv, '127.0.0.1', PORT);
+}
+function UPDate() {
+  if (c1 == null) {
+    c1 = JSocket.creatISocket(); c2 = JSocket.creatISocket();
+    JSocket.CallMessage(c1, 'onMsg'); JSocket.CallMessage(c2, 'onMsg');
+    JSocket.StartClientSocket(c1, '127.0.0.1', PORT); JSocket.StartClientSocket(c2, '127.0.0.1', PORT);
+  }
+  if (keys == 2 && !sent) { sent = true; JSocket.SendToServer(c1, 0, '', 'hi', 'there'); }
+}".Replace("PORT", port.ToString()));
+            using (var scan = new TcpClient()) scan.Connect(IPAddress.Loopback, port);
+            Thread.Sleep(1500);   // the host greets the probe, waits a second and starts its receiver
+            Assert.Equal("got 2", Until(p, "got.txt", t => t == "got 2"));   // the sender and the other client
+        }
+
+        [Fact]
         public void AModInDataModsIsLoadedAndItsInitScriptRuns()
         {
             byte[] mod = BitConverter.GetBytes(1)                                          // one mod
