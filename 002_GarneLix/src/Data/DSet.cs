@@ -59,6 +59,8 @@ namespace GarneLix.Data
         public List<DSEnemy> enemys;
         public List<DSetBullet> bullets;
         public List<DSetEvent> events;
+        // 系统设定（跳跃、重力等），事件对话框取其值作初值；不写入文件，取默认值
+        public garneLix.DataAvg.DSetAll setAll = new garneLix.DataAvg.DSetAll();
 
         /// <summary>
         /// 文件不存在时各表为空。布局：int code，然后角色、道具、武器、防具、技能、状态、怪物、子弹、
