@@ -1,5 +1,7 @@
 using GarneLix.Root;
 using System;
+using System.IO;
+using System.Windows.Media.Imaging;
 
 namespace GarneLix.Data
 {
@@ -9,6 +11,10 @@ namespace GarneLix.Data
     {
         public short id;
         public string name;
+        /// <summary>
+        /// 绘制方式：DBlock.AutoRectU 的下标，0 为单格图块（不写进文件）
+        /// </summary>
+        public int drawType;
         /// <summary>
         /// 读取顺序与 write() 相同：id，name。
         /// </summary>
@@ -23,6 +29,14 @@ namespace GarneLix.Data
             wd.aShort(id);
             wd.aString(name);
             return wd.getByts();
+        }
+        /// <summary>
+        /// 图块图片：工程目录 Block/ 下以图块名命名的 png；没有这个文件时为 null（空白）
+        /// </summary>
+        public BitmapImage getBitmapImage()
+        {
+            string path = RV.WorkPath + "Block/" + name + ".png";
+            return File.Exists(path) ? RF.CacheGet(path) : null;
         }
     }
 }
