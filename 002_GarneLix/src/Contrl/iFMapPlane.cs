@@ -98,7 +98,12 @@ namespace GarneLix.Contrl
         {
             if (!down || PenMode != 0) return;
             Point p = e.GetPosition(canvas);
-            paint((int)(p.X / DBlock.Size), (int)(p.Y / DBlock.Size), (int)(p.X / DBlock.Size), (int)(p.Y / DBlock.Size));
+            int x = (int)(p.X / DBlock.Size), y = (int)(p.Y / DBlock.Size);
+            // Painted again only when the mouse reaches another cell.
+            if (x == downX && y == downY) return;
+            downX = x;
+            downY = y;
+            paint(x, y, x, y);
         }
 
         private void canvas_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
