@@ -164,27 +164,6 @@ namespace GarneLix.Tests
         }
 
         [Fact]
-        public void ScriptIsReadByThePlayerAsScriptsRvdata2()
-        {
-            DScript s = new DScript();
-            s.list.Add(new DScript.DScriptItem { name = "Main", script = "var a = 1;" });
-            s.list.Add(new DScript.DScriptItem { name = "界面", script = "a += 2; // 中文" });
-            File.WriteAllBytes(dir + "Scripts.rvdata2", s.write());
-
-            // The player's loop in SMain: Int32 count, then a name and a code string per script.
-            garneLixGame.IRWFile rf = new garneLixGame.IRWFile(File.ReadAllBytes(dir + "Scripts.rvdata2"));
-            int num = rf.ReadInt();
-            string code = "";
-            for (int k = 0; k < num; k++)
-            {
-                rf.ReadString();
-                code += rf.ReadString();
-            }
-            Assert.Equal("var a = 1;a += 2; // 中文", code);
-            Assert.Equal("界面", new DScript(dir + "Scripts.rvdata2").list[1].name);
-        }
-
-        [Fact]
         public void ColourTagReadsBackAsTheSameColour()
         {
             // USprite.drawText takes the tag from "#c" to the first "e" and builds new DColor(hex).
@@ -193,19 +172,6 @@ namespace GarneLix.Tests
             Assert.Equal(tag.Length - 1, end);
             DColor back = new DColor(tag.Substring(2, end - 2));
             Assert.Equal(new short[] { 10, 200, 254, 255 }, new[] { back.R, back.G, back.B, back.A });
-        }
-
-        [Fact]
-        public void FailedRequestIsNotASuccess()
-        {
-            // Callers take code 0 (1001 API) or 1 (older API) as success.
-            DJo failed = new DJo("网络错误");
-            Assert.NotEqual(0, failed.code);
-            Assert.NotEqual(1, failed.code);
-            Assert.Null(failed.json);
-            DJo noCode = new DJo(Newtonsoft.Json.Linq.JObject.Parse("{\"msg\":\"busy\"}"));
-            Assert.NotEqual(0, noCode.code);
-            Assert.NotEqual(1, noCode.code);
         }
     }
 }

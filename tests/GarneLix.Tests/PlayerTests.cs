@@ -15,6 +15,7 @@ using Xunit;
 namespace GarneLix.Tests
 {
     /// <summary>The game player started as Program.Main starts it, on a game folder made here (needs a display: xvfb-run).</summary>
+    [Collection("RV")] // the player's statics (IVal, IInput) are shared with EditorTemplateTests
     public class PlayerTests : IDisposable
     {
         private readonly string game = Path.Combine(Path.GetTempPath(), "gl-game-" + Guid.NewGuid().ToString("N"));

@@ -84,7 +84,7 @@ namespace GarneLix.Root
                         ///播放器配置
                         string                 path1 = "Format\\AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString();
                         if (RV.TInfo.language == 1) { path1 += "_EN"; }
-                        DSetAVG set1  = new DSetAVG(bs + "Format/AVGSets" + path1 + "/Config.tmp");
+                        DSetAVG set1  = new DSetAVG(bs + path1 + "/Config.tmp");
                         // Only setMessage is taken from the bundled template; the other settings
                         // already read from the project's Config.tmp are kept before saving.
                         RV.NowSettingAVG.setMessage = set1.setMessage;
@@ -92,7 +92,7 @@ namespace GarneLix.Root
                         ///字体
                         string path2 = "Format/AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString();
                         if (RV.TInfo.language == 1) { path2 += "_EN"; }
-                        FileCopy(bs + "Format/AVGSets" + path2 + "/Font.bin", RV.WorkPath + "Font.bin");
+                        FileCopy(bs + path2 + "/Font.bin", RV.WorkPath + "Font.bin");
                         ///UI控制
                         RV.UIs     = new DUI(new ReadData(RV.WorkPath + "Font.bin"));
                         RV.UIs.key = RV.NowProject.key;
@@ -100,7 +100,7 @@ namespace GarneLix.Root
                         ///导出内容
                         string path3 = "Format\\AVGSets_EN";
                         if (RV.TInfo.language == 1) { path3 += "_EN"; }
-                        FileCopy(bs + "Format/AVGSets" + path3 + "/Data.ifVad", RV.WorkPath + "Data.ifVad");
+                        FileCopy(bs + path3 + "/Data.ifVad", RV.WorkPath + "Data.ifVad");
                         DirCop(bs + "Format/AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString() + "/video", RV.WorkPath + "video");
 
                         // The script is loaded only after Data.ifVad has been copied in, so it
