@@ -14,6 +14,11 @@ namespace GarneLix.Contrl
 
         private bool closeDef;
 
+        /// <summary>
+        /// Raised when × is clicked, before the window closes.
+        /// </summary>
+        public event System.Action closeEvent;
+
         public iFWindowTop()
         {
             title.Margin = new Thickness(8, 4, 8, 4);
@@ -41,6 +46,7 @@ namespace GarneLix.Contrl
             Window w = Window.GetWindow(this);
             if (w == null)
                 return;
+            closeEvent?.Invoke();
             if (closeDef)
                 w.DialogResult = false;
             else
