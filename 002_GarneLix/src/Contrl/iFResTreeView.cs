@@ -8,26 +8,46 @@ using GarneLix.Root;
 namespace GarneLix.Contrl
 {
     /// <summary>
-    /// A tree of the project folder's files with a check box on each node. The first node is the project folder.
+    /// A tree of the files of one resource type with a check box on each node. The first node is the type's folder.
     /// </summary>
     public class iFResTreeView : TreeView
     {
         private ObservableCollection<TTreeData> datas = new ObservableCollection<TTreeData>();
 
         /// <summary>
-        /// Lists the project folder (RV.WorkPath). type, res and x are taken in the callers' form; the tree does
-        /// not depend on them.
+        /// Folders of the resource types under the project folder: 0 to 5 as ResPlane's tiles (background,
+        /// portrait, animation, the three music folders); every other type is a picture under res/.
+        /// </summary>
+        static readonly string[] typeDirs = new string[] { "Background", "Precut", "Anim", "MusicBackground", "MusicME", "MusicSound" };
+
+        /// <summary>
+        /// Lists the folder of resource type type. The files that res's animations use start checked; x is taken
+        /// in the callers' form.
         /// </summary>
         public void init(int type, DRes res, object x)
         {
             datas.Clear();
             Items.Clear();
-            if (string.IsNullOrEmpty(RV.WorkPath) || !Directory.Exists(RV.WorkPath))
+            string dir = RV.WorkPath + (type >= 0 && type < typeDirs.Length ? typeDirs[type] : "res");
+            if (string.IsNullOrEmpty(RV.WorkPath) || !Directory.Exists(dir))
                 return;
-            TTreeData root = new TTreeData { Name = RV.WorkPath };
-            fill(root, RV.WorkPath);
+            TTreeData root = new TTreeData { Name = dir };
+            fill(root, dir);
+            if (res != null)
+                foreach (DResAnimBase a in res.anims)
+                    check(root, a is DResAnimFrame ? new string[] { (a as DResAnimFrame).file } : (a as DResAnimParticle).files.ToArray());
             datas.Add(root);
-            Items.Add(makeItem(root, RV.WorkPath));
+            Items.Add(makeItem(root, dir));
+        }
+
+        private void check(TTreeData node, string[] files)
+        {
+            foreach (TTreeData c in node.Children)
+            {
+                if (c.tag != null && System.Array.IndexOf(files, c.Name) >= 0)
+                    c.IsCheckSelect = true;
+                check(c, files);
+            }
         }
 
         public ObservableCollection<TTreeData> getTreeData()

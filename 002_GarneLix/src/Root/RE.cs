@@ -54,6 +54,7 @@ namespace GarneLix.Root
             { 309, new string[] { "镜头移动" } },
             { 310, new string[] { "镜头复位" } },
             { 311, new string[] { "对话框震动" } },
+            { 312, new string[] { "删除动画" } },
             { 313, new string[] { "显示动画" } },
             { 314, new string[] { "删除动画" } },
             // 角色
@@ -89,11 +90,13 @@ namespace GarneLix.Root
             { 507, new string[] { "播放语音: ", "0", "1" } },
             { 508, new string[] { "停止语音" } },
             // 系统
+            { 600, new string[] { "节点" } },
             { 601, new string[] { "节点" } },
             { 602, new string[] { "商店" } },
             { 603, new string[] { "金钱: ", "0" } },
             { 604, new string[] { "存档" } },
             { 605, new string[] { "读档" } },
+            { 606, new string[] { "脚本" } },
             { 607, new string[] { "打开界面" } },
             { 608, new string[] { "主界面" } },
             { 609, new string[] { "物品" } },

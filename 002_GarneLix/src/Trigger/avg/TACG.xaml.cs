@@ -26,7 +26,7 @@ namespace GarneLix.Trigger.avg
             {
                 this.data = new DEvent();
                 this.data.code = 220;
-                this.data.args = new string[] { "<none>" };
+                this.data.args = new string[] { "-1" };
             }
             else
             {

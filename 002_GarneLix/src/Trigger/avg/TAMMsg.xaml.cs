@@ -26,7 +26,7 @@ namespace GarneLix.Trigger.avg
                 // Fifteen slots are kept, though this dialog reads and writes only 0 to 5.
                 this.data.args = new string[] { //0-名字 1-内容 2-速度 3,4-框框位置 5-是否cg显示（false表示使用集视图）
                     "", "",
-                    "false", "false", "false", "true",
+                    "0", "false", "false", "true",
                     "<none>",
                     "<none>", "",
                 "Top", "Top","false","false","false","false"};

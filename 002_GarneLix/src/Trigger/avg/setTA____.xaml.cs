@@ -22,7 +22,7 @@ namespace GarneLix.Trigger.avg
             {
                 this.data = new DEvent();
                 this.data.code = 221;
-                this.data.args = new string[] { "" };
+                this.data.args = new string[] { "-1" };
             }
             else
             {
@@ -43,7 +43,6 @@ namespace GarneLix.Trigger.avg
             for (int i = 0; i < comb.Items.Count; i++)
             {
                 ComboBoxItem item = comb.Items[i] as ComboBoxItem;
-                // int.Parse throws on the empty argument of a new command.
                 if ((int)item.Tag == int.Parse(data.args[0]))
                 {
                     item.IsSelected = true;
