@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GarneLix.Data;
 using GarneLix.Root;
-using GarneLix.Trigger;
 using Xunit;
 
 namespace GarneLix.Tests
@@ -57,7 +56,8 @@ namespace GarneLix.Tests
             root.events = new List<DEvent>();
             DEvent branch = new DEvent(root, true);
             branch.code = 203;
-            TIf.DIf2DEvent(MakeIf(), branch);
+            // The condition branch in TIf.DIf2DEvent's layout (TIf is a WPF window, which Mono cannot load).
+            branch.args = new string[] { "1", "False", DIfItem.if2s(MakeIf().items[0]), DIfItem.if2s(MakeIf().items[1]) };
             branch.events = new List<DEvent>();
             DEvent wait = new DEvent(branch, true);
             wait.code = 211;
@@ -71,7 +71,6 @@ namespace GarneLix.Tests
             back.read(new ReadData(root.save()));
 
             AssertSameTree(root, back, null);
-            AssertSameIf(MakeIf(), TIf.DEvent2DIf(back.events[0]));
         }
 
         [Fact]
