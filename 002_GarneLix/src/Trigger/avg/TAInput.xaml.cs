@@ -28,7 +28,7 @@ namespace GarneLix.Trigger.avg
             {
                 this.data = new DEvent();
                 this.data.code = 802;
-                this.data.args = new string[] { "标题", "文本", "true", "true" };
+                this.data.args = new string[] { "标题", "文本", "true", "-1" };
             }
             else
             {

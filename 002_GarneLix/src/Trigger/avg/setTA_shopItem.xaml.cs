@@ -18,13 +18,13 @@ namespace GarneLix.Trigger.avg
         {
             InitializeComponent();
             this.map = map;
-            // A new command starts with one empty argument; an existing one is copied so
+            // A new command starts with no shop (-1); an existing one is copied so
             // cancelling leaves the caller's command unchanged.
             if (data == null)
             {
                 this.data = new DEvent();
                 this.data.code = 805;
-                this.data.args = new string[] { "" };
+                this.data.args = new string[] { "-1" };
             }
             else
             {
@@ -48,8 +48,7 @@ namespace GarneLix.Trigger.avg
             for (int i = 0; i < comb.Items.Count; i++)
             {
                 ComboBoxItem item = comb.Items[i] as ComboBoxItem;
-                // args[0] must parse as an integer: the empty default of a new command throws
-                // here, and every item's Tag must be an int shop id.
+                // args[0] must parse as an integer, and every item's Tag must be an int shop id.
                 if ((int)item.Tag == int.Parse(data.args[0]))
                 {
                     item.IsSelected = true;
