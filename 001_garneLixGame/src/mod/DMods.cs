@@ -19,7 +19,7 @@ namespace garneLixGame.mod
 			}
 		}
 
-		// Mod: DModProject, then DScript (as in the editor's DModOut)
+		// Mod: DModProject, DScript, then the mod's DUI (as the editor's DMods.Mod.write)
 		public class Mod
 		{
 			public DModProject project;
@@ -31,6 +31,7 @@ namespace garneLixGame.mod
 			{
 				project = new DModProject(rd);
 				script = new DScript(rd);
+				DUI.Pass(rd);
 			}
 		}
 	}

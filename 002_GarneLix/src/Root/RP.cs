@@ -152,12 +152,12 @@ namespace GarneLix.Root
                     RV.MainWindow.mainTitle.Content = "garneLix" + " Studio - " + RV.NowProject.name;
                 }
 
-                // Mods always starts empty, so a project without ModControl.tmp never keeps mods
+                // Mods always starts empty, so a project without data.mods never keeps mods
                 // from a project opened earlier.
                 RV.Mods = new DMods();
-                if (File.Exists(RV.WorkPath + "ModControl.tmp"))
+                if (File.Exists(RV.WorkPath + RV.ProMods))
                 {
-                    RV.Mods.load(RV.WorkPath + "ModControl.tmp", false);
+                    RV.Mods.load(RV.WorkPath + RV.ProMods, false);
                 }
                 else
                 {
@@ -250,8 +250,8 @@ namespace GarneLix.Root
             // Config.tmp is stored in the backup under the name UISettng.rmsf.
             File.Copy(RV.WorkPath + "Config.tmp", Path + "/UISettng.rmsf", true);
             File.Copy(RV.WorkPath + "Font.bin", Path + "/Font.bin", true);
-            if (File.Exists(RV.WorkPath + "ModControl.tmp"))
-                File.Copy(RV.WorkPath + "ModControl.tmp", Path + "/ModControl.tmp", true);
+            if (File.Exists(RV.WorkPath + RV.ProMods))
+                File.Copy(RV.WorkPath + RV.ProMods, Path + "/" + RV.ProMods, true);
             
         }
 

@@ -437,9 +437,9 @@ namespace garneLix._selviza
             RP.FileCopy(RV.WorkPath + @"game/app/manual.html", newValue + @"/game/app/manual.html");
             RP.FileCopy(RV.WorkPath + @"game/app/main.js", newValue + @"/game/app/main.js");
 
-            if (File.Exists(RV.WorkPath + "main.starr"))
+            if (File.Exists(RV.WorkPath + RV.ProMods))
             {
-                RP.FileCopy(RV.WorkPath + "main.starr", newValue + @"/game/app/script/iFMod.js");
+                RP.FileCopy(RV.WorkPath + RV.ProMods, newValue + @"/game/app/script/iFMod.js");
             }
 
             // device_main.js is a template. Its ★~…~★ placeholders are replaced with the project
@@ -468,7 +468,7 @@ namespace garneLix._selviza
             }
             func = Encoding.UTF8.GetBytes(string1);
             WriteData.writeFile(func, newValue + @"/game/app/script/device_main.js");
-            // routes/index.js is written only when main.starr exists. It holds every mod script in
+            // routes/index.js is written only when data.mods exists. It holds every mod script in
             // mod order, then script order.
             if (mods != null)
             {
@@ -605,15 +605,15 @@ namespace garneLix._selviza
             Dispatcher.Invoke(u, new object[] { string.Format("打ZIP包第六步：继续上传ZIP包:({0:f2}%)({1}/{2})", completed * 100.0 / total, completed, total), 6 });
         }
         /// <summary>
-        /// mods stays null when main.starr does not exist, and packDo uses that null check to pick
+        /// mods stays null when data.mods does not exist, and packDo uses that null check to pick
         /// the no-mod template values.
         /// </summary>
         private void modToJs()
         {
-            if (File.Exists(RV.WorkPath + "main.starr"))
+            if (File.Exists(RV.WorkPath + RV.ProMods))
             {
                 mods = new garneLix.Data.DMods();
-                mods.load(RV.WorkPath + "main.starr", false);
+                mods.load(RV.WorkPath + RV.ProMods, false);
             }
         }
         /// <summary>

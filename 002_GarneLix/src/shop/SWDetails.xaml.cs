@@ -399,7 +399,7 @@ namespace garneLix.shop
                             {
                                 if (Mods.addMod(mod, file, true))
                                 {
-                                    Mods.save(WorkPath + @"\mod\mods.config");
+                                    Mods.save(WorkPath + ProMods);
                                     UIs.save();
                                     MessageBox.Show(main, T("添加成功！"), T("提示"));
                                     this.buy.IsEnabled = false;
@@ -415,7 +415,7 @@ namespace garneLix.shop
                             {
                                 if (Mods.addMod(mod, file, false))
                                 {
-                                    Mods.save(WorkPath + @"\mod\mods.config");
+                                    Mods.save(WorkPath + ProMods);
                                     MessageBox.Show(main, T("添加成功！"), T("提示"));
                                     this.buy.IsEnabled = false;
                                     this.buy.Content = T("已安装");
@@ -426,7 +426,7 @@ namespace garneLix.shop
                         {
                             if (Mods.addMod(mod, file, false))
                             {
-                                Mods.save(WorkPath + @"\mod\mods.config");
+                                Mods.save(WorkPath + ProMods);
                                 MessageBox.Show(main, T("添加成功！"), T("提示"));
                                 this.buy.IsEnabled = false;
                                 this.buy.Content = T("已安装");
@@ -445,7 +445,7 @@ namespace garneLix.shop
 
                             if (Mods.addMod(mod, file, false))
                             {
-                                Mods.save(WorkPath + @"\mod\mods.config");
+                                Mods.save(WorkPath + ProMods);
                                 MessageBox.Show(main, T("添加成功！"), T("提示"));
                                 this.buy.IsEnabled = false;
                                 this.buy.Content = T("已安装");
