@@ -52,11 +52,11 @@ namespace garneLix.Trigger {
 					}
 				}
 			} else {
-				// Argument format is the mod key, "_trigger_", then the trigger key, e.g. mod "m1"
-				// and trigger "t2" give "m1_trigger_t2".
+				// Argument format is the mod key, "Φ", then the trigger key, e.g. mod "m1"
+				// and trigger "t2" give "m1Φt2".
 				GarneLix.Data.DEvent twm = new GarneLix.Data.DEvent(null, false);
 				twm.code = (int)EventType.EvtMod;
-				twm.args = new string[] { mod.key + "_trigger_" + t.key };
+				twm.args = new string[] { mod.key + "Φ" + t.key };
 				// Unlike the dialog branch this does not check for subscribers, so the event must
 				// have a handler here.
 				onSelelct(twm);
