@@ -23,6 +23,14 @@ namespace garneLix.mod
         public List<int> color;
         public List<DModTriggerArg> args;
 
+        public DModTrigger()
+        {
+            key = "";
+            name = "";
+            text = "";
+            color = new List<int>() { 0, 0, 0 };
+            args = new List<DModTriggerArg>();
+        }
         /// <summary>
         /// 读取顺序与 write() 相同：key，name，text，颜色个数与各分量，参数个数与各参数的 type。
         /// </summary>
