@@ -182,11 +182,18 @@ function UPDate() {
         [Fact]
         public void AModInDataModsIsLoadedAndItsInitScriptRuns()
         {
+            byte[] none = BitConverter.GetBytes(0);
+            byte[] ui = Str("").Concat(none).Concat(none).ToArray();                      // an empty DUI
             byte[] mod = BitConverter.GetBytes(1)                                          // one mod
-                .Concat(Str("Demo"))                                                       // project name
-                .Concat(BitConverter.GetBytes(0))                                          // js: no DLL items
+                .Concat(Encoding.ASCII.GetBytes("iFmp5")).Concat(BitConverter.GetBytes(101)) // DModProject block
+                .Concat(Str("")).Concat(Str("Demo")).Concat(Str("1.0")).Concat(BitConverter.GetBytes(-1)).Concat(Str("demo"))
+                .Concat(none).Concat(new byte[5]).Concat(Str("")).Concat(new byte[1])      // no DLL items, platforms, msg, isSelfWin
+                .Concat(BitConverter.GetBytes(-1)).Concat(Str("")).Concat(none).Concat(none) // dllIndex, dllNameSpace, no data, no triggers
+                .Concat(none)                                                              // js: no items
                 .Concat(Str("IRWFile.WriteFile('mod.txt', modHello() + ',' + finimod)"))  // initJs
+                .Concat(none).Concat(Str("")).Concat(new byte[2]).Concat(ui)              // res, the project's UIs
                 .Concat(ScriptList("function modHello() { return 'Demo mod'; }"))          // the mod's scripts
+                .Concat(ui)                                                                // the mod's UIs
                 .ToArray();
             File.WriteAllBytes(Path.Combine(game, "data.mods"), mod);
             Start("var finimod = 0; function FINIMOD() { finimod++; }");
