@@ -61,7 +61,7 @@ namespace GarneLix.Trigger._7
             win.Owner = this;
             if (win.ShowDialog() == true)
             {
-                cond.args = win.data.args;
+                TIf.DIf2DEvent(win.data, cond);
                 ifBtn.Content = TIf.DEvent2DIf(cond).getShowText();
             }
         }
