@@ -88,5 +88,16 @@ namespace GarneLix.Tests
             Assert.Equal("initB();", read.mods[1].project.js.initJs);
             Assert.Equal("var b = 2;\n", Assert.Single(read.mods[1].script.list).script);
         }
+
+        [Fact]
+        public void AModWhoseFilesCannotBeWritten_IsNotAdded()
+        {
+            RV.WorkPath = dir;
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(dir + "res", "");   // a file where the res folder should be
+            DMods mods = new DMods();
+            Assert.False(mods.addMod(MakeMod("Mod A", "k1", "", "", new byte[] { 1 }), "a" + RM.modEX, false));
+            Assert.Empty(mods.mods);
+        }
     }
 }
