@@ -6,11 +6,24 @@ using System.Windows.Media;
 namespace GarneLix.Contrl
 {
     /// <summary>
-    /// The title bar of the editor's windows: the title, dragging moves the window and × closes it.
+    /// The title bar of the editor's windows: the title, dragging moves the window and × closes it (raising
+    /// closeEvent first); a ? button shows when helpEvent has a handler and raises it.
     /// </summary>
     public class iFWindowTop : UserControl
     {
+        public delegate void iFDelegate();
+
+        public event iFDelegate closeEvent;
+        public event iFDelegate helpEvent
+        {
+            add { help += value; helpButton.Visibility = Visibility.Visible; }
+            remove { help -= value; }
+        }
+
         public TextBlock title = new TextBlock();
+
+        private iFDelegate help;
+        private Button helpButton = new Button { Content = "?", Width = 30, Background = Brushes.Transparent, BorderThickness = new Thickness(0), Visibility = Visibility.Collapsed };
 
         private bool closeDef;
 
@@ -21,8 +34,11 @@ namespace GarneLix.Contrl
             Button close = new Button { Content = "×", Width = 30, Background = Brushes.Transparent, BorderThickness = new Thickness(0) };
             close.Click += Close_Click;
             DockPanel.SetDock(close, Dock.Right);
+            helpButton.Click += (s, e) => help();
+            DockPanel.SetDock(helpButton, Dock.Right);
             DockPanel panel = new DockPanel { Background = Brushes.Transparent };
             panel.Children.Add(close);
+            panel.Children.Add(helpButton);
             panel.Children.Add(title);
             Content = panel;
             panel.MouseLeftButtonDown += Panel_MouseLeftButtonDown;
@@ -41,6 +57,8 @@ namespace GarneLix.Contrl
             Window w = Window.GetWindow(this);
             if (w == null)
                 return;
+            if (closeEvent != null)
+                closeEvent();
             if (closeDef)
                 w.DialogResult = false;
             else

@@ -45,7 +45,7 @@ namespace garneLix.ContrlAVG
         {
             if (nowMap == null) return;
             RevokeStoryIng = true;
-            ReadData d = RF.RevokeLoad();
+            ReadData d = RF.RevokeLoad(nowMap);
             if (d == null)
             {
                 // The flag must be cleared on every exit, or later edits would stop saving undo

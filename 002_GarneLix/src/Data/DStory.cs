@@ -17,6 +17,11 @@ namespace GarneLix.Data
         public bool isHard;
         public List<DEvent> events;
         public List<DRegion> regions;
+        /// <summary>
+        /// 本剧情的撤销栈（RF.RevokeSave / RevokeLoad），不存档
+        /// </summary>
+        [NonSerialized]
+        public List<byte[]> revokes;
 
         public DStory(int id, string name)
         {

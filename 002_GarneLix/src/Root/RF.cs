@@ -21,10 +21,7 @@ namespace GarneLix.Root
     /// </summary>
     public static class RF
     {
-        // 撤销记录（每条是一个剧情的存档数据）
-        private static List<byte[]> revokes = new List<byte[]>();
         private const int RevokeMax = 30;
-        private const string TipsTag = "RF.Tips";
 
         /// <summary>
         /// 多语言：从合并进来的语言字典取文字，没有的 key 本身就是文字
@@ -78,7 +75,7 @@ namespace GarneLix.Root
         /// </summary>
         public static bool NoSelfProject()
         {
-            return RV.NowProject.owner != RV.TUser.uid.ToString();
+            return RV.TUser == null || RV.NowProject.owner != RV.TUser.uid.ToString();
         }
 
         public static DValue FindValue(int id)
@@ -108,43 +105,24 @@ namespace GarneLix.Root
             }
         }
 
-        // 提示：短暂显示一条消息（可在任何线程调用，窗口建在界面线程上）
+        // 提示：在提示窗口 RV.Tips 里短暂显示一条消息（可在任何线程调用）
         public static void ShowTips(string msg)
         {
-            Application.Current.Dispatcher.Invoke(() =>
-            {
-                HideTips();
-                Window w = new Window();
-                w.Tag = TipsTag;
-                w.WindowStyle = WindowStyle.None;
-                w.ResizeMode = ResizeMode.NoResize;
-                w.SizeToContent = SizeToContent.WidthAndHeight;
-                w.ShowInTaskbar = false;
-                w.Topmost = true;
-                w.ShowActivated = false;
-                w.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                w.Content = new TextBlock() { Text = msg, Margin = new Thickness(20, 12, 20, 12) };
-                w.Show();
-                DispatcherTimer timer = new DispatcherTimer();
-                timer.Interval = TimeSpan.FromSeconds(2);
-                timer.Tick += (s, e) => { timer.Stop(); w.Close(); };
-                timer.Start();
-            });
+            Application.Current.Dispatcher.Invoke(() => RV.Tips.show(msg));
         }
 
+        // 对话：在对话窗口 RV.Talks 里短暂显示一条消息
         public static void ShowTalks(string msg)
         {
-            ShowTips(msg);
+            Application.Current.Dispatcher.Invoke(() => RV.Talks.show(msg));
         }
 
         public static void HideTips()
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
-                foreach (Window w in Application.Current.Windows)
-                {
-                    if (TipsTag.Equals(w.Tag)) w.Close();
-                }
+                RV.Tips.Visibility = Visibility.Hidden;
+                RV.Talks.Visibility = Visibility.Hidden;
             });
         }
 
@@ -365,19 +343,20 @@ namespace GarneLix.Root
             }
         }
 
-        // ---- 撤销 ----
+        // ---- 撤销（每个剧情一个撤销栈 DStory.revokes，每条是该剧情的存档数据）----
         public static void RevokeSave(DStory story)
         {
             if (story == null) return;
-            revokes.Add(story.write());
-            if (revokes.Count > RevokeMax) revokes.RemoveAt(0);
+            if (story.revokes == null) story.revokes = new List<byte[]>();
+            story.revokes.Add(story.write());
+            if (story.revokes.Count > RevokeMax) story.revokes.RemoveAt(0);
         }
 
-        public static ReadData RevokeLoad()
+        public static ReadData RevokeLoad(DStory story)
         {
-            if (revokes.Count == 0) return null;
-            byte[] d = revokes[revokes.Count - 1];
-            revokes.RemoveAt(revokes.Count - 1);
+            if (story.revokes == null || story.revokes.Count == 0) return null;
+            byte[] d = story.revokes[story.revokes.Count - 1];
+            story.revokes.RemoveAt(story.revokes.Count - 1);
             return new ReadData(d);
         }
     }

@@ -69,6 +69,12 @@ namespace GarneLix.Root
         public static NAudio.Wave.WaveOut WPlayer;
         public static OneMusic Music1001;
 
+        // 提示窗口和对话窗口（主窗口启动时建好，RF.ShowTips / ShowTalks / HideTips 显示和隐藏）
+        public static GarneLix.window.WTips Tips { get { return (GarneLix.window.WTips)tips; } set { tips = value; } }
+        private static object tips;
+        public static GarneLix.window.WTalk Talks { get { return (GarneLix.window.WTalk)talks; } set { talks = value; } }
+        private static object talks;
+
         // 角色形象展示
         public static Dictionary<string, DShow> ShowBase;
         public static List<DShowElement>[] HairInfo;
