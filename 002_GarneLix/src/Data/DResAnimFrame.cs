@@ -15,6 +15,14 @@ namespace GarneLix.Data
         public string file;
         public List<DResAnimFrameItem> anims;
 
+        public DResAnimFrame(short id, string name)
+        {
+            this.id = id;
+            this.name = name;
+            file = "";
+            anims = new List<DResAnimFrameItem>();
+        }
+
         public DResAnimFrame(ReadData rd)
         {
             id = rd.ReadShort();

@@ -16,6 +16,12 @@ namespace GarneLix.Data
             public int id;
             public string name;
             public List<DEvent> events;
+            public DSetEvent(int id, string name)
+            {
+                this.id = id;
+                this.name = name;
+                events = new List<DEvent>();
+            }
             /// <summary>
             /// 读取顺序与 write() 相同：id，name，事件数，然后逐个事件（DEvent.read）。
             /// </summary>

@@ -7,34 +7,18 @@ using garneLix.WindowAVG;
 namespace GarneLix.Res
 {
     /// <summary>
-    /// The settings page of the project's animations: the list, the chosen one's name to edit, and delete.
+    /// The settings page of the project's animations (RAnim.xaml): the list, add (a new frame animation), the
+    /// chosen one's name to edit, and delete.
     /// </summary>
-    public class RAnim : UserControl
+    public partial class RAnim : UserControl
     {
         private WSettingAVG win;
         private List<DResAnimBase> anims;
-        private ListBox list = new ListBox { Margin = new Thickness(5) };
-        private TextBox name = new TextBox { Margin = new Thickness(5) };
-        private Button del = new Button { Content = "删除", Margin = new Thickness(5) };
         private bool isInit;
 
         public RAnim()
         {
-            DockPanel side = new DockPanel { Width = 240 };
-            DockPanel.SetDock(del, Dock.Bottom);
-            side.Children.Add(del);
-            side.Children.Add(list);
-            StackPanel edit = new StackPanel();
-            edit.Children.Add(new TextBlock { Text = "名称", Margin = new Thickness(5) });
-            edit.Children.Add(name);
-            DockPanel main = new DockPanel();
-            DockPanel.SetDock(side, Dock.Left);
-            main.Children.Add(side);
-            main.Children.Add(edit);
-            Content = main;
-            list.SelectionChanged += (s, e) => select();
-            name.TextChanged += Name_TextChanged;
-            del.Click += Del_Click;
+            InitializeComponent();
         }
 
         public void initAVG(WSettingAVG win, List<DResAnimBase> anims)
@@ -66,6 +50,11 @@ namespace GarneLix.Res
             return item == null ? null : item.Tag as DResAnimBase;
         }
 
+        private void list_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            select();
+        }
+
         private void select()
         {
             DResAnimBase a = now();
@@ -83,6 +72,21 @@ namespace GarneLix.Res
             a.name = name.Text;
             (list.SelectedItem as ListBoxItem).Content = label(a);
             win.edit();
+        }
+
+        private void Add_Click(object sender, RoutedEventArgs e)
+        {
+            short id = 1;
+            foreach (DResAnimBase a in anims)
+                if (a.id >= id) id = (short)(a.id + 1);
+            anims.Add(new DResAnimFrame(id, ""));
+            win.edit();
+            listInit(anims.Count - 1);
+        }
+
+        private void list_onDel(int index)
+        {
+            Del_Click(null, null);
         }
 
         private void Del_Click(object sender, RoutedEventArgs e)

@@ -7,35 +7,18 @@ using garneLix.WindowAVG;
 namespace GarneLix.Setting
 {
     /// <summary>
-    /// The settings page of the project's common events (triggers): the list, the chosen one's name to edit, and
-    /// delete. The events themselves are edited in the story editor.
+    /// The settings page of the project's common events (triggers), STrriger.xaml: the list, add, the chosen
+    /// one's name to edit, its events edited in the event list (TList, as the story editor's), and delete.
     /// </summary>
-    public class STrriger : UserControl
+    public partial class STrriger : UserControl
     {
         private WSettingAVG win;
         private List<DSet.DSetEvent> events;
-        private ListBox list = new ListBox { Margin = new Thickness(5) };
-        private TextBox name = new TextBox { Margin = new Thickness(5) };
-        private Button del = new Button { Content = "删除", Margin = new Thickness(5) };
         private bool isInit;
 
         public STrriger()
         {
-            DockPanel side = new DockPanel { Width = 240 };
-            DockPanel.SetDock(del, Dock.Bottom);
-            side.Children.Add(del);
-            side.Children.Add(list);
-            StackPanel edit = new StackPanel();
-            edit.Children.Add(new TextBlock { Text = "名称", Margin = new Thickness(5) });
-            edit.Children.Add(name);
-            DockPanel main = new DockPanel();
-            DockPanel.SetDock(side, Dock.Left);
-            main.Children.Add(side);
-            main.Children.Add(edit);
-            Content = main;
-            list.SelectionChanged += (s, e) => select();
-            name.TextChanged += Name_TextChanged;
-            del.Click += Del_Click;
+            InitializeComponent();
         }
 
         public void initAVG(WSettingAVG win)
@@ -67,13 +50,19 @@ namespace GarneLix.Setting
             return item == null ? null : item.Tag as DSet.DSetEvent;
         }
 
+        private void list_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            select();
+        }
+
         private void select()
         {
             DSet.DSetEvent a = now();
             isInit = true;
             name.Text = a == null ? "" : a.name;
             isInit = false;
-            name.IsEnabled = del.IsEnabled = a != null;
+            name.IsEnabled = del.IsEnabled = eventList.IsEnabled = a != null;
+            eventList.init(null, a == null ? new List<DEvent>() : a.events);
         }
 
         private void Name_TextChanged(object sender, TextChangedEventArgs e)
@@ -84,6 +73,28 @@ namespace GarneLix.Setting
             a.name = name.Text;
             (list.SelectedItem as ListBoxItem).Content = label(a);
             win.edit();
+        }
+
+        // The event list changes its events in place; any edit in it may have changed them.
+        private void eventList_Changed(object sender, RoutedEventArgs e)
+        {
+            if (now() != null)
+                win.edit();
+        }
+
+        private void Add_Click(object sender, RoutedEventArgs e)
+        {
+            int id = 1;
+            foreach (DSet.DSetEvent a in events)
+                if (a.id >= id) id = a.id + 1;
+            events.Add(new DSet.DSetEvent(id, ""));
+            win.edit();
+            listInit(events.Count - 1);
+        }
+
+        private void list_onDel(int index)
+        {
+            Del_Click(null, null);
         }
 
         private void Del_Click(object sender, RoutedEventArgs e)
