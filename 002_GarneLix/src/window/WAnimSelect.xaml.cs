@@ -6,7 +6,7 @@ using GarneLix.Root;
 namespace GarneLix.window
 {
     /// <summary>
-    /// 选择工程的一个动画（RV.NowRes.anims）。SelectId 是所选动画的编号；
+    /// 选择工程的一个动画（RV.NowSettingAVG.setAnim，资源面板列出的那些）。SelectId 是所选动画的编号；
     /// hasOld 时可以删除原来的选择（isDel，DialogResult false）
     /// </summary>
     public partial class WAnimSelect : WToolsBase
@@ -19,7 +19,7 @@ namespace GarneLix.window
             InitializeComponent();
             Title = RF.T("动画");
             delBtn.IsEnabled = hasOld;
-            foreach (DResAnimBase a in RV.NowRes.anims)
+            foreach (DResAnimBase a in RV.NowSettingAVG.setAnim)
             {
                 ListBoxItem li = new ListBoxItem { Content = a.id.ToString("000") + ":" + a.name, Tag = a.id };
                 list.Items.Add(li);
