@@ -7,9 +7,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using System.Windows.Threading;
 using GarneLix.Data;
 using garneLix.Root;
 

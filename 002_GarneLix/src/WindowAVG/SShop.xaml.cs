@@ -310,11 +310,13 @@ namespace garneLix.WindowAVG {
 
 		private void creadP_Checked(object sender, RoutedEventArgs e) {
 			if (ccouponNum == null) return;
+			// While an item is being shown (the type list resets the check box first) only the
+			// field follows the check box; the item keeps its own value.
 			if(creadP.IsChecked == true) {
-				now.needCoupon = true;
+				if (!isInit) now.needCoupon = true;
 				ccouponNum.IsEnabled = true;
 			} else {
-				now.needCoupon = false;
+				if (!isInit) now.needCoupon = false;
 				ccouponNum.IsEnabled = false;
 			}
 		}
