@@ -61,8 +61,8 @@ namespace GarneLix.Trigger._3
                 ComboBoxItem cbi = new ComboBoxItem();
                 cbi.Content = a.id + ":" + a.name;
                 cbi.Tag = a.id;
-                cbi.IsSelected = a.id + "" == data.args[3];
                 comb.Items.Add(cbi);
+                cbi.IsSelected = a.id + "" == data.args[3];
             }
             loop.IsChecked = data.args[4] == "false";
         }

@@ -101,6 +101,11 @@ namespace GarneLix.Trigger._3
                 RF.ShowTalks(RF.T("请选择值"));
                 return;
             }
+            if (rFile.IsChecked == true && file == "")
+            {
+                RF.ShowTalks(RF.T("请选择图片文件"));
+                return;
+            }
             data.args[0] = (int)num.Value + "";
             if (rValue.IsChecked == true)
             {

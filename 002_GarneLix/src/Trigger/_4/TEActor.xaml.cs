@@ -39,8 +39,8 @@ namespace GarneLix.Trigger._4
                 ComboBoxItem cbi = new ComboBoxItem();
                 cbi.Content = a.id + ":" + a.name;
                 cbi.Tag = a.id;
-                cbi.IsSelected = a.id + "" == data.args[0];
                 comb.Items.Add(cbi);
+                cbi.IsSelected = a.id + "" == data.args[0];
             }
             auto.IsChecked = data.args[1] == "false";
         }

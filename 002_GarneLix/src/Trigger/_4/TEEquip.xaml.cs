@@ -62,8 +62,8 @@ namespace GarneLix.Trigger._4
             ComboBoxItem cbi = new ComboBoxItem();
             cbi.Content = id + ":" + name;
             cbi.Tag = id;
-            cbi.IsSelected = id + "" == data.args[1];
             comb.Items.Add(cbi);
+            cbi.IsSelected = id + "" == data.args[1];
         }
 
         private void cancelBtn_Click(object sender, RoutedEventArgs e)

@@ -40,8 +40,8 @@ namespace GarneLix.Trigger._4
                 ComboBoxItem cbi = new ComboBoxItem();
                 cbi.Content = s.id + ":" + s.name;
                 cbi.Tag = s.id;
-                cbi.IsSelected = s.id + "" == data.args[1];
                 comb.Items.Add(cbi);
+                cbi.IsSelected = s.id + "" == data.args[1];
             }
         }
 

@@ -46,8 +46,8 @@ namespace GarneLix.Trigger._4
                 ComboBoxItem cbi = new ComboBoxItem();
                 cbi.Content = s.id + ":" + s.name;
                 cbi.Tag = s.id;
-                cbi.IsSelected = s.id + "" == data.args[3];
                 comb.Items.Add(cbi);
+                cbi.IsSelected = s.id + "" == data.args[3];
             }
         }
 
