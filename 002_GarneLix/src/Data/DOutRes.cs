@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using GarneLix.Root;
+using garneLix.pack;
 
 namespace GarneLix.Data
 {
@@ -46,6 +48,35 @@ namespace GarneLix.Data
             wd.aInt(pack.Length);
             wd.aByte(pack);
             return wd.getByts();
+        }
+
+        /// <summary>
+        /// 把工程里的文件（完整路径）打成 pack：garneLix.pack.DPack 的布局，文件列表（名字相对 WorkPath）+ 全部数据
+        /// </summary>
+        public void packFiles(IEnumerable<string> files)
+        {
+            DPack p = new DPack();
+            foreach (string f in files)
+            {
+                p.addFile(f);
+            }
+            p.ToArray();
+            WriteData wd = new WriteData();
+            wd.aByte(p.fileList.writeFileList());
+            wd.aByte(p.pack);
+            pack = wd.getByts();
+        }
+
+        /// <summary>
+        /// pack 里的文件（DPack.getFile 取出每个文件的数据）
+        /// </summary>
+        public DPack unpack()
+        {
+            ReadData rd = new ReadData(pack);
+            DPack p = new DPack();
+            p.fileList = new DFileList(rd);
+            p.pack = rd.ReadByteToEnd();
+            return p;
         }
     }
 }
