@@ -211,6 +211,7 @@ namespace GarneLix.Root
         {
             RV.isSave = true;
             RV.NowProject.write();
+            WriteData.writeFile(RV.NowScript.write(), RV.WorkPath + "Data.ifVad");
             // gameType 2 projects save only the AVG settings; other types save resources, settings
             // and, if loaded, PInfo.
             if (RV.NowProject.gameType == 2)
