@@ -70,9 +70,7 @@ namespace GarneLix.window
             folds.Items.Clear();
             foreach (NewFolding f in foldingManager.AllFoldings)
             {
-                int a = code.GetLineIndexFromCharacterIndex(f.StartOffset) + 1;
-                int b = code.GetLineIndexFromCharacterIndex(f.EndOffset - 1) + 1;
-                folds.Items.Add(new ListBoxItem { Content = RF.T("行") + " " + a + " - " + b, Tag = f });
+                folds.Items.Add(new ListBoxItem { Content = RF.T("行") + " " + (line(f.StartOffset) + 1) + " - " + (line(f.EndOffset - 1) + 1), Tag = f });
             }
         }
 
@@ -82,7 +80,13 @@ namespace GarneLix.window
             NewFolding f = (folds.SelectedItem as ListBoxItem).Tag as NewFolding;
             code.Focus();
             code.Select(f.StartOffset, f.EndOffset - f.StartOffset);
-            code.ScrollToLine(code.GetLineIndexFromCharacterIndex(f.StartOffset));
+            code.ScrollToLine(line(f.StartOffset));
+        }
+
+        // 位置所在的行（从 0 数起）
+        private int line(int offset)
+        {
+            return code.Text.Substring(0, offset).Split('\n').Length - 1;
         }
 
         private void addBtn_Click(object sender, RoutedEventArgs e)
