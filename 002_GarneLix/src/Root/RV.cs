@@ -68,6 +68,7 @@ namespace GarneLix.Root
         private static object mPlayer;
         public static NAudio.Wave.WaveOut WPlayer;
         public static OneMusic Music1001;
+        public static Dictionary<int, garneLix.shop.data.SDItem> ShopItems = new Dictionary<int, garneLix.shop.data.SDItem>();
 
         // 角色形象展示
         public static Dictionary<string, DShow> ShowBase;

@@ -223,7 +223,7 @@ namespace garneLix.shop
                     {
                         // Only image extensions are fetched, but i stays the index into
                         // preview_file so each picture lands on its own placeholder.
-                        if (FileExtensionName(urls[i]) == ".jpg" || FileExtensionName(urls[i]) == ".png" || FileExtensionName(urls[i]) == ".gif" || FileExtensionName(urls[i]) == ".jpeg")
+                        if (FileExtensionName(urls[i]) == "jpg" || FileExtensionName(urls[i]) == "png" || FileExtensionName(urls[i]) == "gif" || FileExtensionName(urls[i]) == "jpeg")
                         {
                             BitmapImage bimg = LoadWebImage(urls[i]);
                             this.Dispatcher.Invoke(up, i, bimg);
@@ -237,7 +237,7 @@ namespace garneLix.shop
                     string[] names = data.preview_name.Split('|');
                     for (int i = 0; i < urls.Length; i++)
                     {
-                        if (FileExtensionName(urls[i]) == ".mp3" || FileExtensionName(urls[i]) == ".wav")
+                        if (FileExtensionName(urls[i]) == "mp3" || FileExtensionName(urls[i]) == "wav")
                         {
                             string name = "";
                             // Names are paired with URLs by position; when names run short, the
