@@ -143,8 +143,8 @@ namespace garneLix._selviza
             if (nowPage != null)
             {
                 // Pages are called through dynamic, so every page type placed in nowPage must have
-                // dynamicStatus(). A true result keeps the wizard on the current page.
-                if (((dynamic)nowPage).dynamicStatus())
+                // doPage(). A true result keeps the wizard on the current page.
+                if (((dynamic)nowPage).doPage())
                 {
                     return;
                 }

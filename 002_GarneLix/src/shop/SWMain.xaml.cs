@@ -32,7 +32,7 @@ namespace garneLix.shop
 
         private void GetData_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            DJo htm = e.Result as DJo;
+            DJo htm = e.Error == null ? e.Result as DJo : null;
             // 旧接口 1 为成功，1001 的接口 0 为成功
             if (htm == null || (htm.code != 1 && htm.code != 0) || htm.json == null)
             {
