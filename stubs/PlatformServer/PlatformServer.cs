@@ -4,6 +4,7 @@
 //   shop/index.json    the market: {"trees": [...], "items": [{id, name, type, sort1, sort2, price, file, ...}]}
 //   shop/files/        the items' files and previews (sizes and MD5s are taken from them)
 //   tags.json          the story tags the publishing window offers (a JSON array)
+//   music.json         the music library's categories and packages
 //   books/<key>.json   what the publishing windows submit (book, chapters, products, packages), written here
 //   cos/               the COS stand-in's folder (COSXML_LOCAL_DIR), served back at /cos/
 // Sign-in takes the account it is given and answers a user that is not activated and owns nothing;
@@ -28,7 +29,7 @@ namespace PlatformServer
         private readonly HashSet<string> tokens = new HashSet<string>();
         private readonly object sync = new object();
         private static readonly string[] Pages1001 = { "getbookuploadschedule", "getavggameinfo", "postavgproject", "postprojectkey", "postchapter",
-            "postproducts", "getcoswkey", "submitbook", "getavgtags", "getassetcoskey", "purchase" };
+            "postproducts", "getcoswkey", "submitbook", "getavgtags", "getassetcoskey", "getmusictypelist", "label", "purchase" };
 
         public string BaseUrl { get; }
 
@@ -162,6 +163,13 @@ namespace PlatformServer
             }
         }
 
+        /// <summary>music.json: the music categories, [{id, name, items: [packages as OneMusicItem reads them]}].</summary>
+        private JObject[] Music()
+        {
+            string file = Path.Combine(folder, "music.json");
+            return File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).OfType<JObject>().ToArray() : new JObject[0];
+        }
+
         private static JToken Json(string text)
         {
             try { return JToken.Parse(text); }
@@ -234,6 +242,15 @@ namespace PlatformServer
                         ["keyid"] = "standin", ["host"] = "local", ["token"] = "standin", ["fileKey"] = asset,
                         ["expiredTime"] = now, ["fileUrl"] = read,
                     });
+                case "getmusictypelist":
+                    return Reply(0, "ok", new JObject { ["list"] = new JArray(Music().Select(t => new JObject { ["id"] = t["id"], ["name"] = t["name"] })) });
+                case "label":
+                    // One category's packages, a page of `length` from `offset`.
+                    JObject type = Music().FirstOrDefault(t => t.Value<string>("id") == Arg(args, "label"));
+                    int.TryParse(Arg(args, "offset"), out int offset);
+                    int.TryParse(Arg(args, "length"), out int length);
+                    JToken[] packages = (type?["items"] ?? new JArray()).Skip(offset).Take(length).ToArray();
+                    return Reply(0, "ok", new JObject { ["packageList"] = new JArray(packages) });
                 case "purchase":
                     return Reply(-1, "unpaid");
             }
