@@ -68,6 +68,7 @@ namespace GarneLix.Root
         private static object mPlayer;
         public static NAudio.Wave.WaveOut WPlayer;
         public static OneMusic Music1001;
+        public static Dictionary<int, garneLix.shop.data.SDItem> ShopItems = new Dictionary<int, garneLix.shop.data.SDItem>();
 
         // 提示窗口和对话窗口（主窗口启动时建好，RF.ShowTips / ShowTalks / HideTips 显示和隐藏）
         public static GarneLix.window.WTips Tips { get { return (GarneLix.window.WTips)tips; } set { tips = value; } }
