@@ -245,8 +245,11 @@ namespace GarneLix.Root
             }
             
             //备份
-            File.Copy(RV.WorkPath + "Info.xml", Path + "/Info.xml",true);
-            File.Copy(RV.WorkPath + "Resources.xml", Path + "/Resources.xml",true);
+            // Nothing writes Info.xml or Resources.xml; an absent one is not backed up.
+            if (File.Exists(RV.WorkPath + "Info.xml"))
+                File.Copy(RV.WorkPath + "Info.xml", Path + "/Info.xml",true);
+            if (File.Exists(RV.WorkPath + "Resources.xml"))
+                File.Copy(RV.WorkPath + "Resources.xml", Path + "/Resources.xml",true);
             File.Copy(RV.WorkPath + "Data.ifVad", Path + "/Data.ifVad",true);
             // Config.tmp is stored in the backup under the name UISettng.rmsf.
             File.Copy(RV.WorkPath + "Config.tmp", Path + "/UISettng.rmsf", true);
