@@ -215,7 +215,7 @@ namespace GarneLix.Data
             else if (code == 222)
             {
                 value = Root.RF.T("载入记录") + ": ";
-                if (args[0] == "=")
+                if (args[0] == "false")
                 {
                     DStory s = Root.RV.NowProject.findStory(int.Parse(args[1]));
                     if (s != null)
