@@ -14,7 +14,7 @@ namespace GarneLix.Trigger.avg
     {
         /// <summary>
         /// Null after cancel; on OK args[0] holds the checked file paths relative to the work path,
-        /// joined by '*'.
+        /// joined by '|' (the packers split 804's files on '|').
         /// </summary>
         public DEvent data;
         DMapBase map;
@@ -66,10 +66,10 @@ namespace GarneLix.Trigger.avg
                 {
                     // Strips the work path prefix, e.g. "<work>\\pic\\a.png" becomes "pic\\a.png".
                     string path = (i.tag as string).Replace(RV.WorkPath + "\\", "");
-                    text += path + '*';
+                    text += path + '|';
                 }
             }
-            // Drops the trailing '*': "a*b*" becomes "a*b"; nothing checked leaves an empty
+            // Drops the trailing '|': "a|b|" becomes "a|b"; nothing checked leaves an empty
             // string.
             if (text.Length > 0)
             {
