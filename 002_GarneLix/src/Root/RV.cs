@@ -37,8 +37,9 @@ namespace GarneLix.Root
         public static DTools TInfo;
         public static DUser TUser;
 
-        // 编辑器主窗口（GarneLix.MainWindow）。类型写成 dynamic，这样 RP 等数据代码不必和主窗口（它要用到编辑器的几乎所有窗口）一起编译
-        public static dynamic MainWindow;
+        // 编辑器主窗口（字段存成 object，和 MPlayer 一样：不用界面的代码在没有 WPF 的地方也能载入 RV）
+        public static GarneLix.MainWindow MainWindow { get { return (GarneLix.MainWindow)mainWindow; } set { mainWindow = value; } }
+        private static object mainWindow;
 
         public static bool isSave = true;
         public static bool isDropAvg = false;
