@@ -106,6 +106,7 @@ namespace garneLixGame
 
         public static void WriteFile(string path, byte[] bytes)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(IVal.BasePath + path.Replace('\\', Path.DirectorySeparatorChar)));
             File.WriteAllBytes(IVal.BasePath + path, bytes);
         }
     }
