@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using GarneLix.Data;
 using GarneLix.Root;
 using garneLix.DataAvg;
@@ -8,7 +10,8 @@ namespace GarneLix.Trigger
 {
     /// <summary>
     /// 硬规则剧情的事件列表：事件树按深度优先一行一个事件，每个子事件列表（与最外层列表）之后有一行结束行（事件 -77，
-    /// parent 为该列表的主人，不在列表中）。选中时 onSelect，插入后 onChange。
+    /// parent 为该列表的主人，不在列表中）。选中时 onSelect，插入、修改、删除后 onChange。
+    /// 双击结束行（或空白处）用 TEventSelect 插入事件，双击事件行修改它，Delete 键删除选中的事件。
     /// </summary>
     public class TList : ListBox
     {
@@ -22,6 +25,40 @@ namespace GarneLix.Trigger
         public TList()
         {
             SelectionChanged += TList_SelectionChanged;
+            MouseDoubleClick += TList_MouseDoubleClick;
+            KeyDown += TList_KeyDown;
+        }
+
+        private void TList_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            ListBoxItem lbi = ContainerFromElement(this, e.OriginalSource as DependencyObject) as ListBoxItem;
+            SelectedItem = lbi;
+            DEvent now = lbi == null ? null : lbi.Content as DEvent;
+            bool insert = now == null || now.code == -77;
+            TEventSelect w = insert ? new TEventSelect(map) : new TEventSelect(map, now);
+            w.Owner = Window.GetWindow(this);
+            if (w.ShowDialog() != true || w.RData == null)
+                return;
+            if (insert)
+            {
+                InsertEvent(new List<DEvent>() { w.RData }, 0);
+                return;
+            }
+            List<DEvent> target = now.parent == null ? events : now.parent.events;
+            w.RData.parent = now.parent;
+            target[target.IndexOf(now)] = w.RData;
+            changed();
+        }
+
+        private void TList_KeyDown(object sender, KeyEventArgs e)
+        {
+            ListBoxItem lbi = SelectedItem as ListBoxItem;
+            DEvent now = lbi == null ? null : lbi.Content as DEvent;
+            if (e.Key != Key.Delete || now == null || now.code == -77)
+                return;
+            (now.parent == null ? events : now.parent.events).Remove(now);
+            changed();
+            e.Handled = true;
         }
 
         private void TList_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -69,6 +106,14 @@ namespace GarneLix.Trigger
                 list[i].parent = owner;
                 target.Insert(at + i, list[i]);
             }
+            changed();
+        }
+
+        /// <summary>
+        /// Rows built again at the same selected row number; the project is unsaved and onChange raised.
+        /// </summary>
+        private void changed()
+        {
             int selected = SelectedIndex;
             init(map, events);
             SelectedIndex = selected;
