@@ -209,7 +209,7 @@ namespace garneLix.ContrlAVG
         /// <summary>
         /// Folders are added first and synchronously, so they come before images. Image files are
         /// only queued in loadImage, and their thumbnails are built on the worker thread. Only the
-        /// exact extension spellings listed are accepted.
+        /// extensions listed are accepted, in any case.
         /// </summary>
         private void initBackGround(string path)
         {
@@ -237,7 +237,7 @@ namespace garneLix.ContrlAVG
                 else
                 {
                     string ex = RP.FileExtensionName(item.FullName);
-                    if (ex == ".jpg" || ex == ".JPG" || ex == ".jpeg" || ex == ".png")
+                    if (ex == "jpg" || ex == "jpeg" || ex == "png")
                     {
                         // Each queued value is the target size as {width, height}. updateGo later
                         // relies on width 133 to tell backgrounds from portraits.
@@ -275,7 +275,7 @@ namespace garneLix.ContrlAVG
                 else
                 {
                     string ex = RP.FileExtensionName(item.FullName);
-                    if (ex == ".jpg" || ex == ".JPG" || ex == ".jpeg" || ex == ".png")
+                    if (ex == "jpg" || ex == "jpeg" || ex == "png")
                     {
                         loadImage.Add(item.FullName, new int[] { 80, 80 });
                     }
@@ -416,7 +416,7 @@ namespace garneLix.ContrlAVG
                 else
                 {
                     string ex = RP.FileExtensionName(item.FullName);
-                    if (ex == ".mp3" || ex == ".wav" || ex == ".awc" || ex == ".ogg")
+                    if (ex == "mp3" || ex == "wav" || ex == "awc" || ex == "ogg")
                     {
                         if (index == 3)
                         {

@@ -32,9 +32,10 @@ namespace garneLix.Root
             bi = Load(key, a, b, c);
         }
 
-        // 读入整个文件后解码（不锁文件，可跨线程使用）
+        // 读入整个文件后解码（不锁文件，可跨线程使用）；不是文件时为 null
         internal static BitmapImage Load(string path, int a, int b, int c)
         {
+            if (!File.Exists(path)) return null;
             BitmapImage image = new BitmapImage();
             image.BeginInit();
             image.CacheOption = BitmapCacheOption.OnLoad;

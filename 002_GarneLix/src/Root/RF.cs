@@ -269,6 +269,7 @@ namespace GarneLix.Root
         // ---- 图片 ----
         public static Bitmap LoadBitmap(string path)
         {
+            if (!File.Exists(path)) return null;
             return new Bitmap(new MemoryStream(File.ReadAllBytes(path)));
         }
 

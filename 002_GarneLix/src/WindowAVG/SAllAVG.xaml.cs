@@ -68,9 +68,10 @@ namespace garneLix.WindowAVG
             win.initMusic(s2, data.cancelSound);
             win.initMusic(s3, data.selectSound);
             win.initMusic(titleMusihButton, data.titleMusic);
-            // titleFile is stored as a string. int.Parse throws if it is not numeric.
-            // title_ui_SelectionChanged writes it back as the text of the item's int Tag.
-            win.SelectUI(title_ui, int.Parse(data.titleFile));
+            // titleFile is stored as a string: title_ui_SelectionChanged writes it as the text of the item's
+            // int Tag. The default path ("/data/system/titles.dat") is no id, so no UI is selected.
+            int titleId;
+            win.SelectUI(title_ui, int.TryParse(data.titleFile, out titleId) ? titleId : -1);
             win.SelectUI(msgif_ui, data.MsgIfid);
             win.SelectUI(menu_ui, data.MenuId);
             isInit = false;

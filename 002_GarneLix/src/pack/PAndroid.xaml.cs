@@ -143,7 +143,7 @@ namespace GarneLix.pack
         {
             if (!File.Exists(iconP))
                 return;
-            if (RP.FileExtensionName(iconP).ToLower() != ".png")
+            if (RP.FileExtensionName(iconP).ToLower() != "png")
             {
                 System.Windows.MessageBox.Show(this, RF.T("请选择格式为png的底图"), RF.T("提示"));
                 return;
