@@ -37,24 +37,26 @@ namespace COSXML.Model.Object
             }
             string target = Path.Combine(localDir, Bucket, Key.TrimStart('/').Replace('\\', '/'));
             Directory.CreateDirectory(Path.GetDirectoryName(target));
+            long total;
+            long completed = 0;
             using (FileStream from = File.OpenRead(SrcPath))
             using (FileStream to = File.Create(target))
             {
                 byte[] buffer = new byte[64 * 1024];
-                long total = from.Length;
-                long completed = 0;
+                total = from.Length;
                 int n;
                 while ((n = from.Read(buffer, 0, buffer.Length)) > 0)
                 {
                     to.Write(buffer, 0, n);
                     completed += n;
-                    progress?.Invoke(completed, total);
-                }
-                if (total == 0)
-                {
-                    progress?.Invoke(0, 0);
+                    if (completed < total)
+                    {
+                        progress?.Invoke(completed, total);
+                    }
                 }
             }
+            // The end is reported once the copy is closed: whole, and no longer locked.
+            progress?.Invoke(completed, total);
             using (var md5 = System.Security.Cryptography.MD5.Create())
             using (FileStream stored = File.OpenRead(target))
             {

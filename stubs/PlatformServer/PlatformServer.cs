@@ -7,8 +7,9 @@
 //   music.json         the music library's categories and packages
 //   books/<key>.json   what the publishing windows submit (book, chapters, products, packages), written here
 //   cos/               the COS stand-in's folder (COSXML_LOCAL_DIR), served back at /cos/
-// Sign-in takes the account it is given and answers a user that is not activated and owns nothing;
-// activation codes, purchases and paid downloads are always refused.
+// Sign-in takes the account it is given and answers a user that is not activated, has no coins and owns nothing;
+// a market item is bought when its price is within the account's coins (so only a free one), kept per token;
+// activation codes, priced purchases and paid downloads are always refused.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -27,6 +28,10 @@ namespace PlatformServer
         private readonly HttpListener listener = new HttpListener();
         private readonly string folder;
         private readonly HashSet<string> tokens = new HashSet<string>();
+        /// <summary>The market items each token has bought.</summary>
+        private readonly Dictionary<string, List<string>> bought = new Dictionary<string, List<string>>();
+        /// <summary>The coins (fb) of every account: none.</summary>
+        private const int Coins = 0;
         private readonly object sync = new object();
         private static readonly string[] Pages1001 = { "getbookuploadschedule", "getavggameinfo", "postavgproject", "postprojectkey", "postchapter",
             "postproducts", "getcoswkey", "submitbook", "getavgtags", "getassetcoskey", "getmusictypelist", "label", "purchase" };
@@ -94,7 +99,7 @@ namespace PlatformServer
             return new JObject
             {
                 ["uid"] = uid, ["token"] = token, ["username"] = username,
-                ["fb"] = 0, ["buyTime"] = -1, ["isActivity"] = 0, ["buy"] = "",
+                ["fb"] = Coins, ["buyTime"] = -1, ["isActivity"] = 0, ["buy"] = "",
             };
         }
 
@@ -183,7 +188,15 @@ namespace PlatformServer
             switch (page)
             {
                 case "getbookuploadschedule":
-                    return Reply(0, "ok", new JObject { ["isUp"] = false, ["contentUpdateStatus"] = 0, ["chapterUpdateStatus"] = 0, ["commodityUpdateStatus"] = 0 });
+                    // An upload is under way while its package is not submitted; a part is 1 once it was sent.
+                    JObject schedule = Book(key) ?? new JObject();
+                    return Reply(0, "ok", new JObject
+                    {
+                        ["isUp"] = schedule["upload"] != null && schedule["submit"]?.Value<string>("package") != schedule.Value<string>("upload"),
+                        ["contentUpdateStatus"] = schedule["info"] == null ? 0 : 1,
+                        ["chapterUpdateStatus"] = schedule["chapters"] == null ? 0 : 1,
+                        ["commodityUpdateStatus"] = schedule["products"] == null ? 0 : 1,
+                    });
                 case "getavggameinfo":
                     JObject info = Book(key)?["info"] as JObject;
                     return info == null ? Reply(-1, "no such book") : Reply(0, "ok", new JObject { ["data"] = info });
@@ -221,7 +234,7 @@ namespace PlatformServer
                     {
                         return Reply(-1, "package not found or MD5 differs");
                     }
-                    SaveBook(key, "submit", new JObject { ["md5"] = Arg(args, "md5"), ["log"] = Arg(args, "log"), ["time"] = now });
+                    SaveBook(key, "submit", new JObject { ["package"] = uploaded, ["md5"] = Arg(args, "md5"), ["log"] = Arg(args, "log"), ["time"] = now });
                     return Reply(0, "ok", new JObject { ["url"] = BaseUrl + "cos/books/" + uploaded });
                 case "getavgtags":
                     string tags = Path.Combine(folder, "tags.json");
@@ -277,7 +290,15 @@ namespace PlatformServer
                     return Reply(-1, "activation code refused");
                 case "buyitem":
                     if (!SignedIn(args)) return Reply(-1, "not signed in");
-                    return FindItem(Arg(args, "id")) == null ? Reply(-3, "no such item") : Reply(-2, "unpaid");
+                    JObject buy = FindItem(Arg(args, "id"));
+                    if (buy == null) return Reply(-3, "no such item");
+                    if (buy.Value<int>("price") > Coins) return Reply(-2, "unpaid");
+                    lock (sync)
+                    {
+                        if (!bought.TryGetValue(Arg(args, "token"), out List<string> ids)) bought[Arg(args, "token")] = ids = new List<string>();
+                        if (!ids.Contains(Arg(args, "id"))) ids.Add(Arg(args, "id"));
+                        return Reply(1, "ok", new JObject { ["fb"] = Coins - buy.Value<int>("price"), ["buy"] = string.Join(",", ids) });
+                    }
                 case "dowitem":
                     JObject item = FindItem(Arg(args, "id"));
                     if (item == null) return Reply(-2, "no such item");

@@ -59,7 +59,7 @@ namespace GarneLix.Tests
         {
             byte[] bytes = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
             File.WriteAllBytes(dir + "shop/files/bg.png", bytes);
-            File.WriteAllText(dir + "shop/index.json", "{\"trees\":[],\"items\":[{\"id\":12,\"name\":\"bg\",\"price\":0,\"file\":\"bg.png\",\"preview_file\":\"bg.png|song.mp3\"}]}");
+            File.WriteAllText(dir + "shop/index.json", "{\"trees\":[],\"items\":[{\"id\":12,\"name\":\"bg\",\"price\":0,\"file\":\"bg.png\",\"preview_file\":\"bg.png|song.mp3\"},{\"id\":13,\"name\":\"paid\",\"price\":5,\"file\":\"bg.png\"}]}");
             string token = Get("Login?username=alice&password=pw")["data"].Value<string>("token");
 
             SDItem item = new SDItem();
@@ -67,6 +67,13 @@ namespace GarneLix.Tests
             Assert.Equal(bytes.Length, item.file_size);
             Assert.Equal(1, item.previewPics.Count);
             Assert.Equal(1, item.previewMusic.Count);
+
+            // SWDetails buys an item before it downloads it: a free one is bought, a priced one is not.
+            JObject bought = Get("BuyItem?token=" + token + "&id=12");
+            Assert.Equal(1, bought.Value<int>("code"));
+            Assert.Equal("12", bought["data"].Value<string>("buy"));
+            Assert.Equal(0, bought["data"].Value<int>("fb"));
+            Assert.Equal(-2, Get("BuyItem?token=" + token + "&id=13").Value<int>("code"));
 
             RV.TInfo = new DTools();
             string path = dir + "down/bg.png";

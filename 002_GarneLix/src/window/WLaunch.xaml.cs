@@ -46,7 +46,8 @@ namespace GarneLix.window
         {
             ListBoxItem li = list.SelectedItem as ListBoxItem;
             if (li == null) return;
-            open((li.Tag as DTools.pjmin).workPath + "Game.ifproj");
+            // WNewProject stores the folder without a separator at its end, an opened project with one
+            open(System.IO.Path.Combine((li.Tag as DTools.pjmin).workPath, "Game.ifproj"));
         }
 
         private void openFileBtn_Click(object sender, RoutedEventArgs e)

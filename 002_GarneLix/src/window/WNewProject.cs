@@ -209,6 +209,8 @@ namespace GarneLix.window
             GarneLix.Root.RV.TInfo.oldpj.Insert(0, p1);
             GarneLix.Root.RV.TInfo.save();
             GarneLix.Root.RV.NowProject.write();
+            // RP.openProject reads the scripts from Data.ifVad, as RP.saveProject writes them.
+            GarneLix.Root.WriteData.writeFile(GarneLix.Root.RV.NowScript.write(), GarneLix.Root.RV.WorkPath + "Data.ifVad");
             GarneLix.Root.RV.Mods = new DMods();
             GarneLix.Root.RV.PInfo = new PMain();
             GarneLix.Root.RV.PInfo.Save();

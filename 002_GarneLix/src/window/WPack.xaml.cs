@@ -60,6 +60,13 @@ namespace GarneLix.window
             DialogResult = true;
         }
 
+        private void androidBtn_Click(object sender, RoutedEventArgs e)
+        {
+            GarneLix.pack.PAndroid pa = new GarneLix.pack.PAndroid();
+            pa.Owner = this;
+            pa.ShowDialog();
+        }
+
         private void cancelBtn_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = false;

@@ -11,7 +11,10 @@ namespace garneLix.shop.data
     public class SDItem
     {
         public int id;
-        public string Name = "";
+        /// <summary>
+        /// 属性：集市列表按名字显示（DisplayMemberPath 只绑定属性）
+        /// </summary>
+        public string Name { get; set; } = "";
         public int type;
         public int sort1;
         public int sort2;
