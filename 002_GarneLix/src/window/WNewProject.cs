@@ -249,6 +249,9 @@ namespace GarneLix.window
             // With isRes and isUI false, only Story_1.json is copied here. The UI and SET files
             // come from the resolution folders below.
             copyRes(@"\ThxGal\Template\MainAVG",false,false);
+            // The resource folders the resource panel (ResPlane) lists; the template has none.
+            foreach (string d in new string[] { "Background", "Precut", "Anim", "MusicBackground", "MusicME", "MusicSound" })
+                System.IO.Directory.CreateDirectory(GarneLix.Root.RV.WorkPath + d);
             GarneLix.Root.RV.NowScript = new DScript(GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
             
             // Language 1 adds "En", e.g. "\UI1280x720En". Every other language uses the folder
