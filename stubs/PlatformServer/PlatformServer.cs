@@ -290,14 +290,16 @@ namespace PlatformServer
                     return Reply(-1, "activation code refused");
                 case "buyitem":
                     if (!SignedIn(args)) return Reply(-1, "not signed in");
-                    JObject buy = FindItem(Arg(args, "id"));
+                    string buyer = Arg(args, "token"), buyId = Arg(args, "id");
+                    JObject buy = FindItem(buyId);
                     if (buy == null) return Reply(-3, "no such item");
-                    if (buy.Value<int>("price") > Coins) return Reply(-2, "unpaid");
+                    int price = buy.Value<int>("price");
+                    if (price > Coins) return Reply(-2, "unpaid");
                     lock (sync)
                     {
-                        if (!bought.TryGetValue(Arg(args, "token"), out List<string> ids)) bought[Arg(args, "token")] = ids = new List<string>();
-                        if (!ids.Contains(Arg(args, "id"))) ids.Add(Arg(args, "id"));
-                        return Reply(1, "ok", new JObject { ["fb"] = Coins - buy.Value<int>("price"), ["buy"] = string.Join(",", ids) });
+                        if (!bought.TryGetValue(buyer, out List<string> ids)) bought[buyer] = ids = new List<string>();
+                        if (!ids.Contains(buyId)) ids.Add(buyId);
+                        return Reply(1, "ok", new JObject { ["fb"] = Coins - price, ["buy"] = string.Join(",", ids) });
                     }
                 case "dowitem":
                     JObject item = FindItem(Arg(args, "id"));

@@ -18,7 +18,7 @@ namespace GarneLix.Contrl
         /// Folders of the resource types under the project folder: 0 to 5 as ResPlane's tiles (background,
         /// portrait, animation, the three music folders); every other type is a picture under res/.
         /// </summary>
-        static readonly string[] typeDirs = new string[] { "Background", "Precut", "Anim", "MusicBackground", "MusicME", "MusicSound" };
+        public static readonly string[] typeDirs = new string[] { "Background", "Precut", "Anim", "MusicBackground", "MusicME", "MusicSound" };
 
         /// <summary>
         /// Lists the folder of resource type type. The files that res's animations use start checked; x is taken

@@ -250,7 +250,7 @@ namespace GarneLix.window
             // come from the resolution folders below.
             copyRes(@"\ThxGal\Template\MainAVG",false,false);
             // The resource folders the resource panel (ResPlane) lists; the template has none.
-            foreach (string d in new string[] { "Background", "Precut", "Anim", "MusicBackground", "MusicME", "MusicSound" })
+            foreach (string d in GarneLix.Contrl.iFResTreeView.typeDirs)
                 System.IO.Directory.CreateDirectory(GarneLix.Root.RV.WorkPath + d);
             GarneLix.Root.RV.NowScript = new DScript(GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
             
