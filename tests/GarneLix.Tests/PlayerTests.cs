@@ -198,10 +198,11 @@ function FINI() {
   JSocket.StartServerSocket(srv, '127.0.0.1', PORT);
 }
 function UPDate() {
-  if (c1 == null) {
-    c1 = JSocket.creatISocket(); c2 = JSocket.creatISocket();
-    JSocket.CallMessage(c1, 'onMsg'); JSocket.CallMessage(c2, 'onMsg');
-    JSocket.StartClientSocket(c1, '127.0.0.1', PORT); JSocket.StartClientSocket(c2, '127.0.0.1', PORT);
+  if (c1 == null) {   // the second client starts once the first has its key: the host's messages carry no length
+    c1 = JSocket.creatISocket(); JSocket.CallMessage(c1, 'onMsg'); JSocket.StartClientSocket(c1, '127.0.0.1', PORT);
+  }
+  if (keys == 1 && c2 == null) {
+    c2 = JSocket.creatISocket(); JSocket.CallMessage(c2, 'onMsg'); JSocket.StartClientSocket(c2, '127.0.0.1', PORT);
   }
   if (keys == 2 && !sent) { sent = true; JSocket.SendToServer(c1, 0, '', 'hi', 'there'); }
 }".Replace("PORT", port.ToString()));
