@@ -9,7 +9,7 @@ namespace GarneLixLaunch
 {
     public class RN
     {
-        public static String baseUrl = "http://bbs.vendor.example/garnelix/";
+        public static String baseUrl = "https://bbs.vendor.example/garnelix/";
 
         public static DJo Send( String url, params String[] map)
         {

@@ -72,16 +72,11 @@ namespace PlatformServer
                 foreach (var p in JObject.Parse(body)) args[p.Key] = p.Value;
                 body = "";
             }
-            // RN encodes query values but writes form values as they are.
-            foreach (string part in (req.Url.Query.TrimStart('?')).Split('&'))
+            // RN encodes query and form values alike.
+            foreach (string part in (req.Url.Query.TrimStart('?') + "&" + body).Split('&'))
             {
                 int i = part.IndexOf('=');
                 if (i > 0) args[part.Substring(0, i)] = Uri.UnescapeDataString(part.Substring(i + 1).Replace('+', ' '));
-            }
-            foreach (string part in body.Split('&'))
-            {
-                int i = part.IndexOf('=');
-                if (i > 0) args[part.Substring(0, i)] = part.Substring(i + 1);
             }
             return args;
         }

@@ -14,7 +14,7 @@ namespace GarneLix.Root
 {
     public class RN
     {
-        public static String baseUrl = "http://api.avg-platform.example/App/System/";
+        public static String baseUrl = "https://api.avg-platform.example/App/System/";
         public static String baseUrlRes1001 = "http://api.avg-platform.example/App/System/";
 
         // 1001的QQ根地址
@@ -401,7 +401,7 @@ namespace GarneLix.Root
                     foreach (KeyValuePair<String, String> kv in dic)
                     {
                         if (i > 0) strTemp.Append("&");
-                        strTemp.AppendFormat("{0}={1}", kv.Key, kv.Value);
+                        strTemp.AppendFormat("{0}={1}", kv.Key, WebUtility.UrlEncode(kv.Value));
                         i++;
                     }
                     bs = Encoding.UTF8.GetBytes(strTemp.ToString());
@@ -501,9 +501,9 @@ namespace GarneLix.Root
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static DJo Login(String username, String password)
         {
-            DJo dJO = Send("Login",
-                "username", username,
-                "password", password);
+            DJo dJO = SendPostUrlencoded(baseUrl + "Login", new Dictionary<String, String> {
+                { "username", username },
+                { "password", password } }, false);
             return dJO;
         }
 
@@ -518,11 +518,11 @@ namespace GarneLix.Root
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static DJo RegisterSteam(String name, String pass, String email, String steamID)
         {
-            DJo dJO = Send("Register",
-                "username", name,
-                "password", pass,
-                "email", email,
-                "steamID", steamID);
+            DJo dJO = SendPostUrlencoded(baseUrl + "Register", new Dictionary<String, String> {
+                { "username", name },
+                { "password", pass },
+                { "email", email },
+                { "steamID", steamID } }, false);
             return dJO;
         }
 
@@ -609,7 +609,7 @@ namespace GarneLix.Root
             String icon, String preview_file,
             String file, String suffix, int id, long file_size, string preview_name, int useType, int language)
         {
-            DJo dJO = Send("BuyItem",
+            DJo dJO = Send("UpRes",
                 "token", token,
                 "type", (type) + "",
                 "name", name,
