@@ -161,7 +161,10 @@ namespace garneLix.ContrlAVG
                         // startIndex is the first row whose top is at or below 30 px above the
                         // viewport. endStartIndex is the first row at least 30 px below it. The 30
                         // px margin also refreshes rows just outside the view.
+                        // The rows and their offsets are read on the UI thread.
                         int startIndex = -1, endStartIndex = -1;
+                        this.Dispatcher.Invoke(new Action(delegate
+                        {
                         for (int i = 0; i < Items.Count; i++)
                         {
                             ListBoxItem lbi = Items[i] as ListBoxItem;
@@ -179,6 +182,7 @@ namespace garneLix.ContrlAVG
                         // refresh loop stops before endStartIndex, so that row itself is skipped.
                         if (endStartIndex == -1)
                             endStartIndex = Items.Count - 1;
+                        }));
                         this.Dispatcher.BeginInvoke(new Action(delegate
                         {
                             // loc stays true while the refresh runs on the UI thread, so the
@@ -479,7 +483,9 @@ namespace garneLix.ContrlAVG
         {
             if (SelectedItem == null) return;
             ListBoxItem lx = SelectedItem as ListBoxItem;
-            // A double-click anywhere in the list is forwarded to the selected row's
+            // A double-click on a row has already run that row's PreviewMouseDoubleClick.
+            if (ContainerFromElement(e.OriginalSource as DependencyObject) != null) return;
+            // A double-click elsewhere in the list is forwarded to the selected row's
             // PreviewMouseDoubleClick, so it acts as insert.
             MouseButtonEventArgs temp = new MouseButtonEventArgs(Mouse.PrimaryDevice, 0, MouseButton.Left);
             temp.RoutedEvent = ListBoxItem.PreviewMouseDoubleClickEvent;
@@ -577,7 +583,9 @@ namespace garneLix.ContrlAVG
                 temp = et.parent.regions;
 
             int index = temp.IndexOf(et);
-            int ts = Items.IndexOf(lbi);
+            // The new row goes after the selected row and the rows under it; on an end row
+            // (index -1) it goes before that row, as the end of its list.
+            int ts = Items.IndexOf(lbi) + (index == -1 ? 0 : 1 + getEvent(et, isAddItem(et)).Count());
             DRegion er = new DRegion(null, false);
             er.type = 0;
             // Overwrites args[1] of the passed event before wrapping it. This assumes args has at
@@ -593,14 +601,14 @@ namespace garneLix.ContrlAVG
                     evets.Insert(index + 1, er);
             }
             else
-                er.addParent(index + 1);
+                er.addParent(index == -1 ? -1 : index + 1);
 
             isUpdate = false;
 
-            // ts + 1 matches index + 1 in the model, so the new row sits directly under the
-            // selected one.
-            InsterEvent(ts + 1, addEvent(new List<DRegion>() { er }, er.parent, false));
-            SelectedIndex += 1;
+            // ts matches index + 1 in the model (or the end of the list), so the new row sits
+            // directly after the selected region.
+            InsterEvent(ts, addEvent(new List<DRegion>() { er }, er.parent, false));
+            SelectedIndex = ts;
 
             updateImage(0);
             if (onChange != null)
@@ -673,9 +681,9 @@ namespace garneLix.ContrlAVG
         }
 
         /// <summary>
-        /// Picks the regions to copy, cut or delete. It starts at the topmost selected row and
-        /// walks as many rows as are selected, assuming one contiguous range. It keeps only regions
-        /// at the shallowest selected depth, because their children go with them.
+        /// Picks the regions to copy, cut or delete. It walks the rows from the topmost selected
+        /// row down and takes the selected ones, in list order. It keeps only regions at the
+        /// shallowest selected depth, because their children go with them.
         /// </summary>
         private List<DRegion> getCtrlList()
         {
@@ -695,8 +703,9 @@ namespace garneLix.ContrlAVG
             // treat null as "nothing to do".
             if (etx.code >= 1000 || etx.code == -77)
                 return null;
-            for (int i = minIndex; i < minIndex + SelectedItems.Count; i++)
+            for (int i = minIndex; i < Items.Count; i++)
             {
+                if (!SelectedItems.Contains(Items[i])) continue;
                 DRegion et = (Items[i] as ListBoxItem).Content as DRegion;
                 if (et.Deep != minDeep) continue;
                 if (et.code == -77) continue;
@@ -720,7 +729,7 @@ namespace garneLix.ContrlAVG
                     }
                     else if (mi.Name == "sPast")
                     {
-                        mi.IsEnabled = Clipboard.ContainsData("pf;TriA_EventDataList");
+                        mi.IsEnabled = canCtrl() && Clipboard.ContainsData("pf;TriA_EventDataList");
                     }
                 }
             }
@@ -796,6 +805,7 @@ namespace garneLix.ContrlAVG
                     bts.Add(ls[i].write());
                 }
                 RF.SaveToClipboard(bts);
+                RV.MainWindow.mainPlaneAVG.RevokeSave(map);
                 for (int i = 0; i < ls.Count; i++)
                 {
                     if (ls[i].parent == null)
@@ -803,6 +813,7 @@ namespace garneLix.ContrlAVG
                     else
                         ls[i].parent.regions.Remove(ls[i]);
                 }
+                isUpdate = false;
                 // Cut and paste save the selected index, rebuild every row from evets, then
                 // restore that index, because changes may span several levels.
                 oldIndex = SelectedIndex;
@@ -810,6 +821,9 @@ namespace garneLix.ContrlAVG
                 Items.Clear();
                 InsterEvent(-1, addEvent(evets, null));
                 reSelection();
+                updateImage(0);
+                if (onChange != null)
+                    onChange();
             }
         }
 
