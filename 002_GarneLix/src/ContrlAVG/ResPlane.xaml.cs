@@ -42,7 +42,7 @@ namespace garneLix.ContrlAVG
         private void updateDir(string path, string b, string bname, int type)
         {
             dir.Children.Clear();
-            string exA = bname+"\\"+path.Replace(b, "");
+            string exA = bname+"\\"+path.Replace('/', '\\').Replace(b.Replace('/', '\\'), "");
             string[] exS = exA.Split('\\');
             List<string> ex = new List<string>();
             for (int i = 0; i < exS.Length; i++)
@@ -112,9 +112,9 @@ namespace garneLix.ContrlAVG
             else if (type == 2)
             {
 
-            }else if (type == 3)
+            }else if (type >= 3 && type <= 5)
             {
-                initMusic(path,3);
+                initMusic(path,type);
             }
         }
         /// <summary>
@@ -871,9 +871,9 @@ namespace garneLix.ContrlAVG
                         }
                         else
                         {
-                            // A tile is added for every item in the list, not only the ones just
-                            // fetched.
-                            for (int i = 0; i < m.list.Count; i++)
+                            // Tiles are added only for the items just fetched; the earlier ones
+                            // are shown already.
+                            for (int i = c; i < m.list.Count; i++)
                             {
                                 updateB ea = new updateB(updateMusic1001);
                                 Dispatcher.Invoke(ea, m.list[i].albumName, m.list[i]);
@@ -933,13 +933,13 @@ namespace garneLix.ContrlAVG
 
         /// <summary>
         /// Paging only applies to an online type listing (action 2). Reaching the bottom starts
-        /// another fetch.
+        /// another fetch, unless one is still running.
         /// </summary>
         private void view_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             if (action == 2)
             {
-                if (IsVerticalScrollBarAtButtom)
+                if (IsVerticalScrollBarAtButtom && (m_timer == null || !m_timer.IsAlive))
                 {
                     startLoad();
                 }
