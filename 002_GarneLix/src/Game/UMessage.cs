@@ -118,6 +118,8 @@ namespace garneLix.Game
             {
                 pos.dispose();
             }
+            if (face != null)
+                face.dispose();
         }
 
         /// <summary>
@@ -387,11 +389,10 @@ namespace garneLix.Game
                 this.drawText = this.drawText.Substring(1);
 
                 char c = ch.ToCharArray()[0];
-                // A line-break marker moves down one line. The height is measured at size 20, not
-                // the current font size.
+                // A line-break marker moves down one line, measured at the current font size.
                 if (c == 0xea60)//换行
                 {
-                    wy += IFont.getHeight(ch, 20) * spacingV;
+                    wy += IFont.getHeight(ch, this.fontSize) * spacingV;
                     wx = dx;
                     continue;
                 }
