@@ -650,9 +650,8 @@ namespace GarneLix
             {
                 bottom_stack_1.Visibility = Visibility.Hidden;
                 bottom_stack_2.Visibility = Visibility.Hidden;
-                // Removing the planes from the grid takes them off screen; the map-plane fields
-                // are then cleared. mainPlaneAVG is not cleared here, so checks that test all
-                // three planes still see a story plane as open.
+                // Removing the planes from the grid takes them off screen; the plane fields are
+                // then cleared, so checks that test all three planes see no plane open.
                 mainG.Children.Clear();//清楚编辑平面
                 if (mainPlane != null)
                 {
@@ -661,6 +660,10 @@ namespace GarneLix
                 if (mainPlaneARPG != null)
                 {
                     mainPlaneARPG = null;
+                }
+                if (mainPlaneAVG != null)
+                {
+                    mainPlaneAVG = null;
                 }
             }
             // On the open path these apply to the planes just built. On the close path both
@@ -682,9 +685,8 @@ namespace GarneLix
             if (e.ClickCount == 2)
             {
                 // The window counts as maximized when its width is the work area plus the 2 px
-                // btnMaximize_Click adds. This check subtracts 10, so it only matches when
-                // ActualWidth exceeds the work area by exactly 10.
-                if (this.ActualWidth - 10 == SystemParameters.WorkArea.Width)
+                // btnMaximize_Click adds, as in sizeWin_Click.
+                if (this.ActualWidth - 2 == SystemParameters.WorkArea.Width)
                 {
                     btnNormal_Click(null, null);
                 }
@@ -848,13 +850,13 @@ namespace GarneLix
         /// </summary>
         private void MOpenProject()
         {
+            // Unsaved changes are confirmed before RP.openProject loads the new project, so
+            // cancelling the prompt leaves the current project as it is.
+            if (!closeProject(false)) return;
             //读取项目
             if (RP.openProject(null))
             {
-                // The new project is loaded by RP.openProject before the current one is closed, so
-                // cancelling the unsaved-changes prompt leaves the new project in RV.NowProject
-                // without an editing plane built for it.
-                if (!closeProject(true)) return;
+                VisibleMainPlane(false);
                 int oldI = -1;
                 for (int i = 0; i < RV.TInfo.oldpj.Count; i++)
                 {
