@@ -143,7 +143,7 @@ namespace GarneLix.window
             RegistryKey masterKey = Microsoft.Win32.Registry.CurrentUser; //创建或打开"HKEY_CURRENT_USER"注册表根节点
 
             //  创建或打开CurrentUser下的特定路径"HKEY_CURRENT_USER\Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION""
-            RegistryKey key1 = masterKey.CreateSubKey("Software\\Microsoft\\Internet Explorer\\Main\\FeatureControl\\FEATURE_BROWSER_EMULATION" + exeName);
+            RegistryKey key1 = masterKey.CreateSubKey("Software\\Microsoft\\Internet Explorer\\Main\\FeatureControl\\FEATURE_BROWSER_EMULATION");
             if (key1 != null)
             {
                 key1.Close();
