@@ -90,6 +90,29 @@ namespace GarneLix.Tests
         }
 
         [Fact]
+        public void AProjectInTheV3Format_IsRead()
+        {
+            // The v3 layout: the marker "iFmpv3" and no version number, then the fields of the current
+            // one up to the scripts and files, with no UI block.
+            DModProject made = MakeMod("Mod A", "k1", "initA();", "", new byte[] { 1 }).project;
+            byte[] now = made.write(false);
+            int body = 5 + 4, uis = made.uis.write().Length;
+            byte[] v3 = System.Text.Encoding.ASCII.GetBytes("iFmpv3");
+            Array.Resize(ref v3, 6 + now.Length - body - uis);
+            Array.Copy(now, body, v3, 6, now.Length - body - uis);
+
+            DModProject read = New<DModProject>();
+            read.fromDll = new List<DModDllItem>(); read.data = new List<DModData>(); read.triggers = new List<DModTrigger>();
+            read.load(new ReadData(v3));
+            Assert.Equal(100, read.codeNow);
+            Assert.Equal("Mod A", read.name);
+            Assert.Equal("k1", read.key);
+            Assert.Equal("加血", Assert.Single(read.triggers).name);
+            Assert.Equal("initA();", read.js.initJs);
+            Assert.Empty(read.uis.ui.uis);
+        }
+
+        [Fact]
         public void AModWhoseFilesCannotBeWritten_IsNotAdded()
         {
             RV.WorkPath = dir;

@@ -163,7 +163,7 @@ namespace garneLix.mod
         }
         public void load(ReadData rd, bool readoverrideUI = true)
         {
-            // Only 5 bytes are read, so a 6-character marker such as "iFmpv3" cannot equal chk. An
+            // 5 bytes are read; the 6-character marker "iFmpv3" reads its last character after them. An
             // unknown marker returns with the defaults left in place.
             string chk = rd.ReadMs(5);
             if (chk == "iFmp5")
@@ -171,7 +171,7 @@ namespace garneLix.mod
                 code = rd.ReadInt();
                 codeNow = code;
             }
-            else if (chk == "iFmpv3")
+            else if (chk == "iFmpv" && rd.ReadMs(1) == "3")
             {
                 code = 100;
                 codeNow = code;
