@@ -52,10 +52,12 @@ namespace GarneLix.Tests
             DSetAVG set = new DSetAVG();
             set.setCG.Add(new DSetCG(7));
             set.setMessage.cursorPath = "cursor.png";
+            set.setMessage.spacingV = 1.15;   // stored in hundredths; 1.15 * 100 lies just below 115
             byte[] bytes = set.write();
             Directory.CreateDirectory(dir);
             File.WriteAllBytes(dir + "Config.tmp", bytes);
             Assert.Equal("cursor.png", new DSetAVG(dir + "Config.tmp").setMessage.cursorPath);
+            Assert.Equal(1.15, new DSetAVG(dir + "Config.tmp").setMessage.spacingV);
 
             Array.Resize(ref bytes, bytes.Length - 1);
             File.WriteAllBytes(dir + "Config.tmp", bytes);

@@ -864,10 +864,10 @@ namespace garneLix.DataAvg
             wd.aInt(topY);
             wd.aInt(centerY);
             wd.aInt(bottomY);
-            // The cast truncates toward zero, so 1.239 is written as 123 and loads back as 1.23.
+            // Rounded to the nearest hundredth, so 1.239 is written as 124 and loads back as 1.24.
             // This must stay the inverse of the division in the reading constructor.
-            wd.aInt((int)(spacingH * 100));
-            wd.aInt((int)(spacingV * 100));
+            wd.aInt((int)Math.Round(spacingH * 100));
+            wd.aInt((int)Math.Round(spacingV * 100));
             wd.aString(cursorPath);
             wd.aInt(cursorX);
             wd.aInt(cursorY);
