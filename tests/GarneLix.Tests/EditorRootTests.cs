@@ -2,13 +2,15 @@ using GarneLix.Data;
 using GarneLix.Root;
 using garneLix.DataAvg;
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using Xunit;
 
 namespace GarneLix.Tests
 {
-    /// <summary>The editor's Root helpers: the script file for the player and the binary reader's end-of-data rule.</summary>
+    /// <summary>The editor's Root helpers: the script file for the player, the binary reader's end-of-data rule and the show-parts lists.</summary>
     /// <remarks>RV holds the editor's global state; tests that set it share the "RV" collection so they do not run at once.</remarks>
     [Collection("RV")]
     public class EditorRootTests : IDisposable
@@ -66,6 +68,28 @@ namespace GarneLix.Tests
             Assert.Single(read.setCG);
             Assert.Equal(7, read.setCG[0].id);
             Assert.Null(read.setMessage.cursorPath);
+        }
+
+        [Fact]
+        public void ShowPartsListReadInDebug_ComesFromItsCsvFile()
+        {
+            // RP.infoLoad passes "RShow/Atk.csv" (the embedded resource's name) to readShow2; in
+            // DEBUG it reads that file beside the editor instead.
+            Directory.CreateDirectory(dir + "RShow");
+            File.WriteAllText(dir + "RShow/Atk.csv", "name,file\nsword,a.png\n");
+            List<DShowElement> info = new List<DShowElement>();
+            bool debug = RV.DEBUG;
+            RV.DEBUG = true;
+            try
+            {
+                typeof(RP).GetMethod("readShow2", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { info, dir, "RShow/Atk.csv", "Atk" });
+            }
+            finally
+            {
+                RV.DEBUG = debug;
+            }
+            Assert.Equal(new List<string> { "sword", "a.png" }, Assert.Single(info).data);
         }
     }
 }

@@ -338,7 +338,7 @@ namespace GarneLix.Root
             string csvData = "";
             if (RV.DEBUG)
             {
-                csvData = System.IO.File.ReadAllText(bp + csv + ".csv", System.Text.Encoding.Default);
+                csvData = System.IO.File.ReadAllText(bp + csv, System.Text.Encoding.Default);
             }
             else
             {
