@@ -20,7 +20,7 @@ namespace DelegateProxies
         // token with the same row.
         MethodInfo methodInfo = (MethodInfo) DelegateFieldBinder.module.ResolveMethod(field.MetadataToken + 100663296);
         // Only public fields are bound, with a null target, so each delegate is static.
-        field.SetValue((object) null, (object) (MulticastDelegate) System.Delegate.CreateDelegate(type, methodInfo));
+        field.SetValue((object) null, (object) (MulticastDelegate) System.Delegate.CreateDelegate(field.FieldType, methodInfo));
       }
     }
 
