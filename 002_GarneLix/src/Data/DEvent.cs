@@ -835,7 +835,7 @@ namespace GarneLix.Data
             }
             else if (code == 803)
             {
-                value = string.Format("读取切片QR码给 {0} {1} I=F B=V", args[0] == "=" ? "B" : "I", args[0] == "=" ? "B" : "I", args[1], args[2]);
+                value = string.Format("读取切片QR码给 {0} {1} {2} I=F B=V", args[0] == "=" ? "B" : "I", args[1], args[2]);
             } else if (code == 804)
             {
                 value = String.Format("读写资料 B = {0} ({0})", args[0]);
