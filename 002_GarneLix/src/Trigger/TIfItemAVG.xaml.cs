@@ -154,7 +154,7 @@ namespace GarneLix.Trigger
             else if (data.type == 0)
             {
                 updateCombox();
-                logic1.init(RF.FindValue(data.num1Index));
+                logic1.init(v1);
                 vFuc.SelectedIndex = data.fuc;
                 // The radio states are set here and again in the branches below. The branches also
                 // set which value editor is enabled.
@@ -346,8 +346,9 @@ namespace GarneLix.Trigger
                 vSw.Visibility = Visibility.Hidden;
                 vNum.Visibility = Visibility.Visible;
                 vstr.Visibility = Visibility.Hidden;
-                // num2 must hold decimal text here, or decimal.Parse throws.
-                vNum.Value = decimal.Parse(data.num2);
+                // Text that is not a number, such as a string left from a text variable, shows as 0.
+                decimal.TryParse(data.num2, out decimal num2);
+                vNum.Value = num2;
                 return;
             }
             if (v1.type == 2)
