@@ -148,7 +148,13 @@ namespace garneLix.WindowAVG
             ListBoxItem LBI = list.SelectedItem as ListBoxItem;
             DataAvg.DSetBGM demo = LBI.Tag as DataAvg.DSetBGM;
             data.Remove(demo);
-            // After a delete, the selection goes back to the first row.
+            // After a delete, the selection goes back to the first row; with no row left the
+            // deleted entry is let go and the detail panel disabled.
+            if (data.Count == 0)
+            {
+                now = null;
+                g1.IsEnabled = false;
+            }
             listInit();
         }
 

@@ -153,7 +153,12 @@ namespace garneLix.WindowAVG
             DSetCG o = item.Tag as DSetCG;
             data.Remove(o);
             // After a delete, the first entry is selected; if the list is now empty, index 0
-            // selects nothing.
+            // selects nothing, so the deleted entry is let go and the editor disabled.
+            if (data.Count == 0)
+            {
+                now = null;
+                g1.IsEnabled = false;
+            }
             listInit(0);
         }
 
