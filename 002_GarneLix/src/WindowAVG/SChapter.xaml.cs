@@ -212,7 +212,13 @@ namespace garneLix.WindowAVG
             OneDChapter del = (OneDChapter)item.Tag;
             data.Remove(del);
 
-            // After a delete the list is rebuilt and the first row is selected.
+            // After a delete the list is rebuilt and the first row is selected; with no row left
+            // the deleted chapter is let go and the editor disabled.
+            if (data.Count == 0)
+            {
+                now = null;
+                g1.IsEnabled = false;
+            }
             listInit();
         }
 
@@ -324,14 +330,17 @@ namespace garneLix.WindowAVG
 
         private void upChapter_Click(object sender, RoutedEventArgs e)
         {
-            // Chapter 1 is already at the top, so nothing moves.
-            if (now == null || isInit || now.id <= 1) return;
+            // The first row is already at the top, so nothing moves.
+            if (now == null || isInit || oldIndex < 1) return;
             editor();
 
-            // Chapter ids are 1-based and follow list order, so the chapter above this one sits at
-            // index id - 2; the two ids are swapped before sorting so the pair changes places.
-            win.ESet.oneSet.chapters[now.id - 2].id++;
-            now.id--;
+            // Chapter ids follow list order but can have gaps left by deletes, so the chapter above
+            // this one is the previous row (oldIndex - 1); the two ids are swapped before sorting
+            // so the pair changes places.
+            OneDChapter up = win.ESet.oneSet.chapters[oldIndex - 1];
+            int upId = up.id;
+            up.id = now.id;
+            now.id = upId;
             // Sort relies on OneDChapter's own ordering; the swapped ids only move the list if
             // that ordering is by id.
             win.ESet.oneSet.chapters.Sort();
@@ -342,14 +351,16 @@ namespace garneLix.WindowAVG
 
         private void downChapter_Click(object sender, RoutedEventArgs e)
         {
-            // A chapter whose id equals the count is the last one and cannot move down.
-            if (now == null || isInit || now.id >= win.ESet.oneSet.chapters.Count) return;
+            // The last row cannot move down.
+            if (now == null || isInit || oldIndex >= win.ESet.oneSet.chapters.Count - 1) return;
             editor();
 
-            // The chapter below this one sits at index id, because index = id - 1; the guard above
-            // keeps that index inside the list.
-            win.ESet.oneSet.chapters[now.id].id--;
-            now.id++;
+            // The chapter below this one is the next row (oldIndex + 1); the guard above keeps that
+            // index inside the list. The two ids are swapped, as in upChapter_Click.
+            OneDChapter down = win.ESet.oneSet.chapters[oldIndex + 1];
+            int downId = down.id;
+            down.id = now.id;
+            now.id = downId;
             win.ESet.oneSet.chapters.Sort();
 
             // The selection follows the moved chapter, which is now one row lower.
