@@ -158,7 +158,12 @@ namespace garneLix.WindowAVG {
 			OneDShop del = li.Tag as OneDShop;
 			data.Remove(del);
 			// After a deletion the selection goes back to the first row, because the deleted row's
-			// index may no longer exist.
+			// index may no longer exist. With no row left the deleted item is let go and the editor
+			// disabled.
+			if (data.Count == 0) {
+				now = null;
+				g1.IsEnabled = false;
+			}
 			listInit(0);
 		}
 
@@ -205,21 +210,19 @@ namespace garneLix.WindowAVG {
 		}
 
 		private void upChapter_Click(object sender, RoutedEventArgs e) {
-			if (now != null && !isInit && now.id > 1) {
+			if (now != null && !isInit && oldIndex > 0) {
 				editor();
-				win.ESet.oneSet.chapters[now.id - 2].id++;
-				now.id--;
-				win.ESet.oneSet.chapters.Sort();
+				data.RemoveAt(oldIndex);
+				data.Insert(oldIndex - 1, now);
 				listInit(oldIndex - 1);
 			}
 		}
 
 		private void downChapter_Click(object sender, RoutedEventArgs e) {
-			if (now != null && !isInit && now.id < win.ESet.oneSet.chapters.Count) {
+			if (now != null && !isInit && oldIndex < data.Count - 1) {
 				editor();
-				win.ESet.oneSet.chapters[now.id].id--;
-				now.id++;
-				win.ESet.oneSet.chapters.Sort();
+				data.RemoveAt(oldIndex);
+				data.Insert(oldIndex + 1, now);
 				listInit(oldIndex + 1);
 			}
 		}
