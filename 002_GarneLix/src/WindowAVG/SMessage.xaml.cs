@@ -86,7 +86,10 @@ namespace garneLix.WindowAVG
             message.setPoint(0, 0);
             message.talk(RF.T("消息框预览"), RF.T("这是一段{c=FF0000}消息横向框{/c}预览"));
             // Restores the page chosen last time; oldIndex is static, so the choice is kept across
-            // instances of this control.
+            // instances of this control. An unchanged index raises no SelectionChanged, so the
+            // sub-editor is then rebuilt here on the new preview.
+            if (list.SelectedIndex == oldIndex)
+                list_SelectionChanged(list, null);
             list.SelectedIndex = oldIndex;
             isInit = true;
             // This runs after isInit is true, so it reaches zoomCanvas, but only when the index
@@ -234,7 +237,8 @@ namespace garneLix.WindowAVG
         /// <summary>
         /// Fits the preview into the 680x200 scroll area set in XAML. For a game 1280 wide, the
         /// width ratio is 680/1280, about 0.53, so zoomGrid becomes about 680x191 for a 720-high
-        /// game.
+        /// game; a landscape game whose half height would not fit (4:3, say) takes the ratio of the
+        /// height instead.
         /// </summary>
         public void updateZoomSize()
         {
@@ -246,7 +250,7 @@ namespace garneLix.WindowAVG
             // borderW is worked out from the height ratio, but it is not used for the scale.
             double borderW = W - RV.NowProject.gameWidth * 1 * scaleH;
             borderW /= 2;
-            oldScale = scaleW;
+            oldScale = System.Math.Min(scaleW, H / (RV.NowProject.gameHeight / 2));
             // On portrait projects the height ratio is used instead, sized on the preview message
             // height plus 60.
             if (RV.NowProject.gameHeight > RV.NowProject.gameWidth)

@@ -132,8 +132,6 @@ namespace garneLix.WindowAVG
 
         private void vis_Click(object sender, RoutedEventArgs e)
         {
-            // This handler changes data but does not call win.edit(), so toggling visibility by
-            // itself does not mark the project as edited.
             data.isVisible = vis.IsChecked == true;
 
             if (data == win.ESet.setMessage.buttonJump)
@@ -144,6 +142,7 @@ namespace garneLix.WindowAVG
                 msg.reButtonMenu();
             msg.setPoint(0, 0);
             msg.reDraw();
+            win.edit();
         }
 
         private void buttonText_TextChanged(object sender, TextChangedEventArgs e)

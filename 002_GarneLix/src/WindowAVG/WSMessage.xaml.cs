@@ -75,6 +75,7 @@ namespace garneLix.WindowAVG
             if (isInit)
             {
                 data.type = (short)((r1.IsChecked == true) ? 0 : 1);
+                win.edit();
             }
 
             // Data that is neither the name block nor the message block gets no block rebuild,
