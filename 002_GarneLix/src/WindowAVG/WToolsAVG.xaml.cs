@@ -103,7 +103,7 @@ namespace garneLix.WindowAVG
                 // "as string" gives null for an empty cell, which holds DBNull. A row with no
                 // first column is skipped, and a missing second column leaves s2 null.
                 string s1 = row[0] as string;
-                string s2 = row[1] as string;
+                string s2 = data.Columns.Count > 1 ? row[1] as string : null;
                 if (s1 == null)
                 {
                     continue;
@@ -131,9 +131,9 @@ namespace garneLix.WindowAVG
                 if (x.code == 100)
                 {
                     int nL = (int)newLine.Value;
-                    // The split test below fires when n is a nonzero multiple of nS. For example,
-                    // a section size of 10 gives nS = 9, so the first box closes after index 9,
-                    // which is the tenth character.
+                    // The split test below fires when the current box holds nS + 1 characters and
+                    // more text follows. For example, a section size of 10 gives nS = 9, so every
+                    // box closes after its tenth character, and a text of exactly 10 gives one box.
                     int nS = ((int)newSection.Value) - 1;
                     iFExcelData last = new iFExcelData
                     {
@@ -155,7 +155,7 @@ namespace garneLix.WindowAVG
                             }
                             last.s2 += x.s2.Substring(n, 1);
                             newLin++;
-                            if (n != 0 && n % nS == 0)
+                            if (newLin > nS && n < x.s2.Length - 1)
                             {
                                 list.Add(last);
                                 last = new iFExcelData
