@@ -61,7 +61,7 @@ namespace GarneLix._selviza
         {
             outPath = "D://garnelixEx/";
             string a = RV.WorkPath.Substring(0, RV.WorkPath.Length - 1);
-            string endFileName = a.Substring(a.LastIndexOf("/") + 1) + "/";
+            string endFileName = a.Substring(a.LastIndexOf("\\") + 1) + "/";
             endPath = outPath + endFileName;
             DoPack();
         }
@@ -108,7 +108,7 @@ namespace GarneLix._selviza
             modToJs();
             //删除文件尾部的/
             endPath = endPath.Substring(0, endPath.Length - 1);
-            RP.DirCop(RV.WorkPath, endPath + "w/", true, null);
+            RP.DirCop(RV.WorkPath, endPath + "/w/", true, null);
             //输出index.html文件
             byte[] bytes = RF.loadByteFormApp("template/index.html");
             string readCode = Encoding.UTF8.GetString(bytes);
@@ -193,7 +193,7 @@ namespace GarneLix._selviza
             //生成资源文件
             WriteData.writeFile(_bytes, endPath + "/resource.bin");
             //end 通过全文串行打包资源
-            RP.FileDel(endPath + "w/settings.js");
+            RP.FileDel(endPath + "/w/settings.js");
             this.Dispatcher.Invoke(u, "工程拷贝结束");
             //开始压缩
             ZipFile zipfile = new ZipFile(System.Text.Encoding.UTF8);

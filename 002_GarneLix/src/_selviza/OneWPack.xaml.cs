@@ -249,12 +249,12 @@ namespace GarneLix._selviza
                     int dIndex = fileName.IndexOf('.');
                     // Paths are normalised to forward slashes first so that the same file reached
                     // through a "\\" or "/" prefix is only copied and hashed once.
-                    if (dIndex > 0 && !files2.ContainsKey(fileName))
+                    if (dIndex > 0 && fileName.IndexOf('/') > 0 && !files2.ContainsKey(fileName))
                     {
                         // The first path segment picks the rename prefix; only files under all.res
                         // or app.res are copied into the bundle, everything else listed by
-                        // getNeedFile is only checked for existence. A name with a dot but no
-                        // slash would make IndexOf return -1 and Substring throw.
+                        // getNeedFile is only checked for existence. Names with no folder, such as
+                        // boot.js and game.cfg, are skipped here and copied after the loop.
                         string _type = fileName.Substring(0, fileName.IndexOf('/'));
                         if (_type == "all.res")
                         {

@@ -198,10 +198,11 @@ namespace garneLix._selviza
                 // Both buttons stay disabled until endPackButton turns them back on.
                 b1.IsEnabled = false;
                 b2.IsEnabled = false;
-                // RV.WorkPath is expected to end with one separator and to use '/'. For example,
-                // "D:/proj/Story1/" gives ppp "D:/proj/Story1" and endPath = outPath + "Story1/".
+                // RV.WorkPath ends with one separator and uses '\', as RP.openProject sets it. For
+                // example, "D:\proj\Story1\" gives ppp "D:\proj\Story1" and endPath = outPath +
+                // "Story1/".
                 string ppp = RV.WorkPath.Substring(0, RV.WorkPath.Length - 1);
-                endPath = outPath + ppp.Substring(ppp.LastIndexOf(@"/") + 1) + @"/";
+                endPath = outPath + ppp.Substring(ppp.LastIndexOf(@"\") + 1) + @"/";
                 DoPack();
             }
         }
