@@ -122,7 +122,7 @@ namespace garneLix._selviza
                 this.nowCtrlGrid = this.c1;
                 this.w1.RunWorkerAsync();
             }
-            win.enbaleND(false);
+            win.enbaleND(r == null);
         }
 
         private void Border_MouseDown_1(object sender, MouseButtonEventArgs e)
@@ -140,7 +140,7 @@ namespace garneLix._selviza
                 this.nowCtrlGrid = this.c2;
                 this.w1.RunWorkerAsync();
             }
-            win.enbaleND(false);
+            win.enbaleND(r == null);
         }
 
         private void Cloud_onFild()

@@ -120,9 +120,9 @@ namespace garneLix._selviza
 
                 w1.RunWorkerAsync();
             }
-            // This runs even when no file was chosen; then no worker will complete to enable the
-            // buttons again.
-            win.enbaleND(false);
+            // When no file was chosen no worker will complete to enable the buttons again, so
+            // they stay enabled.
+            win.enbaleND(ret == null);
         }
 
         private string upFileName;
@@ -238,8 +238,9 @@ namespace garneLix._selviza
         }
 
         /// <summary>
-        /// Stops at the first role missing a name, intro, avatar or colour block, and shows that
-        /// role's id. Saves only when all pass, and returns false in every case.
+        /// Stops at the first role missing a name, intro, avatar or colour block, shows that
+        /// role's id and returns true to stay on the page. Saves and returns false only when all
+        /// pass.
         /// </summary>
         public bool doPage()
         {
@@ -249,22 +250,22 @@ namespace garneLix._selviza
                 if (list[i].data.name.Length <= 0)
                 {
                     MessageBox.Show("第" + list[i].data.id + "个角色中名称不能为空");
-                    return false;
+                    return true;
                 }
                 else if (list[i].data.intro.Length <= 0)
                 {
                     MessageBox.Show("第" + list[i].data.id + "个角色中简介不能为空");
-                    return false;
+                    return true;
                 }
                 else if (list[i].data.avatar.Length <= 0)
                 {
                     MessageBox.Show("第" + list[i].data.id + "个角色中头像不能为空");
-                    return false;
+                    return true;
                 }
                 else if (list[i].data.pic.Length <= 0)
                 {
                     MessageBox.Show("第" + list[i].data.id + "个角色中色块不能为空");
-                    return false;
+                    return true;
                 }
                 actors.Add(list[i].data);
             }

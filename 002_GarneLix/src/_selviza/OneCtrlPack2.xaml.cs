@@ -41,7 +41,7 @@ namespace garneLix._selviza
 
         public OneCtrlPack2(int index, OneCPack3 main, OneDPackActor data)
         {
-            loadOver = false;
+            loadOver = true;
             upStatus = -1;
             InitializeComponent();
             this.index = index;
@@ -139,7 +139,7 @@ namespace garneLix._selviza
 
         private void W1_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            if(e.Result as string == "yes")
+            if(e.Error == null && e.Result as string == "yes")
             {
                 nowCtrlImage.Source = RF.LoadBitmapImage(upFileName,0,0);     
             }
@@ -209,7 +209,7 @@ namespace garneLix._selviza
                 w1.RunWorkerAsync();
             }
 
-            loadOver = false;
+            loadOver = s == null;
 
         }
 
@@ -231,7 +231,7 @@ namespace garneLix._selviza
                 w1.RunWorkerAsync();
             }
 
-            loadOver = false;
+            loadOver = s == null;
         }
 
         private void name_TextChanged(object sender, TextChangedEventArgs e)
