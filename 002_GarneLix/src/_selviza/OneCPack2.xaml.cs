@@ -248,7 +248,8 @@ namespace garneLix._selviza
 
         public bool doPage()
         {
-            // Returns true only when nothing is selected. The package data is then left unsaved.
+            // Returns true when nothing is selected or no basic tag is. The package data is then
+            // left unsaved.
             if (list.Count <= 0)
             {
                 MessageBox.Show("请选择信息类型");
@@ -265,9 +266,8 @@ namespace garneLix._selviza
             if (a==false)
             {
                 MessageBox.Show("至少需要选择一个 基本信息 标签");
+                return true;
             }
-            // The data is saved whenever at least one tag is selected, even if none of them comes
-            // from the basic group.
             data.tags = list;
             data.save();
             return false;

@@ -85,7 +85,7 @@ namespace GarneLix._selviza
             {
                 if (!isInit)
                 {
-                    var a = int.Parse(H.Text);
+                    int.TryParse(H.Text, out int a);
                     // Clamps typed hours to 0..23, so "99" becomes "23"; an empty box is left as
                     // is.
                     if (a < 0)
@@ -122,7 +122,7 @@ namespace GarneLix._selviza
             {
                 if (!isInit)
                 {
-                    var a = int.Parse(((TextBox)sender).Text);
+                    int.TryParse(((TextBox)sender).Text, out int a);
                     if (a < 0)
                     {
                         a = 0;
