@@ -78,11 +78,32 @@ namespace GarneLix.Tests
             RV.TInfo = new DTools();
             string path = dir + "down/bg.png";
             Directory.CreateDirectory(dir + "down");
-            OneDownTask.DoDownTask(item.id, path, Get("DowItem/?token=" + token + "&id=12")["data"].Value<string>("url"));
+            string url = Get("DowItem/?token=" + token + "&id=12")["data"].Value<string>("url");
+            OneDownTask.DoDownTask(item.id, path, url);
             for (int i = 0; i < 500 && OneDownTask.FindDownTask(item.id) != null; i++) Thread.Sleep(20);
 
             Assert.Equal(bytes, File.ReadAllBytes(path));
             Assert.Equal(path, RV.TInfo.downPack[12]);
+
+            // Items are asked for while the download thread copies the task list; the ones whose
+            // folder is gone fail, and polling lets each go as SWDetails' timer does.
+            int asked = 0;
+            for (DateTime end = DateTime.Now.AddMilliseconds(500); DateTime.Now < end; asked++, Thread.SpinWait(1000))
+                OneDownTask.DoDownTask(1000 + asked, dir + "gone/" + asked + ".png", url);
+            for (int i = 0; i < 500 && Enumerable.Range(1000, asked).Any(id => OneDownTask.FindDownTask(id) != null); i++) Thread.Sleep(20);
+            Assert.Equal(0, Enumerable.Range(1000, asked).Count(id => OneDownTask.FindDownTask(id) != null));
+
+            // A re-download writes the file afresh instead of after the copy already there.
+            OneDownTask.DoDownTask(item.id, path, url);
+            for (int i = 0; i < 500 && OneDownTask.FindDownTask(item.id) != null; i++) Thread.Sleep(20);
+            Assert.Equal(bytes, File.ReadAllBytes(path));
+
+            // A download that fails can be asked for again.
+            OneDownTask.DoDownTask(item.id, path, url.Replace("bg.png", "gone.png"));
+            for (int i = 0; i < 500 && OneDownTask.FindDownTask(item.id) != null; i++) Thread.Sleep(20);
+            OneDownTask.DoDownTask(item.id, path, url);
+            for (int i = 0; i < 500 && OneDownTask.FindDownTask(item.id) != null; i++) Thread.Sleep(20);
+            Assert.Equal(bytes, File.ReadAllBytes(path));
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace garneLix._selviza
             {
                 try
                 {
-                    FileStream fileStream = new FileStream(tf, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                    FileStream fileStream = new FileStream(tf, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
                     HttpWebRequest httpWebRequest = WebRequest.Create("http://"+ff) as HttpWebRequest;
                     HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse;
                     Stream stream = httpWebResponse.GetResponseStream();
@@ -61,36 +61,43 @@ namespace garneLix._selviza
         public static downTask1001 FindDownTask(int id)
         {
             if (tasks is null) return null;
-            else if (tasks.ContainsKey(id))
+            lock (tasks)
             {
-                if (tasks[id].status == 1)
+                if (tasks.ContainsKey(id))
                 {
-                    tasks.Remove(id);
-                    return null;
+                    // A finished or failed task goes, so the same id can be asked for again.
+                    if (tasks[id].status == 1 || tasks[id].status == 2)
+                    {
+                        tasks.Remove(id);
+                        return null;
+                    }
+                    else return tasks[id];
                 }
-                else return tasks[id];
+                else return null;
             }
-            else return null;
         }
         
 
         public static void DoDownTask(int id, string toFile, string fromFile)
         {
             if (tasks == null) tasks = new Dictionary<int, downTask1001>();
-            if (tasks.ContainsKey(id))
+            lock (tasks)
             {
-                return;
-            }
-            else
-            {
-                downTask1001 dow = new downTask1001(id, fromFile, toFile);
-                tasks.Add(id, dow);
-                dow.status = 10;
-                if (thread == null)
+                if (tasks.ContainsKey(id))
                 {
-                    thread = new Thread(downFiles);
-                    thread.IsBackground = true;
-                    thread.Start();
+                    return;
+                }
+                else
+                {
+                    downTask1001 dow = new downTask1001(id, fromFile, toFile);
+                    tasks.Add(id, dow);
+                    dow.status = 10;
+                    if (thread == null)
+                    {
+                        thread = new Thread(downFiles);
+                        thread.IsBackground = true;
+                        thread.Start();
+                    }
                 }
             }
         }
@@ -100,7 +107,9 @@ namespace garneLix._selviza
             while (true)
             {
                 Thread.Sleep(10);
-                foreach (var s in tasks.ToArray())
+                KeyValuePair<int, downTask1001>[] copy;
+                lock (tasks) copy = tasks.ToArray();
+                foreach (var s in copy)
                 {
                     if(s.Value.status == 10)
                     {
