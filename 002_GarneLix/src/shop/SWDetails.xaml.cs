@@ -555,14 +555,14 @@ namespace garneLix.shop
                     buy.IsEnabled = false;
                     reDown.IsEnabled = false;
                     // The existing timer is reused after a re-download; Tick stops it without
-                    // clearing it, so this only creates one the first time.
+                    // clearing it, so this only creates one the first time and starts it each time.
                     if (timer == null)
                     {
                         timer = new DispatcherTimer();
                         timer.Interval = TimeSpan.FromMilliseconds(100);
                         timer.Tick += Timer_Tick;
-                        timer.Start();
                     }
+                    timer.Start();
                     break;
             }
         }
