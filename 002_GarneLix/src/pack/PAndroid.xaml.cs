@@ -52,10 +52,11 @@ namespace GarneLix.pack
                 setIcon(RV.PInfo.pack.AndroidIcon);
             }
             // A newly generated key is saved straight away, so later openings show the same key
-            // and don't make a new one.
+            // and don't make a new one. Its eight letters are split by a dot into the two
+            // segments that Android needs.
             if (RV.PInfo.pack.AndroidPackKey == "")
             {
-                packKey.Text = getPackKey(8);
+                packKey.Text = getPackKey(8).Insert(4, ".");
                 RV.PInfo.pack.AndroidPackKey = packKey.Text;
                 RV.PInfo.Save();
             }
@@ -187,8 +188,8 @@ namespace GarneLix.pack
                 return;
             }
 
-            // The window stays disabled until updateBar receives 100, so a second build can't
-            // start while one is running.
+            // The window stays disabled until updateBar receives 100 or a step fails, so a second
+            // build can't start while one is running.
             this.IsEnabled = false;
             
             // The values are copied into fields here on the UI thread because packDo reads them
@@ -204,7 +205,22 @@ namespace GarneLix.pack
             // ComboBox itself.
             selectIndex = aVer.SelectedIndex;
 
-            m_timer = new Thread(packDo);
+            m_timer = new Thread(() =>
+            {
+                try
+                {
+                    packDo();
+                }
+                catch (Exception err)
+                {
+                    // A step that fails ends the build: the window is enabled again and says why.
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        this.IsEnabled = true;
+                        System.Windows.MessageBox.Show(this, RF.T("打包失败") + "\n" + err.Message, RF.T("提示"));
+                    });
+                }
+            });
             m_timer.IsBackground = true;
             m_timer.Start();
         }
@@ -392,18 +408,18 @@ namespace GarneLix.pack
             // it wrote. First aapt generates R.java, then javac compiles it into bin. Next dx
             // turns bin and libs into classes.dex, and aapt packs the res folder and the assets
             // into resources.ap_. ApkBuilder then joins the results into the apk, and jarsigner
-            // signs it last.
-            startcmd(@"cmd.exe", appPath + @"aapt.exe package -f -m -J " + temp + @"gen -M " + temp + @"AndroidManifest.xml -I " + appPath + @"android.jar -S " + temp + @"res", @"Log.txt");
+            // signs it last. Each path is quoted, so a folder name with a space stays one argument.
+            startcmd(@"cmd.exe", @"""" + appPath + @"aapt.exe"" package -f -m -J """ + temp + @"gen"" -M """ + temp + @"AndroidManifest.xml"" -I """ + appPath + @"android.jar"" -S """ + temp + @"res""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 40);
-            startcmd(@"cmd.exe", javacExe + @" -encoding UTF-8 -bootclasspath " + appPath + @"android.jar -d " + temp + @"bin " + temp + @".\" + apk2 + @"R.java", @"Log.txt");
+            startcmd(@"cmd.exe", @"""" + javacExe + @""" -encoding UTF-8 -bootclasspath """ + appPath + @"android.jar"" -d """ + temp + @"bin"" """ + temp + @".\" + apk2 + @"R.java""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 50);
-            startcmd(@"cmd.exe", appPath + @"dx.bat --dex --output=" + temp + @"bin\classes.dex " + temp + @"bin " + temp + @"libs", @"Log.txt");
+            startcmd(@"cmd.exe", @"""" + appPath + @"dx.bat"" --dex --output=""" + temp + @"bin\classes.dex"" """ + temp + @"bin"" """ + temp + @"libs""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 60);
-            startcmd(@"cmd.exe", appPath + @"aapt.exe package -f -M " + temp + @"AndroidManifest.xml -I " + appPath + @"android.jar -A " + temp + @"src\assets -S " + temp + @"res -F " + temp + @"bin\resources.ap_", @"Log.txt");
+            startcmd(@"cmd.exe", @"""" + appPath + @"aapt.exe"" package -f -M """ + temp + @"AndroidManifest.xml"" -I """ + appPath + @"android.jar"" -A """ + temp + @"src\assets"" -S """ + temp + @"res"" -F """ + temp + @"bin\resources.ap_""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 70);
-            startcmd(@"cmd.exe", javaExe + @" -classpath " + appPath + @"sdklib.jar com.android.sdklib.build.ApkBuilderMain " + apk1 + @".apk -u -z " + temp + @"bin\resources.ap_ -f " + temp + @"bin\classes.dex -rf " + temp + @"src -rj " + temp + @"libs -nf " + temp + @"libs", @"Log.txt");
+            startcmd(@"cmd.exe", @"""" + javaExe + @""" -classpath """ + appPath + @"sdklib.jar"" com.android.sdklib.build.ApkBuilderMain """ + apk1 + @".apk"" -u -z """ + temp + @"bin\resources.ap_"" -f """ + temp + @"bin\classes.dex"" -rf """ + temp + @"src"" -rj """ + temp + @"libs"" -nf """ + temp + @"libs""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 80);
-            startcmd(@"cmd.exe", signExe + @" -keystore " + appPath + @"debug.keystore -storepass KEYSTORE_PASSWORD -keypass KEY_PASSWORD " + apk1 + @".apk androiddebugkey", @"Log.txt");
+            startcmd(@"cmd.exe", @"""" + signExe + @""" -keystore """ + appPath + @"debug.keystore"" -storepass KEYSTORE_PASSWORD -keypass KEY_PASSWORD """ + apk1 + @".apk"" androiddebugkey", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 90);
 
             // The temporary build folder is removed after signing, and only the apk in the output
@@ -431,16 +447,23 @@ namespace GarneLix.pack
                 // doesn't block forever.
                 proc.StandardInput.WriteLine(argument + "&exit");
                 proc.StandardInput.AutoFlush = true;
+                // Standard error is read alongside, so a tool that writes much of it can't fill
+                // that pipe and wait while ReadToEnd waits for it.
+                var error = proc.StandardError.ReadToEndAsync();
                 string output = proc.StandardOutput.ReadToEnd();
                 proc.WaitForExit();
+                // exit with no code leaves cmd with the tool's error level, so a tool that failed
+                // ends the build with what it wrote to standard error.
+                if (proc.ExitCode != 0)
+                    throw new Exception(error.Result);
                 proc.Close();
                 return output;
             }
             catch (Exception err)
             {
                 System.Console.WriteLine(err);
+                throw;
             }
-            return "";
         }
 
         /// <summary>
