@@ -216,9 +216,12 @@ namespace garneLixGame
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Disconnect(string key)
         {
-            if (clients.ContainsKey(key))
+            lock (clients)
             {
-                clients[key].Close();
+                if (clients.ContainsKey(key))
+                {
+                    clients[key].Close();
+                }
             }
         }
 
@@ -284,7 +287,7 @@ namespace garneLixGame
                     return;
                 }
                 string key = MakerKey();
-                clients.Add(key, sc);
+                lock (clients) clients.Add(key, sc);
                 SendToAllClient(0, "system", "hello", key);
                 Thread.Sleep(1000);
                 Thread thread = new Thread(() => ReceiveData(sc, key));
@@ -307,16 +310,18 @@ namespace garneLixGame
             if ((isServer) && (status == 1))
             {
                 string senderbyte = type.ToString() + "Φ" + fKey + "Φ" + args + "Φ" + msg;
-                if (clients.ContainsKey(tokey))
+                Socket sc = null;
+                lock (clients) clients.TryGetValue(tokey, out sc);
+                if (sc != null)
                 {
                     try
                     {
-                        clients[tokey].Send(Encoding.UTF8.GetBytes(senderbyte));
+                        sc.Send(Encoding.UTF8.GetBytes(senderbyte));
                         if (IVal.DEBUG) System.Console.WriteLine($"Direct    Data {tokey} send : " + senderbyte);
                     }
                     catch (Exception)
                     {
-                        clients.Remove(tokey);
+                        lock (clients) clients.Remove(tokey);
                     }
                 }
             }
@@ -335,7 +340,9 @@ namespace garneLixGame
             if ((isServer) && (status == 1))
             {
                 string senderbyte = type.ToString() + "Φ" + fkey + "Φ" + args + "Φ" + msg;
-                foreach (KeyValuePair<string, Socket> s1 in new List<KeyValuePair<string, Socket>>(clients))
+                List<KeyValuePair<string, Socket>> all;
+                lock (clients) all = new List<KeyValuePair<string, Socket>>(clients);
+                foreach (KeyValuePair<string, Socket> s1 in all)
                 {
                     try
                     {
@@ -343,7 +350,7 @@ namespace garneLixGame
                     }
                     catch (Exception)
                     {
-                        clients.Remove(s1.Key);
+                        lock (clients) clients.Remove(s1.Key);
                     }
                 }
                 if (IVal.DEBUG) System.Console.WriteLine("All Data send : " + senderbyte);
@@ -361,7 +368,7 @@ namespace garneLixGame
             catch (Exception)
             {
                 // the client closed before its receiver started
-                clients.Remove(key);
+                lock (clients) clients.Remove(key);
                 return;
             }
             System.Console.WriteLine(ep + " 님 입장 (Key)" + key);
@@ -390,7 +397,7 @@ namespace garneLixGame
                 }
                 catch (Exception)
                 {
-                    clients.Remove(key);
+                    lock (clients) clients.Remove(key);
                     SendToAllClient(0, "system", "byebye", key);
                     getMessage?.Invoke(0, "system", "byebye", key);
                     System.Console.WriteLine(ep + " 님 퇴장하셨습니다.(Key)" + key);

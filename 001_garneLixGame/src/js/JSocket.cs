@@ -125,14 +125,17 @@ namespace garneLixGame.js
                 // an unknown handle, yields an empty array.
                 if (socket.isServer && socket.status == 1)
                 {
-                    string[] strs = new string[socket.clients.Count];
-                    int i = 0;
-                    foreach (KeyValuePair<string, System.Net.Sockets.Socket> item in socket.clients)
+                    lock (socket.clients)
                     {
-                        strs[i] = item.Key;
-                        i++;
+                        string[] strs = new string[socket.clients.Count];
+                        int i = 0;
+                        foreach (KeyValuePair<string, System.Net.Sockets.Socket> item in socket.clients)
+                        {
+                            strs[i] = item.Key;
+                            i++;
+                        }
+                        return strs;
                     }
-                    return strs;
                 }
             }
             return new string[0];
