@@ -2,6 +2,7 @@ using garneLixGame;
 using garneLixGame.mod;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -59,13 +60,13 @@ namespace GarneLix.Tests
             return new Player();
         }
 
-        // Runs frames until the script has written file and done(text) holds, or 10 s pass.
+        // Runs frames (none when p is null) until the script has written file and done(text) holds, or 10 s pass.
         private string Until(Player p, string file, Func<string, bool> done)
         {
             string path = Path.Combine(game, file);
             for (int i = 0; i < 500; i++)
             {
-                p.step();
+                p?.step();
                 try
                 {
                     if (File.Exists(path) && done(File.ReadAllText(path))) return File.ReadAllText(path);
@@ -129,11 +130,32 @@ function UPDate() {
             Assert.Equal("ran", Until(p, "logic.txt", t => t == "ran"));
         }
 
+        // The player started as the README starts it: a script error ends only its thread, not the game; a thread that
+        // stops itself in a long loop is interrupted there, and the thread it started before the loop runs next.
         [Fact]
         public void JThreadRunsAScript()
         {
-            Player p = Start("function FINI() { JThread.start(JThread.creatThread(\"IRWFile.WriteFile('thread.txt', 'ran')\")); }");
-            Assert.Equal("ran", Until(p, "thread.txt", t => t == "ran"));
+            File.WriteAllBytes(Path.Combine(game, "Scripts.rvdata2"), ScriptList(@"
+var looper, after;
+function FINI() {
+  after = JThread.creatThread(""IRWFile.WriteFile('thread.txt', 'ran')"");
+  looper = JThread.creatThread(""JThread.start(after); var t = Date.now(); while (Date.now() - t < 5000) { if (Date.now() - t > 100) JThread.stop(looper); } IRWFile.WriteFile('loop.txt', 'not stopped')"");
+  JThread.start(JThread.creatThread('JThread.start(looper); noSuchName()'));
+}"));
+            string exe = typeof(GameForm).Assembly.Location;
+            using (Process player = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + game + "\" 320 240 2") { UseShellExecute = false }))
+            {
+                try
+                {
+                    Assert.Equal("ran", Until(null, "thread.txt", t => t == "ran"));
+                    Assert.False(player.HasExited);
+                }
+                finally
+                {
+                    if (!player.HasExited) player.Kill();
+                }
+            }
+            Assert.False(File.Exists(Path.Combine(game, "loop.txt")));
         }
 
         // The server and the client exchange a message through the scripts' callback; then the server drops the

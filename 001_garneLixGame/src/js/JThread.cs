@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using Microsoft.ClearScript;
 using Microsoft.ClearScript.V8;
 
 namespace garneLixGame.js
@@ -22,8 +23,8 @@ namespace garneLixGame.js
         }
         public Int64 creatThread(string fuc)
         {
-            // The script runs on the new thread against the same engine the caller uses; only an
-            // abort is caught and logged.
+            // The script runs on the new thread against the same engine the caller uses; an abort,
+            // a script error or an interrupt by stop ends only this thread and is logged.
             Thread th = new Thread(delegate () 
             {
                 try
@@ -31,6 +32,10 @@ namespace garneLixGame.js
                     engine.Execute(fuc);
                 }
                 catch (ThreadAbortException e)
+                {
+                    Console.WriteLine(e.Message);
+                }
+                catch (Exception e) when (e is IScriptEngineException)
                 {
                     Console.WriteLine(e.Message);
                 }
@@ -54,7 +59,11 @@ namespace garneLixGame.js
         {
             if (hashMap.ContainsKey(id))
             {
-                hashMap[id].Abort();
+                // The engine runs one script at a time, so a thread's script can be running only when
+                // it calls stop itself: interrupt it. Aborting a thread that has started would leave
+                // the engine locked, so only one not yet started is aborted (it ends when started).
+                if (hashMap[id] == Thread.CurrentThread) engine.Interrupt();
+                else if ((hashMap[id].ThreadState & ThreadState.Unstarted) != 0) hashMap[id].Abort();
             }
         }
         public void sleep(int time)
