@@ -232,13 +232,13 @@ namespace garneLixGame
         public void ClientRun()
         {
             byte[] buffer = new byte[1024 * buffSize];
+            List<byte> pending = new List<byte>();
             while (true)
             {
                 Array.Clear(buffer, 0, buffer.Length);
                 try
                 {
-                    int num = socket.Receive(buffer);
-                    string str = Encoding.UTF8.GetString(buffer, 0, num);
+                    string str = ReadMessage(socket, buffer, pending);
                     string[] inStr = str.Split('Φ');
                     getMessage?.Invoke(int.Parse(inStr[0]), inStr[1], inStr[2], inStr[3]);
                 }
@@ -264,7 +264,7 @@ namespace garneLixGame
             if ((!isServer) && (status == 1))
             {
                 string senderbyte = type.ToString() + "Φ" + tokey + "Φ" + args + "Φ" + msg;
-                socket.Send(Encoding.UTF8.GetBytes(senderbyte));
+                socket.Send(MakeMessage(senderbyte));
             }
         }
 
@@ -316,7 +316,7 @@ namespace garneLixGame
                 {
                     try
                     {
-                        sc.Send(Encoding.UTF8.GetBytes(senderbyte));
+                        sc.Send(MakeMessage(senderbyte));
                         if (IVal.DEBUG) System.Console.WriteLine($"Direct    Data {tokey} send : " + senderbyte);
                     }
                     catch (Exception)
@@ -346,7 +346,7 @@ namespace garneLixGame
                 {
                     try
                     {
-                        s1.Value.Send(Encoding.UTF8.GetBytes(senderbyte));
+                        s1.Value.Send(MakeMessage(senderbyte));
                     }
                     catch (Exception)
                     {
@@ -377,13 +377,13 @@ namespace garneLixGame
             SendToClient(key, 0, "system", "connect", key);
 
             byte[] buffer = new byte[1024 * buffSize];
+            List<byte> pending = new List<byte>();
             while (true)
             {
                 try
                 {
                     Array.Clear(buffer, 0, buffer.Length);
-                    int num = sc.Receive(buffer);
-                    string str = Encoding.UTF8.GetString(buffer, 0, num);
+                    string str = ReadMessage(sc, buffer, pending);
                     string[] inStr = str.Split('Φ');
                     getMessage?.Invoke(int.Parse(inStr[0]), key, inStr[2], inStr[3]);
                     if (inStr[0] == "0")
@@ -404,6 +404,33 @@ namespace garneLixGame
                     return;
                 }
             }
+        }
+
+        // 메시지 앞에 UTF-8 바이트 길이(Int32)를 붙임
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static byte[] MakeMessage(string str)
+        {
+            byte[] data = Encoding.UTF8.GetBytes(str);
+            byte[] message = new byte[4 + data.Length];
+            BitConverter.GetBytes(data.Length).CopyTo(message, 0);
+            data.CopyTo(message, 4);
+            return message;
+        }
+
+        // 길이가 붙은 메시지 하나를 읽음, 뒤에 온 바이트는 pending에 남김 (연결이 끊기면 예외)
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static string ReadMessage(Socket sc, byte[] buffer, List<byte> pending)
+        {
+            while (pending.Count < 4 || pending.Count < 4 + BitConverter.ToInt32(pending.GetRange(0, 4).ToArray(), 0))
+            {
+                int num = sc.Receive(buffer);
+                if (num == 0) throw new SocketException((int)SocketError.ConnectionReset);
+                pending.AddRange(new ArraySegment<byte>(buffer, 0, num));
+            }
+            int length = BitConverter.ToInt32(pending.GetRange(0, 4).ToArray(), 0);
+            string str = Encoding.UTF8.GetString(pending.GetRange(4, length).ToArray());
+            pending.RemoveRange(0, 4 + length);
+            return str;
         }
 
         // 키를 생성함.

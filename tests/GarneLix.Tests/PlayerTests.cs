@@ -158,8 +158,9 @@ function FINI() {
             Assert.False(File.Exists(Path.Combine(game, "loop.txt")));
         }
 
-        // The server and the client exchange a message through the scripts' callback; then the server drops the
-        // client (which must not end the game) and closes (status 0).
+        // The client sends two messages back to back, the second longer than the receive buffer (8 KB), and both
+        // reach the server and come back through the scripts' callback; then the server drops the client (which must
+        // not end the game) and closes (status 0).
         [Fact]
         public void ServerAndClientExchangeAMessageThenDisconnectAndClose()
         {
@@ -170,7 +171,7 @@ function FINI() {
             Player p = Start(@"
 var log = [], srv, cli, key = null, sent = false, dropped = false;
 function onMsg(type, from, a, b) {
-  log.push(type + ',' + from + ',' + a + ',' + b);
+  log.push(type + ',' + from + ',' + a + ',' + (b.length > 100 ? b.length : b));
   if (a == 'connect') key = b;
   IRWFile.WriteFile('log.txt', log.join('\n'));
 }
@@ -183,8 +184,8 @@ function FINI() {
   JSocket.StartClientSocket(cli, '127.0.0.1', PORT);
 }
 function UPDate() {
-  if (key != null && !sent) { sent = true; JSocket.SendToServer(cli, 0, '', 'hi', 'there'); }
-  if (!dropped && log.filter(function (l) { return l == '0,' + key + ',hi,there'; }).length == 2) {
+  if (key != null && !sent) { sent = true; JSocket.SendToServer(cli, 0, '', 'hi', 'there'); JSocket.SendToServer(cli, 0, '', 'long', new Array(20001).join('x')); }
+  if (!dropped && log.filter(function (l) { return l == '0,' + key + ',long,20000'; }).length == 2) {
     dropped = true;
     JSocket.Disconnect(srv, key);
   }
@@ -198,6 +199,7 @@ function UPDate() {
             string key = lines.First(l => l.StartsWith("0,system,connect,")).Substring(17);
             Assert.Contains("0,system,hello," + key, lines);
             Assert.Equal(2, lines.Count(l => l == "0," + key + ",hi,there"));   // the server's and the broadcast to the client
+            Assert.Equal(2, lines.Count(l => l == "0," + key + ",long,20000"));
             Assert.Single(lines, "0,system,byebye," + key);
             Assert.Equal("status 0", Until(p, "status.txt", t => t.Length > 0));
         }
@@ -220,11 +222,10 @@ function FINI() {
   JSocket.StartServerSocket(srv, '127.0.0.1', PORT);
 }
 function UPDate() {
-  if (c1 == null) {   // the second client starts once the first has its key: the host's messages carry no length
-    c1 = JSocket.creatISocket(); JSocket.CallMessage(c1, 'onMsg'); JSocket.StartClientSocket(c1, '127.0.0.1', PORT);
-  }
-  if (keys == 1 && c2 == null) {
-    c2 = JSocket.creatISocket(); JSocket.CallMessage(c2, 'onMsg'); JSocket.StartClientSocket(c2, '127.0.0.1', PORT);
+  if (c1 == null) {
+    c1 = JSocket.creatISocket(); c2 = JSocket.creatISocket();
+    JSocket.CallMessage(c1, 'onMsg'); JSocket.CallMessage(c2, 'onMsg');
+    JSocket.StartClientSocket(c1, '127.0.0.1', PORT); JSocket.StartClientSocket(c2, '127.0.0.1', PORT);
   }
   if (keys == 2 && !sent) { sent = true; JSocket.SendToServer(c1, 0, '', 'hi', 'there'); }
 }".Replace("PORT", port.ToString()));
