@@ -88,7 +88,7 @@ namespace garneLixGame
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void _myPing_PingCompleted(object sender, PingCompletedEventArgs e)
         {
-            if (e.Reply.Status == IPStatus.Success)
+            if (e.Reply != null && e.Reply.Status == IPStatus.Success)
             {
                 string ipaddress = e.Reply.Address.ToString();
                 IPAddress ipd = IPAddress.Parse(ipaddress);
