@@ -97,9 +97,9 @@ namespace garneLixGame.js
         {
             if (hashMap.ContainsKey(id))
             {
-                // The viewport is disposed but its handle stays in the map, so later setters still
-                // reach the disposed object.
+                // The viewport is disposed and its handle dropped, so later calls treat it as unknown.
                 hashMap[id].dispose();
+                hashMap.Remove(id);
             }
         }
         public void setType(Int64 id, int type)
