@@ -23,8 +23,8 @@ namespace garneLixGame.js
         }
         public Int64 creatThread(string fuc)
         {
-            // The script runs on the new thread against the same engine the caller uses; an abort,
-            // a script error or an interrupt by stop ends only this thread and is logged.
+            // The script runs on the new thread against the same engine the caller uses; a script
+            // error or an interrupt by stop ends only this thread and is logged.
             Thread th = new Thread(delegate () 
             {
                 try
