@@ -61,20 +61,23 @@ namespace GarneLix.Tests
         }
 
         // Runs frames (none when p is null) until the script has written file and done(text) holds, or 10 s pass.
+        // The file is read letting the script write it meanwhile, so a read never makes the script's write fail.
         private string Until(Player p, string file, Func<string, bool> done)
         {
-            string path = Path.Combine(game, file);
+            string path = Path.Combine(game, file), text = null;
             for (int i = 0; i < 500; i++)
             {
                 p?.step();
                 try
                 {
-                    if (File.Exists(path) && done(File.ReadAllText(path))) return File.ReadAllText(path);
+                    using (var r = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+                        text = r.ReadToEnd();
+                    if (done(text)) return text;
                 }
                 catch (IOException) { }
                 Thread.Sleep(20);
             }
-            return File.Exists(path) ? File.ReadAllText(path) : null;
+            return text;
         }
 
         [Fact]
