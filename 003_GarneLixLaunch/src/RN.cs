@@ -32,8 +32,7 @@ namespace GarneLixLaunch
             stream.Close();
             try
             {
-                JObject o = (JObject)JsonConvert.DeserializeObject(responseContent);
-                return new DJo(o);
+                return new DJo((JObject)JsonConvert.DeserializeObject(responseContent));
             }
             catch (Exception)
             {
@@ -42,18 +41,15 @@ namespace GarneLixLaunch
         }
         public static DJo getCofDebug()
         {
-            DJo dJo = Send("scof_debug.php", "ver", "1");
-            return dJo;
+            return Send("scof_debug.php", "ver", "1");
         }
         public static DJo getCofAVG()
         {
-            DJo dJo = Send("scof_avg.php", "ver", "1");
-            return dJo;
+            return Send("scof_avg.php", "ver", "1");
         }
         public static DJo getCof()
         {
-            DJo dJo = Send("scof.php", "ver", "1");
-            return dJo;
+            return Send("scof.php", "ver", "1");
         }
         public static DJo getCofSteam()
         {
