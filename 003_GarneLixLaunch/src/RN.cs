@@ -21,8 +21,8 @@ namespace GarneLixLaunch
             }
             arg = arg.Substring(1);
             arg = "?" + arg;
-            string url2 = baseUrl + url + arg;
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url2);
+            string requestUrl = baseUrl + url + arg;
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(requestUrl);
             request.Method = "GET";
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             System.IO.Stream stream = response.GetResponseStream();
