@@ -17,8 +17,7 @@ namespace GarneLixLaunch
                 list = new List<DFile>();
                 for (int i = 0; i < size; i++)
                 {
-                    DFile dFile = new DFile(read);
-                    list.Add(dFile);
+                    list.Add(new DFile(read));
                 }
             }
         }
