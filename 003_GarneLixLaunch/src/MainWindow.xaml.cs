@@ -25,7 +25,7 @@ namespace GarneLixLaunch
         private bool isiFVN = true;
         private bool is1001 = false;
         private bool isSteam = false;
-        private DispatcherTimer timer2 = new DispatcherTimer();
+        private DispatcherTimer startTimer = new DispatcherTimer();
         private Thread m_timer;
         private int wait;
         private long nowMax;
@@ -281,12 +281,12 @@ namespace GarneLixLaunch
 
         private void start()
         {
-            this.timer2.Interval = new TimeSpan(10);
-            this.timer2.Tick += new EventHandler(this.Timer2_Tick);
-            this.timer2.Start();
+            this.startTimer.Interval = new TimeSpan(10);
+            this.startTimer.Tick += new EventHandler(this.StartTimer_Tick);
+            this.startTimer.Start();
         }
 
-        private void Timer2_Tick(object sender, EventArgs e)
+        private void StartTimer_Tick(object sender, EventArgs e)
         {
             Process p = new Process();
             if (IVal.StartPath == "")
@@ -301,7 +301,7 @@ namespace GarneLixLaunch
             p.StartInfo.UseShellExecute = true;
             p.StartInfo.FileName = IVal.BasePath + baseFile;
             p.Start();
-            this.timer2.Stop();
+            this.startTimer.Stop();
             Application.Current.Shutdown();
         }
 
