@@ -136,13 +136,13 @@ namespace GarneLixLaunch
                     bar.IsIndeterminate = true;
                     bar.Visibility = Visibility.Visible;
 
-                    BackgroundWorker bw2 = new BackgroundWorker();
-                    bw2.DoWork += (object o, DoWorkEventArgs ea) =>
+                    BackgroundWorker fileListWorker = new BackgroundWorker();
+                    fileListWorker.DoWork += (object o, DoWorkEventArgs ea) =>
                     {
                         Thread.Sleep(2000);
                         ea.Result = HttpDownload(fileListUrl, IVal.BasePath + @"update\fmap.b") ? "1" : "0";
                     };
-                    bw2.RunWorkerCompleted += (object o, RunWorkerCompletedEventArgs ea) => {
+                    fileListWorker.RunWorkerCompleted += (object o, RunWorkerCompletedEventArgs ea) => {
                         if (ea.Result as string == "1")
                         {
                             if (GetMD5HashFromFile(IVal.BasePath + @"update\fmap.b") == fileListMD5)
@@ -152,12 +152,12 @@ namespace GarneLixLaunch
                                 m_timer = new Thread(new ThreadStart(runAnim));
                                 m_timer.IsBackground = true; //支持中途关闭程序
                                 m_timer.Start();
-                                BackgroundWorker bw = new BackgroundWorker();
-                                bw.DoWork += (object oo, DoWorkEventArgs ee) =>
+                                BackgroundWorker updateWorker = new BackgroundWorker();
+                                updateWorker.DoWork += (object oo, DoWorkEventArgs ee) =>
                                 {
                                     ee.Result = HttpDownload(updateUrl, IVal.BasePath + @"update\resdata.r") ? "1" : "0";
                                 };
-                                bw.RunWorkerCompleted += (object oo, RunWorkerCompletedEventArgs ee) => {
+                                updateWorker.RunWorkerCompleted += (object oo, RunWorkerCompletedEventArgs ee) => {
                                     if (ee.Result as string == "0")
                                     {
                                         MessageBox.Show(this, "资源文件获取失败，请重开garneLix再次尝试", "提示");
@@ -191,7 +191,7 @@ namespace GarneLixLaunch
                                         Application.Current.Shutdown();
                                     }
                                 };
-                                bw.RunWorkerAsync();
+                                updateWorker.RunWorkerAsync();
                             }
                             else
                             {
@@ -206,7 +206,7 @@ namespace GarneLixLaunch
                             Application.Current.Shutdown();
                         }
                     };
-                    bw2.RunWorkerAsync();
+                    fileListWorker.RunWorkerAsync();
                     return;
                 }
             }
