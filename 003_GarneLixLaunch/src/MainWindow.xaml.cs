@@ -28,8 +28,8 @@ namespace GarneLixLaunch
         private DispatcherTimer startTimer = new DispatcherTimer();
         private Thread m_timer;
         private int wait;
-        private long nowMax;
-        private long nowMin;
+        private long downloadLength;
+        private long downloadedLength;
         private string baseFile = "GarneLix.exe";
         private string ver_tool = "";
         private int server_ver = 0;
@@ -236,10 +236,10 @@ namespace GarneLixLaunch
         private delegate void update();
         public void updateGo()
         {
-            bar.Maximum = nowMax;
-            bar.Value = nowMin;
+            bar.Maximum = downloadLength;
+            bar.Value = downloadedLength;
 
-            label.Content = "已下载 " + nowMin + "/" + nowMax;
+            label.Content = "已下载 " + downloadedLength + "/" + downloadLength;
         }
 
         private static bool IsInsideBase(string name)
@@ -368,17 +368,17 @@ namespace GarneLixLaunch
                 FileStream fs = new FileStream(tempFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 HttpWebRequest httpWebRequest = WebRequest.Create(url) as HttpWebRequest;
                 HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse;
-                nowMax = httpWebResponse.ContentLength;
+                downloadLength = httpWebResponse.ContentLength;
                 Stream responseStream = httpWebResponse.GetResponseStream();
                 byte[] bArr = new byte[1024];//初始化缓冲区
-                nowMin = 0;//已经下载的总长度
+                downloadedLength = 0;//已经下载的总长度
                 int size = responseStream.Read(bArr, 0, bArr.Length);
-                nowMin += size;
+                downloadedLength += size;
                 while (size > 0)
                 {
                     fs.Write(bArr, 0, size);//写入临时文件
                     size = responseStream.Read(bArr, 0, bArr.Length);
-                    nowMin += size;//已经下载的总长度
+                    downloadedLength += size;//已经下载的总长度
                 }
                 fs.Close();//写文件流关闭
                 responseStream.Close();//读取文件流关闭
