@@ -33,7 +33,7 @@ namespace GarneLixLaunch
         private string baseFile = "GarneLix.exe";
         private string ver_tool = "";
         private int server_ver = 0;
-        private string server_info = "";
+        private string server_ver_res = "";
         private string mainUrl = "";
         private string mainMD5 = "";
         private string fileListUrl = "";
@@ -96,7 +96,7 @@ namespace GarneLixLaunch
                 if (dJo != null && dJo.code == 1)//C api code success is 1
                 {
                     server_ver = dJo.json.Value<int>("ver_main");
-                    server_info = dJo.json.Value<string>("ver_res");
+                    server_ver_res = dJo.json.Value<string>("ver_res");
                     mainUrl = dJo.json.Value<string>("mainURL");
                     mainMD5 = dJo.json.Value<string>("mainMD5");
                     fileListUrl = dJo.json.Value<string>("fileListURL");
@@ -262,7 +262,7 @@ namespace GarneLixLaunch
 
         private bool compareVer()
         {
-            string[] sv = server_info.Split('.');
+            string[] sv = server_ver_res.Split('.');
             string[] bv = ver_tool.Split('.');
             if (int.Parse(sv[0]) < int.Parse(bv[0])) return false;
             else if (int.Parse(sv[0]) > int.Parse(bv[0])) return true;
