@@ -219,8 +219,7 @@ namespace GarneLixLaunch
             {
                 while (m_timer.ThreadState != System.Threading.ThreadState.Aborted)
                 {
-                    update uf = new update(updateGo);
-                    Dispatcher.Invoke(uf, null);
+                    Dispatcher.Invoke(new update(updateGo), null);
                     Thread.Sleep(30);
                 }
             }
