@@ -71,15 +71,15 @@ namespace garneLixGame
 			engine.AddHostObject("JThread", jthread);
 			V8Script script = engine.Compile(Properties.Resources.if2d);
 			engine.Execute(script);
-			IRWFile iRWFile = new IRWFile("Scripts.rvdata2");
-			int num = iRWFile.ReadInt();
-			StringBuilder stringBuilder = new StringBuilder();
-			for (int k = 0; k < num; k++)
+			IRWFile scriptFile = new IRWFile("Scripts.rvdata2");
+			int scriptCount = scriptFile.ReadInt();
+			StringBuilder mainScript = new StringBuilder();
+			for (int i = 0; i < scriptCount; i++)
 			{
-				iRWFile.ReadString();
-				stringBuilder.Append(new StringBuilder(iRWFile.ReadString()));
+				scriptFile.ReadString();
+				mainScript.Append(new StringBuilder(scriptFile.ReadString()));
 			}
-			V8Script script2 = engine.Compile(stringBuilder.ToString());
+			V8Script script2 = engine.Compile(mainScript.ToString());
 			engine.Execute(script2);
 			V8Script script3 = engine.Compile(garneLixGame.Properties.Resources.ui);
 			engine.Execute(script3);
@@ -87,20 +87,20 @@ namespace garneLixGame
 			engine.Execute(script4);
 			if (IVal.Mod != null)
 			{
-				for (int l = 0; l < IVal.Mod.mods.Count; l++)
+				for (int i = 0; i < IVal.Mod.mods.Count; i++)
 				{
-					if (IVal.Mod.mods[l].script.list.Count <= 0)
+					if (IVal.Mod.mods[i].script.list.Count <= 0)
 					{
 						continue;
 					}
-					StringBuilder stringBuilder2 = new StringBuilder();
-					for (int m = 0; m < IVal.Mod.mods[l].script.list.Count; m++)
+					StringBuilder modScript = new StringBuilder();
+					for (int j = 0; j < IVal.Mod.mods[i].script.list.Count; j++)
 					{
-						stringBuilder2.Append(IVal.Mod.mods[l].script.list[m].script);
+						modScript.Append(IVal.Mod.mods[i].script.list[j].script);
 					}
-					V8Script script5 = engine.Compile(stringBuilder2.ToString());
+					V8Script script5 = engine.Compile(modScript.ToString());
 					engine.Execute(script5);
-					Console.WriteLine("[MOD] " + IVal.Text["SCRIPT_V8"] + " " + IVal.Mod.mods[l].project.name + " " + IVal.Text["SCRIPT_WORD_LOAD"]);
+					Console.WriteLine("[MOD] " + IVal.Text["SCRIPT_V8"] + " " + IVal.Mod.mods[i].project.name + " " + IVal.Text["SCRIPT_WORD_LOAD"]);
 				}
 				try
 				{
@@ -123,35 +123,35 @@ namespace garneLixGame
 				{
 					engine.Script.FINI();
 				}
-				catch (ScriptEngineException ex2)
+				catch (ScriptEngineException ex)
 				{
 					if (IVal.DEBUG)
 					{
-						Console.WriteLine("Script runtime error: " + ex2.ErrorDetails);
+						Console.WriteLine("Script runtime error: " + ex.ErrorDetails);
 					}
 					else
 					{
-						MessageBox.Show("Script error:\n" + ex2.ErrorDetails, IVal.Text["SCRIPT_ERROR"], MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						MessageBox.Show("Script error:\n" + ex.ErrorDetails, IVal.Text["SCRIPT_ERROR"], MessageBoxButtons.OK, MessageBoxIcon.Hand);
 						Process.GetCurrentProcess().Kill();
 					}
 					STOP = true;
 				}
-				for (int n = 0; n < IVal.Mod.mods.Count; n++)
+				for (int i = 0; i < IVal.Mod.mods.Count; i++)
 				{
-					V8Script script6 = engine.Compile(IVal.Mod.mods[n].project.js.initJs);
+					V8Script initScript = engine.Compile(IVal.Mod.mods[i].project.js.initJs);
 					try
 					{
-						engine.Execute(script6);
+						engine.Execute(initScript);
 					}
-					catch (ScriptEngineException ex3)
+					catch (ScriptEngineException ex)
 					{
 						if (IVal.DEBUG)
 						{
-							Console.WriteLine("Script runtime error: " + ex3.ErrorDetails);
+							Console.WriteLine("Script runtime error: " + ex.ErrorDetails);
 						}
 						else
 						{
-							MessageBox.Show("Script error:\n" + ex3.ErrorDetails, IVal.Text["SCRIPT_ERROR"], MessageBoxButtons.OK, MessageBoxIcon.Hand);
+							MessageBox.Show("Script error:\n" + ex.ErrorDetails, IVal.Text["SCRIPT_ERROR"], MessageBoxButtons.OK, MessageBoxIcon.Hand);
 							Process.GetCurrentProcess().Kill();
 						}
 					}
@@ -164,15 +164,15 @@ namespace garneLixGame
 			{
 				engine.Script.FINI();
 			}
-			catch (ScriptEngineException ex4)
+			catch (ScriptEngineException ex)
 			{
 				if (IVal.DEBUG)
 				{
-					Console.WriteLine("Script runtime error: " + ex4.ErrorDetails);
+					Console.WriteLine("Script runtime error: " + ex.ErrorDetails);
 				}
 				else
 				{
-					MessageBox.Show("Script error:\n" + ex4.ErrorDetails, IVal.Text["SCRIPT_ERROR"], MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					MessageBox.Show("Script error:\n" + ex.ErrorDetails, IVal.Text["SCRIPT_ERROR"], MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					Process.GetCurrentProcess().Kill();
 				}
 				STOP = true;
@@ -245,9 +245,9 @@ namespace garneLixGame
 					Console.WriteLine("Script runtime error: " + ex.ErrorDetails);
 					STOP = true;
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					Console.WriteLine("Undefined error: " + ex2.Message);
+					Console.WriteLine("Undefined error: " + ex.Message);
 					STOP = true;
 				}
 			}
