@@ -69,22 +69,18 @@ namespace garneLixGame
 			engine.AddHostType("IRWFile", typeof(IRWFile));
 			engine.AddHostObject("JDll", new JDll());
 			engine.AddHostObject("JThread", jthread);
-			V8Script script = engine.Compile(Properties.Resources.if2d);
-			engine.Execute(script);
+			engine.Execute(engine.Compile(Properties.Resources.if2d));
 			IRWFile scriptFile = new IRWFile("Scripts.rvdata2");
 			int scriptCount = scriptFile.ReadInt();
 			StringBuilder mainScript = new StringBuilder();
 			for (int i = 0; i < scriptCount; i++)
 			{
 				scriptFile.ReadString();
-				mainScript.Append(new StringBuilder(scriptFile.ReadString()));
+				mainScript.Append(scriptFile.ReadString());
 			}
-			V8Script script2 = engine.Compile(mainScript.ToString());
-			engine.Execute(script2);
-			V8Script script3 = engine.Compile(garneLixGame.Properties.Resources.ui);
-			engine.Execute(script3);
-			V8Script script4 = engine.Compile(garneLixGame.Properties.Resources.S);
-			engine.Execute(script4);
+			engine.Execute(engine.Compile(mainScript.ToString()));
+			engine.Execute(engine.Compile(Properties.Resources.ui));
+			engine.Execute(engine.Compile(Properties.Resources.S));
 			if (IVal.Mod != null)
 			{
 				for (int i = 0; i < IVal.Mod.mods.Count; i++)
@@ -98,8 +94,7 @@ namespace garneLixGame
 					{
 						modScript.Append(IVal.Mod.mods[i].script.list[j].script);
 					}
-					V8Script script5 = engine.Compile(modScript.ToString());
-					engine.Execute(script5);
+					engine.Execute(engine.Compile(modScript.ToString()));
 					Console.WriteLine("[MOD] " + IVal.Text["SCRIPT_V8"] + " " + IVal.Mod.mods[i].project.name + " " + IVal.Text["SCRIPT_WORD_LOAD"]);
 				}
 				try
