@@ -187,7 +187,7 @@ namespace garneLixGame
 			{
 				if (IVal.Voideo != null)
 				{
-					if (IVal.VoideoBitmap != null && IInput.isKeyDown(27))
+					if (IVal.VoideoBitmap != null && IInput.isKeyDown((int)Keys.Escape))
 					{
 						IVal.VideoCapture.Stop();
 						JFuc.VoideoSound_MediaEnded(null, null);

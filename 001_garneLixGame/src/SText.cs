@@ -35,7 +35,7 @@ namespace garneLixGame
 		{
 			if (IVal.Voideo != null)
 			{
-				if (IVal.VoideoBitmap != null && IInput.isKeyDown(27))
+				if (IVal.VoideoBitmap != null && IInput.isKeyDown((int)System.Windows.Forms.Keys.Escape))
 				{
 					IVal.VideoCapture.Stop();
 					js.JFuc.VoideoSound_MediaEnded(null, null);
