@@ -27,25 +27,25 @@ namespace garneLixGame.mod
 			data = null;
 			isNewLine = false;
 			name = rd.ReadString();
-			string text = rd.ReadString();
-			if (text == "dataMap")
+			string marker = rd.ReadString();
+			if (marker == "dataMap")
 			{
 				data = new DataTable();
-				int num = rd.ReadInt();
-				int num2 = rd.ReadInt();
-				for (int i = 0; i < num2; i++)
+				int columnNum = rd.ReadInt();
+				int rowNum = rd.ReadInt();
+				for (int i = 0; i < rowNum; i++)
 				{
 					DataRow dataRow = data.NewRow();
-					for (int j = 0; j < num; j++)
+					for (int j = 0; j < columnNum; j++)
 					{
-						string text2 = rd.ReadString();
+						string cell = rd.ReadString();
 						if (i == 0)
 						{
-							data.Columns.Add(text2);
+							data.Columns.Add(cell);
 						}
 						else
 						{
-							dataRow[j] = text2;
+							dataRow[j] = cell;
 						}
 					}
 					if (i != 0)
@@ -96,8 +96,8 @@ namespace garneLixGame.mod
 		{
 			js = new List<DModDllItem>();
 			initJs = "";
-			int num = rd.ReadInt();
-			for (int i = 0; i < num; i++)
+			int count = rd.ReadInt();
+			for (int i = 0; i < count; i++)
 			{
 				js.Add(new DModDllItem(rd));
 			}

@@ -19,8 +19,8 @@ namespace garneLixGame.mod
 			rd.ReadString();
 			rd.ReadInt();
 			rd.ReadString();
-			int num = rd.ReadInt();
-			for (int i = 0; i < num; i++)
+			int count = rd.ReadInt();
+			for (int i = 0; i < count; i++)
 			{
 				new DModDllItem(rd);
 			}
@@ -32,13 +32,13 @@ namespace garneLixGame.mod
 			rd.ReadBool();
 			rd.ReadInt();
 			rd.ReadString();
-			num = rd.ReadInt();
-			for (int i = 0; i < num; i++)
+			count = rd.ReadInt();
+			for (int i = 0; i < count; i++)
 			{
 				new DModData(rd);
 			}
-			num = rd.ReadInt();
-			for (int i = 0; i < num; i++)
+			count = rd.ReadInt();
+			for (int i = 0; i < count; i++)
 			{
 				rd.ReadString();
 				rd.ReadString();
@@ -47,8 +47,8 @@ namespace garneLixGame.mod
 				DUI.PassInts(rd);
 			}
 			js = new DModJs(rd);
-			num = rd.ReadInt();
-			for (int i = 0; i < num; i++)
+			count = rd.ReadInt();
+			for (int i = 0; i < count; i++)
 			{
 				rd.ReadString();
 			}

@@ -12,8 +12,8 @@ namespace garneLixGame.mod
 		public DMods(IRWFile rd)
 		{
 			mods = new List<Mod>();
-			int num = rd.ReadInt();
-			for (int i = 0; i < num; i++)
+			int count = rd.ReadInt();
+			for (int i = 0; i < count; i++)
 			{
 				mods.Add(new Mod(rd));
 			}

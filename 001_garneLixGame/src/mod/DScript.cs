@@ -12,8 +12,8 @@ namespace garneLixGame.mod
 		public DScript(IRWFile rd)
 		{
 			list = new List<Item>();
-			int num = rd.ReadInt();
-			for (int i = 0; i < num; i++)
+			int count = rd.ReadInt();
+			for (int i = 0; i < count; i++)
 			{
 				Item item = new Item();
 				item.name = rd.ReadString();

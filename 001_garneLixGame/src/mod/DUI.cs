@@ -10,14 +10,14 @@ namespace garneLixGame.mod
 		public static void Pass(IRWFile rd)
 		{
 			rd.ReadString();
-			for (int k = 4; k >= 3; k--)
+			for (int lists = 4; lists >= 3; lists--)
 			{
-				int num = rd.ReadInt();
-				for (int i = 0; i < num; i++)
+				int uis = rd.ReadInt();
+				for (int i = 0; i < uis; i++)
 				{
 					rd.ReadInt();
 					rd.ReadString();
-					PassEventLists(rd, k);
+					PassEventLists(rd, lists);
 					int ctrls = rd.ReadInt();
 					for (int j = 0; j < ctrls; j++)
 					{
@@ -50,9 +50,9 @@ namespace garneLixGame.mod
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static void PassEvents(IRWFile rd, int num)
+		private static void PassEvents(IRWFile rd, int count)
 		{
-			for (int j = 0; j < num; j++)
+			for (int i = 0; i < count; i++)
 			{
 				rd.ReadShort();
 				int args = rd.ReadInt();
@@ -72,8 +72,8 @@ namespace garneLixGame.mod
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void PassInts(IRWFile rd)
 		{
-			int num = rd.ReadInt();
-			for (int i = 0; i < num; i++)
+			int count = rd.ReadInt();
+			for (int i = 0; i < count; i++)
 			{
 				rd.ReadInt();
 			}
