@@ -65,8 +65,7 @@ namespace garneLixGame
         public string ReadString()
         {
             int length = this.ReadInt();
-            string str = Encoding.UTF8.GetString(Read(length));
-            return str;
+            return Encoding.UTF8.GetString(Read(length));
         }
         public bool ReadBool()
         {
