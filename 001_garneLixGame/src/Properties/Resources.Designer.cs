@@ -65,8 +65,8 @@ namespace garneLixGame.Properties
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				object @object = ResourceManager.GetObject("garnelix_null", resourceCulture);
-				return (Icon)@object;
+				object obj = ResourceManager.GetObject("garnelix_null", resourceCulture);
+				return (Icon)obj;
 			}
 		}
 
@@ -75,8 +75,8 @@ namespace garneLixGame.Properties
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				object @object = ResourceManager.GetObject("garnelixexe", resourceCulture);
-				return (Icon)@object;
+				object obj = ResourceManager.GetObject("garnelixexe", resourceCulture);
+				return (Icon)obj;
 			}
 		}
 
