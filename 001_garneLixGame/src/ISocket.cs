@@ -69,8 +69,8 @@ namespace garneLixGame
             Ipdel = ipdel;
 
             string[] adds = GetLocalIpAddress();
-            string ss = adds[adds.Length - 1];
-            string[] tmp = ss.Split('.');
+            string localIp = adds[adds.Length - 1];
+            string[] octets = localIp.Split('.');
             try
             {
                 for (int i = 1; i <= 255; i++)
@@ -78,8 +78,8 @@ namespace garneLixGame
                     Ping myPing = new Ping();
                     myPing.PingCompleted +=
                       new PingCompletedEventHandler(_myPing_PingCompleted);
-                    string aa = tmp[0] + "." + tmp[1] + "." + tmp[2] + "." + i.ToString();
-                    myPing.SendAsync(aa, 1000, null);
+                    string address = octets[0] + "." + octets[1] + "." + octets[2] + "." + i.ToString();
+                    myPing.SendAsync(address, 1000, null);
                 }
             }
             catch { }
@@ -423,9 +423,9 @@ namespace garneLixGame
         {
             while (pending.Count < 4 || pending.Count < 4 + BitConverter.ToInt32(pending.GetRange(0, 4).ToArray(), 0))
             {
-                int num = sc.Receive(buffer);
-                if (num == 0) throw new SocketException((int)SocketError.ConnectionReset);
-                pending.AddRange(new ArraySegment<byte>(buffer, 0, num));
+                int received = sc.Receive(buffer);
+                if (received == 0) throw new SocketException((int)SocketError.ConnectionReset);
+                pending.AddRange(new ArraySegment<byte>(buffer, 0, received));
             }
             int length = BitConverter.ToInt32(pending.GetRange(0, 4).ToArray(), 0);
             string str = Encoding.UTF8.GetString(pending.GetRange(4, length).ToArray());
