@@ -129,14 +129,11 @@ namespace garneLixGame.js
                 hashMap[id].setBCof(main.jbcof.get(bcofId));
             }
         }
-        /// <summary>
-        /// The parameter is named bcofId but is resolved in the bitmap table.
-        /// </summary>
-        public void setBitmap(Int64 id, Int64 bcofId)
+        public void setBitmap(Int64 id, Int64 bitmapId)
         {
             if (hashMap.ContainsKey(id))
             {
-                hashMap[id].setBitmap(main.jbitmap.get(bcofId));
+                hashMap[id].setBitmap(main.jbitmap.get(bitmapId));
             }
         }
         public void setTiling(Int64 id, Boolean tiling)
