@@ -23,12 +23,12 @@ namespace GarneLix._selviza
     public partial class OneWTest : WToolsBase
     {
         private DMods mods;
-        private update u = null;
-        private Thread m_timer;
+        private update updateHandler = null;
+        private Thread packThread;
 
         public OneWTest()
         {
-            u = null;
+            updateHandler = null;
             outPath = "";
             endPath = "";
             InitializeComponent();
@@ -60,8 +60,8 @@ namespace GarneLix._selviza
         private void Button_Click_2(object sender, RoutedEventArgs e)
         {
             outPath = "D://garnelixEx/";
-            string a = RV.WorkPath.Substring(0, RV.WorkPath.Length - 1);
-            string endFileName = a.Substring(a.LastIndexOf("\\") + 1) + "/";
+            string workDir = RV.WorkPath.Substring(0, RV.WorkPath.Length - 1);
+            string endFileName = workDir.Substring(workDir.LastIndexOf("\\") + 1) + "/";
             endPath = outPath + endFileName;
             DoPack();
         }
@@ -71,19 +71,19 @@ namespace GarneLix._selviza
 
             // The delegate is recreated on each pack and used by every Dispatcher.Invoke call in
             // packDo.
-            u = new update(updateText);
+            updateHandler = new update(updateText);
             // A pack still running from an earlier click is aborted first, so two threads never
             // write the same output folder.
-            if (m_timer != null)
+            if (packThread != null)
             {
-                m_timer.Abort();
-                m_timer = null;
+                packThread.Abort();
+                packThread = null;
             }
-            m_timer = new Thread(packDo)
+            packThread = new Thread(packDo)
             {
                 IsBackground = true
             };
-            m_timer.Start();
+            packThread.Start();
         }
         private delegate void update(string text);
         private void updateText(string text)
@@ -104,7 +104,7 @@ namespace GarneLix._selviza
         /// </summary>
         private void packDo()
         {
-            this.Dispatcher.Invoke(u, "开始拷贝工程");
+            this.Dispatcher.Invoke(updateHandler, "开始拷贝工程");
             modToJs();
             //删除文件尾部的/
             endPath = endPath.Substring(0, endPath.Length - 1);
@@ -176,25 +176,24 @@ namespace GarneLix._selviza
             ReadData file = new ReadData(RV.WorkPath + RV.Pro);
             // The project file starts with an entry count. Each entry is a name string, an int
             // length, then that many bytes.
-            int len = file.ReadInt();
+            int count = file.ReadInt();
             List<byte> list = new List<byte>();
             // Names are read only to advance the reader. The data blocks are concatenated in file
             // order with no index, so a count of zero writes an empty resource.bin.
-            for (int i = 0; i < len; i++)
+            for (int i = 0; i < count; i++)
             {
                 //名字
                 file.ReadString();
                 //长度
-                int _len = file.ReadInt();
+                int dataLength = file.ReadInt();
                 //数据
-                list.AddRange(file.ReadByte(_len));
+                list.AddRange(file.ReadByte(dataLength));
             }
-            byte[] _bytes = list.ToArray();
             //生成资源文件
-            WriteData.writeFile(_bytes, endPath + "/resource.bin");
+            WriteData.writeFile(list.ToArray(), endPath + "/resource.bin");
             //end 通过全文串行打包资源
             RP.FileDel(endPath + "/w/settings.js");
-            this.Dispatcher.Invoke(u, "工程拷贝结束");
+            this.Dispatcher.Invoke(updateHandler, "工程拷贝结束");
             //开始压缩
             ZipFile zipfile = new ZipFile(System.Text.Encoding.UTF8);
             //添加文件夹
@@ -205,7 +204,7 @@ namespace GarneLix._selviza
             // The unpacked build folder is removed once the zip is saved, leaving only the archive
             // next to it.
             RP.DirDel(endPath + "/");
-            this.Dispatcher.Invoke(u, "压缩包生成完毕");
+            this.Dispatcher.Invoke(updateHandler, "压缩包生成完毕");
             //上传文件
             DJo d = RN.GetCosWKey();
             // A code of 0 means the temporary storage credentials were issued. Any other code
@@ -230,20 +229,20 @@ namespace GarneLix._selviza
             }
             else
             {
-                this.Dispatcher.Invoke(u, d.msg);
+                this.Dispatcher.Invoke(updateHandler, d.msg);
             }
         }
 
         private void Cloud_onSuccess()
         {
-            this.Dispatcher.Invoke(u, "上传成功");
+            this.Dispatcher.Invoke(updateHandler, "上传成功");
         }
 
         private void Cloud_onUpLoad(long completed, long total)
         {
             // The values are doubles, so a total of 0 gives NaN or Infinity instead of throwing.
             // The percentage is shown unrounded, e.g. 1 of 3 shows 33.333…%.
-            this.Dispatcher.Invoke(u, string.Format("总进度{0}%", completed * 100.0 / total));            
+            this.Dispatcher.Invoke(updateHandler, string.Format("总进度{0}%", completed * 100.0 / total));            
         }
     }
 }
