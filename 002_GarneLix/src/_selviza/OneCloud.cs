@@ -208,7 +208,7 @@ namespace garneLix._selviza
 
             uploadTask.progressCallback = (completed, total) =>
             {
-                onUpLoad((long)completed, (long)total);
+                onUpLoad(completed, total);
                 // onSuccess is raised from the progress callback once completed reaches total, so
                 // it can fire before UploadAsync returns.
                 if (completed >= total)
