@@ -55,12 +55,12 @@ namespace garneLix._selviza
             name = json.Value<string>("name");
             desc = json.Value<string>("desc");
 
-            // tm is used without a null check, so JSON without a "tags" array throws here.
-            JArray tm = json.Value<JArray>("tags");
-            for (int i = 0; i < tm.Count; i++)
+            // childTags is used without a null check, so JSON without a "tags" array throws here.
+            JArray childTags = json.Value<JArray>("tags");
+            for (int i = 0; i < childTags.Count; i++)
             {
-                OneDTagMin one = new OneDTagMin(tm[i], id);
-                tags.Add(one);
+                OneDTagMin child = new OneDTagMin(childTags[i], id);
+                tags.Add(child);
             }
         }
     }
