@@ -36,21 +36,21 @@ namespace garneLix._selviza
 
         public void save()
         {
-            string f = GarneLix.Root.RV.WorkPath + "/Story/001/pack.json";
-            if (!System.IO.File.Exists(f))
+            string path = GarneLix.Root.RV.WorkPath + "/Story/001/pack.json";
+            if (!System.IO.File.Exists(path))
             {
-                System.IO.FileStream fs1 = new System.IO.FileStream(f, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
-                fs1.Close();
+                System.IO.FileStream stream = new System.IO.FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
+                stream.Close();
             }
-            System.IO.File.WriteAllText(f, JsonConvert.SerializeObject(this));
+            System.IO.File.WriteAllText(path, JsonConvert.SerializeObject(this));
         }
 
         public static OneDPack load()
         {
-            string f = GarneLix.Root.RV.WorkPath + "/Story/001/pack.json";
-            if (System.IO.File.Exists(f))
+            string path = GarneLix.Root.RV.WorkPath + "/Story/001/pack.json";
+            if (System.IO.File.Exists(path))
             {
-                return JsonConvert.DeserializeObject<OneDPack>(System.IO.File.ReadAllText(f));
+                return JsonConvert.DeserializeObject<OneDPack>(System.IO.File.ReadAllText(path));
             }
             else
             {
@@ -104,11 +104,11 @@ namespace garneLix._selviza
         {
             public int type;
             public string picUrl;
-            public OutPackDataMedias(string str)
+            public OutPackDataMedias(string url)
             {
                 type = 1;
                 picUrl = "";
-                picUrl = str;
+                picUrl = url;
             }
         }
         public class OutPackDataTag
