@@ -156,8 +156,7 @@ namespace garneLix._selviza
                 OneDChapterMin min = new OneDChapterMin(chapters[i]);
                 datas.Add(min);
             }
-            string json = JsonConvert.SerializeObject(datas);
-            return json;
+            return JsonConvert.SerializeObject(datas);
         }
 
         public List<OneDChapterMin> GetChapterMin()
@@ -178,16 +177,16 @@ namespace garneLix._selviza
         {
 
             // Both save and load use WorkPath plus "\config.data"; keep the two paths the same.
-            string workPath = Root.RV.WorkPath + "\\config.data";
-            if (File.Exists(workPath) == false)
+            string path = Root.RV.WorkPath + "\\config.data";
+            if (File.Exists(path) == false)
             {
-                FileStream  stream = new FileStream(workPath, System.IO.FileMode.Create, FileAccess.ReadWrite);
+                FileStream  stream = new FileStream(path, System.IO.FileMode.Create, FileAccess.ReadWrite);
                 stream.Close();
             }
                   
             // WriteAllText creates or overwrites the file by itself, so the empty file made above
             // is then fully replaced.
-            File.WriteAllText(workPath, JsonConvert.SerializeObject(this));
+            File.WriteAllText(path, JsonConvert.SerializeObject(this));
 
         }
 
