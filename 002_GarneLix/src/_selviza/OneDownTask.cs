@@ -13,13 +13,13 @@ namespace garneLix._selviza
         {
             public long now;
             public int id;
-            string ff;
-            string tf;
+            string fromFile;
+            string toFile;
             public int status;//0=未开始，1=成功，2=失败,10=正在下
             public downTask1001(int id, string fromFile, string toFile)
             {
-                ff = fromFile;
-                tf = toFile;
+                this.fromFile = fromFile;
+                this.toFile = toFile;
                 this.id = id;
                 status = 0;
             }
@@ -28,23 +28,23 @@ namespace garneLix._selviza
             {
                 try
                 {
-                    FileStream fileStream = new FileStream(tf, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                    HttpWebRequest httpWebRequest = WebRequest.Create("http://"+ff) as HttpWebRequest;
+                    FileStream fileStream = new FileStream(toFile, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
+                    HttpWebRequest httpWebRequest = WebRequest.Create("http://"+fromFile) as HttpWebRequest;
                     HttpWebResponse httpWebResponse = httpWebRequest.GetResponse() as HttpWebResponse;
                     Stream stream = httpWebResponse.GetResponseStream();
-                    byte[] array = new byte[1024];
+                    byte[] buffer = new byte[1024];
                     now = 0;
-                    int num = stream.Read(array, 0, array.Length);
-                    now += num;
-                    while (num > 0)
+                    int bytesRead = stream.Read(buffer, 0, buffer.Length);
+                    now += bytesRead;
+                    while (bytesRead > 0)
                     {
-                        fileStream.Write(array, 0, num);
-                        num = stream.Read(array, 0, array.Length);
-                        now += num;
+                        fileStream.Write(buffer, 0, bytesRead);
+                        bytesRead = stream.Read(buffer, 0, buffer.Length);
+                        now += bytesRead;
                     }
                     fileStream.Close();
                     stream.Close();
-                    GarneLix.Root.RV.TInfo.downPack[id] = tf;
+                    GarneLix.Root.RV.TInfo.downPack[id] = toFile;
                     GarneLix.Root.RV.TInfo.save();
                     status = 1;
                 }
@@ -89,9 +89,9 @@ namespace garneLix._selviza
                 }
                 else
                 {
-                    downTask1001 dow = new downTask1001(id, fromFile, toFile);
-                    tasks.Add(id, dow);
-                    dow.status = 10;
+                    downTask1001 task = new downTask1001(id, fromFile, toFile);
+                    tasks.Add(id, task);
+                    task.status = 10;
                     if (thread == null)
                     {
                         thread = new Thread(downFiles);
@@ -109,11 +109,11 @@ namespace garneLix._selviza
                 Thread.Sleep(10);
                 KeyValuePair<int, downTask1001>[] copy;
                 lock (tasks) copy = tasks.ToArray();
-                foreach (var s in copy)
+                foreach (var entry in copy)
                 {
-                    if(s.Value.status == 10)
+                    if(entry.Value.status == 10)
                     {
-                        s.Value.Do();
+                        entry.Value.Do();
                     }
                 }
             }
