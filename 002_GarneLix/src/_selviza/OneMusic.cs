@@ -94,10 +94,10 @@ namespace garneLix._selviza
                 dic.Add("length", length.ToString() ?? "");
                 // A failed request (code not 0) leaves offset and isOver as they were, so the next
                 // call asks for the same page again.
-                var aa = Root.RN.SendPostUrlencoded(Root.RN.Get1001BaseUrl() + "main/package/music/filter/label", dic, true);
-                if (aa.code == 0)
+                var reply = Root.RN.SendPostUrlencoded(Root.RN.Get1001BaseUrl() + "main/package/music/filter/label", dic, true);
+                if (reply.code == 0)
                 {
-                    JArray datas = aa.json.Value<JArray>("packageList");
+                    JArray datas = reply.json.Value<JArray>("packageList");
                     // A full page moves offset forward by length (0, 50, 100...). A short page
                     // marks the end, so a category with exactly 50 items needs one more request
                     // that returns nothing.
@@ -162,14 +162,14 @@ namespace garneLix._selviza
                 version = json.Value<string>("version");
                 duration = json.Value<string>("duration");
                 authorizedArea = json.Value<string>("authorizedArea");
-                JArray _tagNames = json.Value<JArray>("tagNames");
+                JArray tagArray = json.Value<JArray>("tagNames");
 
                 // The tagNames array is read without a null check, so an item without it throws
                 // here.
-                tagNames = new string[_tagNames.Count];
-                for (int i = 0; i < _tagNames.Count; i++)
+                tagNames = new string[tagArray.Count];
+                for (int i = 0; i < tagArray.Count; i++)
                 {
-                    tagNames[i] = _tagNames[i].ToString();
+                    tagNames[i] = tagArray[i].ToString();
                 }
             }
 
