@@ -168,15 +168,15 @@ namespace garneLix._selviza
                 string upfileKey = dJo.json.Value<string>("fileName");
                 long readMaxSize = dJo.json.Value<long>("readMaxSize");
                 string readFileName = dJo.json.Value<string>("readFileKey");
-                OneCloud c = new OneCloud(keyId, keySecret, endpoint, uploadStsToken, expireTime, readMaxSize);
-                c.bucketName = bucketName;
-                c.onUpLoad += new OneCloud.OneCloudDelegateUpFile(this.Cloud_onUpLoad);
-                c.onSuccess += Cloud_onSuccess;
-                c.onFild += Cloud_onFild;
+                OneCloud cloud = new OneCloud(keyId, keySecret, endpoint, uploadStsToken, expireTime, readMaxSize);
+                cloud.bucketName = bucketName;
+                cloud.onUpLoad += new OneCloud.OneCloudDelegateUpFile(this.Cloud_onUpLoad);
+                cloud.onSuccess += Cloud_onSuccess;
+                cloud.onFild += Cloud_onFild;
                 // Reset before starting so that a result left over from a previous upload cannot
                 // end the wait loop below.
                 upStatus = -1;
-                c.upLoadFileAsync(upfileKey, upFileName);
+                cloud.upLoadFileAsync(upfileKey, upFileName);
                 // Blocks this worker thread until a success or failure callback fires.
                 // RunWorkerCompleted therefore runs only after the upload has finished. If neither
                 // callback ever fires, the loop never ends.
