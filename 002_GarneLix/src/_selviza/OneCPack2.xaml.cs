@@ -22,7 +22,7 @@ namespace garneLix._selviza
         /// Holds the selected tags. Check_Click and Ctrl_onClose keep it to at most 10 entries and
         /// remove items by reference, so every entry has to be the same object held in win.tag.
         /// </summary>
-        private List<OneDTag.OneDTagMin> list;
+        private List<OneDTag.OneDTagMin> selectedTags;
 
         private OneWPackMain win;
         private OneDPack data;
@@ -31,7 +31,7 @@ namespace garneLix._selviza
         public OneCPack2(OneWPackMain main, OneDPack data)
         {
             InitializeComponent();
-            list = new List<OneDTag.OneDTagMin>();
+            selectedTags = new List<OneDTag.OneDTagMin>();
             win = main;
             this.data = data;
         }
@@ -42,10 +42,10 @@ namespace garneLix._selviza
             // from the cache.
             if (win.tag.Count <= 0)
             {
-                BackgroundWorker tmpWork = new BackgroundWorker();
-                tmpWork.DoWork += Work_DoWork;
-                tmpWork.RunWorkerCompleted += Work_RunWorkerCompleted;
-                tmpWork.RunWorkerAsync();
+                BackgroundWorker worker = new BackgroundWorker();
+                worker.DoWork += Work_DoWork;
+                worker.RunWorkerCompleted += Work_RunWorkerCompleted;
+                worker.RunWorkerAsync();
                 load.Visibility = Visibility.Visible;
             }
             else
@@ -67,12 +67,12 @@ namespace garneLix._selviza
             {
                 for (int j = 0; j < win.tag[i].tags.Count; j++)
                 {
-                    OneDTag.OneDTagMin tmpC = win.tag[i].tags[j];
+                    OneDTag.OneDTagMin tag = win.tag[i].tags[j];
                     for (int x = 0; x < data.tags.Count; x++)
                     {
-                        if (data.tags[x].id == tmpC.id && data.tags[x].name == tmpC.name)
+                        if (data.tags[x].id == tag.id && data.tags[x].name == tag.name)
                         {
-                            list.Add(tmpC);
+                            selectedTags.Add(tag);
                         }
                     }
                 }
@@ -102,13 +102,13 @@ namespace garneLix._selviza
         /// </summary>
         private void Work_DoWork(object sender, DoWorkEventArgs e)
         {
-            DJo obj = Root.RN.getAvgTags();
-            if (obj.code == 0)
+            DJo reply = Root.RN.getAvgTags();
+            if (reply.code == 0)
             {
-                JArray a = obj.json.Value<JArray>("data");
-                for (int i = 0; i < a.Count; i++)
+                JArray groups = reply.json.Value<JArray>("data");
+                for (int i = 0; i < groups.Count; i++)
                 {
-                    win.tag.Add(new OneDTag(a[i]));
+                    win.tag.Add(new OneDTag(groups[i]));
                 }
                 e.Result = "true";
             }
@@ -122,26 +122,26 @@ namespace garneLix._selviza
         {
             for (int i = 0; i < win.tag.Count; i++)
             {
-                OneDTag tmp = win.tag[i];
+                OneDTag group = win.tag[i];
                 // The first group counts as the basic group. doPage needs its id, so baseID stays
                 // -1 until this runs.
                 if (i == 0)
                 {
-                    TextBlock itiem = new TextBlock();
-                    itiem.Text = "●";
-                    itiem.VerticalAlignment = VerticalAlignment.Center;
-                    itiem.Foreground = new SolidColorBrush(Color.FromRgb(255, 144, 45));
-                    itiem.FontSize = 18;
-                    itiem.Width = 10;
-                    itiem.Height = 15;
-                    baseID = tmp.id;
-                    fClass.Children.Add(itiem);
+                    TextBlock dot = new TextBlock();
+                    dot.Text = "●";
+                    dot.VerticalAlignment = VerticalAlignment.Center;
+                    dot.Foreground = new SolidColorBrush(Color.FromRgb(255, 144, 45));
+                    dot.FontSize = 18;
+                    dot.Width = 10;
+                    dot.Height = 15;
+                    baseID = group.id;
+                    fClass.Children.Add(dot);
                 }
                 RadioButton radio = new RadioButton();
-                radio.Content = tmp.name;
+                radio.Content = group.name;
                 radio.Template = this.FindResource("OneRadio1") as ControlTemplate;
                 radio.Margin = new Thickness(0, 0, 40, 0);
-                radio.Tag = tmp;
+                radio.Tag = group;
                 radio.Checked += Radio_Checked;
                 fClass.Children.Add(radio);
                 // Setting IsChecked here raises Radio_Checked, which fills mClass. Because of
@@ -157,22 +157,22 @@ namespace garneLix._selviza
             if (radio.IsChecked == true)
             {
                 mClass.Children.Clear();
-                OneDTag data = radio.Tag as OneDTag;
-                for (int i = 0; i < data.tags.Count; i++)
+                OneDTag group = radio.Tag as OneDTag;
+                for (int i = 0; i < group.tags.Count; i++)
                 {
-                    OneDTag.OneDTagMin tmp = data.tags[i];
+                    OneDTag.OneDTagMin tag = group.tags[i];
                     CheckBox check = new CheckBox();
-                    check.Content = tmp.name;
+                    check.Content = tag.name;
                     check.Template = this.FindResource("OneCheck1") as ControlTemplate;
                     check.Margin = new Thickness(0, 0, 15, 15);
                     check.Click += Check_Click;
-                    check.Tag = tmp;
+                    check.Tag = tag;
                     mClass.Children.Add(check);
-                    for (int j = 0; j < list.Count; j++)
+                    for (int j = 0; j < selectedTags.Count; j++)
                     {
-                        // Compares references only. This matches because list holds the same
+                        // Compares references only. This matches because selectedTags holds the same
                         // instances as win.tag, which checkTagData makes sure of.
-                        if ((object)tmp == (object)list[j])
+                        if (tag == selectedTags[j])
                         {
                             check.IsChecked = true;
                         }
@@ -188,31 +188,31 @@ namespace garneLix._selviza
             {
                 // Checking one more box when 10 are already selected unticks it again, so the list
                 // stays at 10 or fewer.
-                if (list.Count >= 10)
+                if (selectedTags.Count >= 10)
                 {
                     Root.RF.ShowTips("最多允许选择10个类型");
                     check.IsChecked = false;
                 }
                 else
                 {
-                    list.Add(check.Tag as OneDTag.OneDTagMin);
+                    selectedTags.Add(check.Tag as OneDTag.OneDTagMin);
                 }
             }
             else
             {
-                list.Remove(check.Tag as OneDTag.OneDTagMin);
+                selectedTags.Remove(check.Tag as OneDTag.OneDTagMin);
             }
-            cNum.Text = list.Count.ToString() + "/10";
+            cNum.Text = selectedTags.Count.ToString() + "/10";
             updateSelectCheck();
         }
 
         public void updateSelectCheck()
         {
             xClass.Children.Clear();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < selectedTags.Count; i++)
             {
-                OneDTag.OneDTagMin tmp = list[i];
-                OneCtrlPack1 item = new OneCtrlPack1(tmp.name, tmp);
+                OneDTag.OneDTagMin tag = selectedTags[i];
+                OneCtrlPack1 item = new OneCtrlPack1(tag.name, tag);
                 item.Margin = new Thickness(0, 0, 10, 5);
                 item.onClose += Ctrl_onClose;
                 xClass.Children.Add(item);
@@ -227,22 +227,22 @@ namespace garneLix._selviza
         {
             for (int i = 0; i < mClass.Children.Count; i++)
             {
-                UIElement tmp = mClass.Children[i];
-                if (tmp is CheckBox)
+                UIElement child = mClass.Children[i];
+                if (child is CheckBox)
                 {
-                    CheckBox check = tmp as CheckBox;
+                    CheckBox check = child as CheckBox;
                     if (check.Tag == obj)
                     {
                         check.IsChecked = false;
-                        list.Remove(obj as OneDTag.OneDTagMin);
-                        cNum.Text = list.Count.ToString() + "/10";
+                        selectedTags.Remove(obj as OneDTag.OneDTagMin);
+                        cNum.Text = selectedTags.Count.ToString() + "/10";
                         updateSelectCheck();
                         return;
                     }
                 }
             }
-            list.Remove(obj as OneDTag.OneDTagMin);
-            cNum.Text = list.Count.ToString() + "/10";
+            selectedTags.Remove(obj as OneDTag.OneDTagMin);
+            cNum.Text = selectedTags.Count.ToString() + "/10";
             updateSelectCheck();
         }
 
@@ -250,25 +250,25 @@ namespace garneLix._selviza
         {
             // Returns true when nothing is selected or no basic tag is. The package data is then
             // left unsaved.
-            if (list.Count <= 0)
+            if (selectedTags.Count <= 0)
             {
                 MessageBox.Show("请选择信息类型");
                 return true;
             }
-            bool a = false;
-            for (int i = 0; i < list.Count; i++)
+            bool hasBasic = false;
+            for (int i = 0; i < selectedTags.Count; i++)
             {
-                if (list[i].fid == baseID)
+                if (selectedTags[i].fid == baseID)
                 {
-                    a = true;
+                    hasBasic = true;
                 }
             }
-            if (a==false)
+            if (hasBasic==false)
             {
                 MessageBox.Show("至少需要选择一个 基本信息 标签");
                 return true;
             }
-            data.tags = list;
+            data.tags = selectedTags;
             data.save();
             return false;
         }
