@@ -16,7 +16,7 @@ namespace garneLix._selviza
     public partial class OneCPack3 : UserControl
     {
         private int addIndex = 1;
-        private List<OneCtrlPack2> list;
+        private List<OneCtrlPack2> actorRows;
         public OneWPackMain win;
 
         private OneDPack data;
@@ -25,7 +25,7 @@ namespace garneLix._selviza
         {
             InitializeComponent();
 
-            list = new List<OneCtrlPack2>();
+            actorRows = new List<OneCtrlPack2>();
             win = main;
             this.data = data;
         }
@@ -53,7 +53,7 @@ namespace garneLix._selviza
                 // The last child of actor is the "+" border, so new rows go before it and it stays
                 // at the end.
                 actor.Children.Insert(actor.Children.Count - 1, ctrl);
-                list.Add(ctrl);
+                actorRows.Add(ctrl);
                 addIndex++;
             }
 
@@ -71,23 +71,23 @@ namespace garneLix._selviza
             OneCtrlPack2 ctrl = new OneCtrlPack2(addIndex, this, new OneDPackActor());
             ctrl.onDel += Ctrl_onDel;
             actor.Children.Insert(actor.Children.Count - 1, ctrl);
-            list.Add(ctrl);
+            actorRows.Add(ctrl);
             addIndex++;
         }
 
         private void Ctrl_onDel(OneCtrlPack2 ctrl)
         {
             actor.Children.Remove(ctrl);
-            list.Remove(ctrl);
+            actorRows.Remove(ctrl);
 
             int index = 1;
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < actorRows.Count; i++)
             {
                 // Renumbers by position in actor.Children, which holds the rows in the same order
-                // as list, with the "+" border after them; the loop runs list.Count times so it
+                // as actorRows, with the "+" border after them; the loop runs actorRows.Count times so it
                 // never reaches that border.
-                OneCtrlPack2 lctrl = actor.Children[i] as OneCtrlPack2;
-                lctrl.setIndex(index);
+                OneCtrlPack2 row = actor.Children[i] as OneCtrlPack2;
+                row.setIndex(index);
                 index++;
             }
             // After renumbering, the next new row takes count + 1, e.g. three rows left gives
@@ -156,15 +156,15 @@ namespace garneLix._selviza
             DJo djo = RN.getAvgrEscosKey(upFileMD5 + upFileEnd);
             if (djo.code == 0)
             {
-                string xId = (djo.json as JToken).Value<string>("apiid");
-                string xKey = (djo.json as JToken).Value<string>("key");
-                string xSceret = (djo.json as JToken).Value<string>("secret");
-                string xBucket = (djo.json as JToken).Value<string>("bucket");
-                string xRegion = (djo.json as JToken).Value<string>("regin");
-                string xUpKey = (djo.json as JToken).Value<string>("key");
-                string xUrl = (djo.json as JToken).Value<string>("domain");
-                long xDelta = (djo.json as JToken).Value<long>("delta");
-                string outUrl = (djo.json as JToken).Value<string>("url");
+                string xId = djo.json.Value<string>("apiid");
+                string xKey = djo.json.Value<string>("key");
+                string xSceret = djo.json.Value<string>("secret");
+                string xBucket = djo.json.Value<string>("bucket");
+                string xRegion = djo.json.Value<string>("regin");
+                string xUpKey = djo.json.Value<string>("key");
+                string xUrl = djo.json.Value<string>("domain");
+                long xDelta = djo.json.Value<long>("delta");
+                string outUrl = djo.json.Value<string>("url");
 
                 //上传---------------------------------------------------------
                 OneCloud cloud = new OneCloud(xId, xKey, xSceret, xBucket, xRegion, xDelta);
@@ -245,29 +245,29 @@ namespace garneLix._selviza
         public bool doPage()
         {
             List<OneDPackActor> actors = new List<OneDPackActor>();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < actorRows.Count; i++)
             {
-                if (list[i].data.name.Length <= 0)
+                if (actorRows[i].data.name.Length <= 0)
                 {
-                    MessageBox.Show("第" + list[i].data.id + "个角色中名称不能为空");
+                    MessageBox.Show("第" + actorRows[i].data.id + "个角色中名称不能为空");
                     return true;
                 }
-                else if (list[i].data.intro.Length <= 0)
+                else if (actorRows[i].data.intro.Length <= 0)
                 {
-                    MessageBox.Show("第" + list[i].data.id + "个角色中简介不能为空");
+                    MessageBox.Show("第" + actorRows[i].data.id + "个角色中简介不能为空");
                     return true;
                 }
-                else if (list[i].data.avatar.Length <= 0)
+                else if (actorRows[i].data.avatar.Length <= 0)
                 {
-                    MessageBox.Show("第" + list[i].data.id + "个角色中头像不能为空");
+                    MessageBox.Show("第" + actorRows[i].data.id + "个角色中头像不能为空");
                     return true;
                 }
-                else if (list[i].data.pic.Length <= 0)
+                else if (actorRows[i].data.pic.Length <= 0)
                 {
-                    MessageBox.Show("第" + list[i].data.id + "个角色中色块不能为空");
+                    MessageBox.Show("第" + actorRows[i].data.id + "个角色中色块不能为空");
                     return true;
                 }
-                actors.Add(list[i].data);
+                actors.Add(actorRows[i].data);
             }
             // Replaces the saved roles with the list in its current order, so deleted rows are
             // dropped.
