@@ -20,11 +20,11 @@ namespace garneLix._selviza
 
         public delegate void ifdel(object obj);
 
-        public OneCtrlPack1(string t, object obj)
+        public OneCtrlPack1(string label, object obj)
         {
             InitializeComponent();
             this.obj = obj;
-            this.text.Text = t;
+            this.text.Text = label;
         }
 
         private void Image_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
