@@ -85,26 +85,26 @@ namespace garneLix._selviza
 
         private void W1_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            DJo c = RN.getAvgrEscosKey(upFileMD5 + upFileEnd);
-            if (c.code==0)
+            DJo reply = RN.getAvgrEscosKey(upFileMD5 + upFileEnd);
+            if (reply.code==0)
             {
-                string ak = ((JToken)c.json)["keyid"].Value<string>();
-                string sk = ((JToken)c.json)["secret"].Value<string>();
-                string domain = ((JToken)c.json)["host"].Value<string>();
-                string token = ((JToken)c.json)["token"].Value<string>();
-                string fileKey = ((JToken)c.json)["fileKey"].Value<string>();
-                string bName = ((JToken)c.json)["bucket"].Value<string>();
-                string url = ((JToken)c.json)["url"].Value<string>();
-                long expiredTime = ((JToken)c.json)["expiredTime"].Value<long>();
-                string fileUrl = ((JToken)c.json)["fileUrl"].Value<string>();
+                string ak = reply.json["keyid"].Value<string>();
+                string sk = reply.json["secret"].Value<string>();
+                string domain = reply.json["host"].Value<string>();
+                string token = reply.json["token"].Value<string>();
+                string fileKey = reply.json["fileKey"].Value<string>();
+                string bucketName = reply.json["bucket"].Value<string>();
+                string url = reply.json["url"].Value<string>();
+                long expiredTime = reply.json["expiredTime"].Value<long>();
+                string fileUrl = reply.json["fileUrl"].Value<string>();
 
-                OneCloud yun = new OneCloud(ak, sk, domain, token, fileKey, expiredTime);
-                yun.bucketName = bName;
-                yun.onUpLoad += Cloud_onUpLoad;
-                yun.onSuccess += Cloud_onSuccess;
-                yun.onFild += Cloud_onFild;
+                OneCloud cloud = new OneCloud(ak, sk, domain, token, fileKey, expiredTime);
+                cloud.bucketName = bucketName;
+                cloud.onUpLoad += Cloud_onUpLoad;
+                cloud.onSuccess += Cloud_onSuccess;
+                cloud.onFild += Cloud_onFild;
                 upStatus = -1;
-                yun.upLoadFileAsync(url, upFileName);
+                cloud.upLoadFileAsync(url, upFileName);
 
 
                 while (true)
@@ -197,19 +197,19 @@ namespace garneLix._selviza
             {
                 return;
             }
-            Tuple<string, string> s = win.win.selectFile("图片文件(*.jpg)|*.jpg", 174, 186, 200);
-            if (s!=null)
+            Tuple<string, string> picked = win.win.selectFile("图片文件(*.jpg)|*.jpg", 174, 186, 200);
+            if (picked!=null)
             {
                 c1.Visibility = Visibility.Visible;
-                upFileName = s.Item1;
-                upFileMD5 = s.Item2;
+                upFileName = picked.Item1;
+                upFileMD5 = picked.Item2;
                 upFileEnd = ".jpg";
                 nowCtrlImage = i1;
                 nowCtrlGrid = c1;
                 w1.RunWorkerAsync();
             }
 
-            loadOver = s == null;
+            loadOver = picked == null;
 
         }
 
@@ -219,19 +219,19 @@ namespace garneLix._selviza
             {
                 return;
             }
-            Tuple<string, string> s = win.win.selectFile("图片文件(*.jpg)|*.jpg", 840, 1269, 2000);
-            if (s != null)
+            Tuple<string, string> picked = win.win.selectFile("图片文件(*.jpg)|*.jpg", 840, 1269, 2000);
+            if (picked != null)
             {
                 c2.Visibility = Visibility.Visible;
-                upFileName = s.Item1;
-                upFileMD5 = s.Item2;
+                upFileName = picked.Item1;
+                upFileMD5 = picked.Item2;
                 upFileEnd = ".jpg";
                 nowCtrlImage = i2;
                 nowCtrlGrid = c2;
                 w1.RunWorkerAsync();
             }
 
-            loadOver = s == null;
+            loadOver = picked == null;
         }
 
         private void name_TextChanged(object sender, TextChangedEventArgs e)
