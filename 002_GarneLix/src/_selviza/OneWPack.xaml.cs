@@ -37,10 +37,10 @@ namespace GarneLix._selviza
         private garneLix.Data.DMods mods;
 
         delegate void update(string text, int index);
-        private update u = null;
+        private update updateHandler = null;
         delegate void endPack(string text);
-        private endPack ep = null;
-        System.Threading.Thread m_timer;
+        private endPack endPackHandler = null;
+        System.Threading.Thread packThread;
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             DJo json = Root.RN.FindAuthData();
@@ -100,8 +100,8 @@ namespace GarneLix._selviza
             }
             outPath = TempPath;
             
-            string tmp = Root.RV.WorkPath.Substring(0, Root.RV.WorkPath.Length - 1);
-            endPath = outPath + tmp.Substring(tmp.LastIndexOf('\\') + 1) + "\\";
+            string workDir = Root.RV.WorkPath.Substring(0, Root.RV.WorkPath.Length - 1);
+            endPath = outPath + workDir.Substring(workDir.LastIndexOf('\\') + 1) + "\\";
             DoPack();
         }
         string nowBucket = "";
@@ -111,20 +111,20 @@ namespace GarneLix._selviza
         /// </summary>
         public void DoPack()
         {
-            u = new update(updateText);
-            ep = new endPack(endPackButton);
-            if (m_timer != null)
+            updateHandler = new update(updateText);
+            endPackHandler = new endPack(endPackButton);
+            if (packThread != null)
             {
                 // Thread.Abort on a running pack can leave the temp folder half written;
                 // okBtn_Click disables the button, so this branch is normally reached only after a
                 // pack thread has ended.
-                m_timer.Abort();
-                m_timer = null;
+                packThread.Abort();
+                packThread = null;
             }
             //开始一个新的线程
-            m_timer = new System.Threading.Thread(packDo);
-            m_timer.IsBackground = true;
-            m_timer.Start();
+            packThread = new System.Threading.Thread(packDo);
+            packThread.IsBackground = true;
+            packThread.Start();
         }
         void updateText(string text, int index)
         {
@@ -138,8 +138,8 @@ namespace GarneLix._selviza
             // text is just shown in the status line.
             if (text.IndexOf("[错误]") >= 0)
             {
-                string te = text.Replace("[错误]", "");
-                MessageBox.Show(te);
+                string message = text.Replace("[错误]", "");
+                MessageBox.Show(message);
             }
             bookID.Text = "当前BOOKID:" + Root.RV.NowProject.key;
             packBar.Value = 0;
@@ -160,8 +160,8 @@ namespace GarneLix._selviza
         private void packDo()
         {
             // packDo runs on a background thread, so every UI change goes through
-            // Dispatcher.Invoke with the u or ep delegates.
-            this.Dispatcher.Invoke(u, "正在鉴权....", 1);
+            // Dispatcher.Invoke with the updateHandler or endPackHandler delegates.
+            this.Dispatcher.Invoke(updateHandler, "正在鉴权....", 1);
             //先鉴权一次,如果不成功,就取消
             if (Root.RV.NowProject.getKeyType() != 1)
             {
@@ -175,11 +175,11 @@ namespace GarneLix._selviza
                 }
                 else
                 {
-                    this.Dispatcher.Invoke(ep, "[错误]" + json.msg);
+                    this.Dispatcher.Invoke(endPackHandler, "[错误]" + json.msg);
                     return;
                 }
             }
-            this.Dispatcher.Invoke(u, "正在执行剧本上传.....", 2);
+            this.Dispatcher.Invoke(updateHandler, "正在执行剧本上传.....", 2);
             if (isUpStory)
             {
                 DJo json = Root.RN.SubChapter();
@@ -189,11 +189,11 @@ namespace GarneLix._selviza
                 }
                 else
                 {
-                    this.Dispatcher.Invoke(ep, "[错误]" + json.msg);
+                    this.Dispatcher.Invoke(endPackHandler, "[错误]" + json.msg);
                     return;
                 }
             }
-            this.Dispatcher.Invoke(u, "正在执行商品上传.....", 3);
+            this.Dispatcher.Invoke(updateHandler, "正在执行商品上传.....", 3);
             if (isUpShop)
             {
                 DJo json = Root.RN.SubCommodity();
@@ -203,11 +203,11 @@ namespace GarneLix._selviza
                 }
                 else
                 {
-                    this.Dispatcher.Invoke(ep, "[错误]" + json.msg);
+                    this.Dispatcher.Invoke(endPackHandler, "[错误]" + json.msg);
                     return;
                 }
             }
-            this.Dispatcher.Invoke(u, "正在执行文件打包.....", 4);
+            this.Dispatcher.Invoke(updateHandler, "正在执行文件打包.....", 4);
             modToJs();
             //本地打包
             endPath = endPath.Substring(0, endPath.Length - 1);
@@ -219,28 +219,28 @@ namespace GarneLix._selviza
             }
             files.Add("boot.js");
             files.Add("game.cfg");
-            string endPath2 = endPath + "build";
+            string buildPath = endPath + "build";
             string zipFile = endPath + ".zip";
             //删除旧数据
             if (System.IO.File.Exists(zipFile))
             {
                 File.Delete(zipFile);
             }
-            if (Directory.Exists(endPath2))
+            if (Directory.Exists(buildPath))
             {
-                Directory.Delete(endPath2, true);
+                Directory.Delete(buildPath, true);
             }
             //创建目录
-            Root.RP.DirCreat(endPath2);
-            Root.RP.DirCreat(endPath2 + "/Data");
-            Root.RP.DirCreat(endPath2 + "/Logs");
-            Root.RP.DirCreat(endPath2 + "/Archives");
+            Root.RP.DirCreat(buildPath);
+            Root.RP.DirCreat(buildPath + "/Data");
+            Root.RP.DirCreat(buildPath + "/Logs");
+            Root.RP.DirCreat(buildPath + "/Archives");
 
 
 
 
-            Dictionary<string, string> files2 = new Dictionary<string, string>();
-            int less = 0;
+            Dictionary<string, string> fileMap = new Dictionary<string, string>();
+            int copied = 0;
             for (int i = 0; i < files.Count; i++)
             {
                 string fileName = files[i].Replace('\\', '/');
@@ -249,14 +249,14 @@ namespace GarneLix._selviza
                     int dIndex = fileName.IndexOf('.');
                     // Paths are normalised to forward slashes first so that the same file reached
                     // through a "\\" or "/" prefix is only copied and hashed once.
-                    if (dIndex > 0 && fileName.IndexOf('/') > 0 && !files2.ContainsKey(fileName))
+                    if (dIndex > 0 && fileName.IndexOf('/') > 0 && !fileMap.ContainsKey(fileName))
                     {
                         // The first path segment picks the rename prefix; only files under all.res
                         // or app.res are copied into the bundle, everything else listed by
                         // getNeedFile is only checked for existence. Names with no folder, such as
                         // boot.js and game.cfg, are skipped here and copied after the loop.
-                        string _type = fileName.Substring(0, fileName.IndexOf('/'));
-                        if (_type == "all.res")
+                        string folder = fileName.Substring(0, fileName.IndexOf('/'));
+                        if (folder == "all.res")
                         {
                             string md5 = Root.RF.GetMD5HashFromFile(Root.RV.WorkPath + fileName);
                             // Files are flattened to a content-hash name, for example
@@ -264,46 +264,46 @@ namespace GarneLix._selviza
                             // files map to one copy and the _files.json map tells the runtime the
                             // original path.
                             string newPath = "all." + md5 + "." + Root.RP.FileExtensionName(files[i]);
-                            files2.Add(fileName, newPath);
-                            Root.RP.FileCopy(Root.RV.WorkPath + fileName, endPath2 + "/" + newPath);
-                            less++;
+                            fileMap.Add(fileName, newPath);
+                            Root.RP.FileCopy(Root.RV.WorkPath + fileName, buildPath + "/" + newPath);
+                            copied++;
                         }
-                        else if (_type == "app.res")
+                        else if (folder == "app.res")
                         {
                             string md5 = Root.RF.GetMD5HashFromFile(Root.RV.WorkPath + fileName);
                             string newPath = "app." + md5 + "." + Root.RP.FileExtensionName(files[i]);
-                            files2.Add(fileName, newPath);
-                            Root.RP.FileCopy(Root.RV.WorkPath + fileName, endPath2 + "/" + newPath);
-                            less++;
+                            fileMap.Add(fileName, newPath);
+                            Root.RP.FileCopy(Root.RV.WorkPath + fileName, buildPath + "/" + newPath);
+                            copied++;
                         }
                     }
                 }
             }
-            string filesJson = JsonConvert.SerializeObject(files2);
+            string filesJson = JsonConvert.SerializeObject(fileMap);
             // Written after the loop so the map holds every renamed file; the runtime looks up
             // original paths through this file.
-            File.WriteAllText(endPath2 + "/Data/_files.json", filesJson);
-            Root.RP.FileCopy(Root.RV.WorkPath + "boot.js", endPath2 + "/boot.js");
-            Root.RP.FileCopy(Root.RV.WorkPath + "game.cfg", endPath2 + "/game.cfg");
-            Root.RP.FileCopy(Root.RV.WorkPath + "unity.asm.js", endPath2 + "/unity.asm.js");
-            Root.RP.FileCopy(Root.RV.WorkPath + "play.css", endPath2 + "/play.css");
-            Root.RP.FileCopy(Root.RV.WorkPath + "play.png", endPath2 + "/play.png");
-            Root.RP.FileCopy(Root.RV.WorkPath + "play.glsl", endPath2 + "/play.glsl");
+            File.WriteAllText(buildPath + "/Data/_files.json", filesJson);
+            Root.RP.FileCopy(Root.RV.WorkPath + "boot.js", buildPath + "/boot.js");
+            Root.RP.FileCopy(Root.RV.WorkPath + "game.cfg", buildPath + "/game.cfg");
+            Root.RP.FileCopy(Root.RV.WorkPath + "unity.asm.js", buildPath + "/unity.asm.js");
+            Root.RP.FileCopy(Root.RV.WorkPath + "play.css", buildPath + "/play.css");
+            Root.RP.FileCopy(Root.RV.WorkPath + "play.png", buildPath + "/play.png");
+            Root.RP.FileCopy(Root.RV.WorkPath + "play.glsl", buildPath + "/play.glsl");
             if (File.Exists(Root.RV.WorkPath + "data.mods"))
             {
-                Root.RP.FileCopy(Root.RV.WorkPath + "data.mods", endPath2 + "/data.mods");
+                Root.RP.FileCopy(Root.RV.WorkPath + "data.mods", buildPath + "/data.mods");
             }
-            byte[] res = Root.RF.loadByteFormApp("flib/index.rw");
-            string _index = System.Text.Encoding.UTF8.GetString(res);
+            byte[] fileBytes = Root.RF.loadByteFormApp("flib/index.rw");
+            string indexHtml = System.Text.Encoding.UTF8.GetString(fileBytes);
             // The template placeholders must all be replaced, or the literal braces end up in
             // index.html; {mod_zip} and {mod_init_js} are filled in both branches below for that
             // reason.
-            _index = _index.Replace("{key2}", Root.RV.NowProject.key); //替换GameKey
-            _index = _index.Replace("{width}", Root.RV.NowProject.gameWidth.ToString()); //替换游戏显示宽度
-            _index = _index.Replace("{height}", Root.RV.NowProject.gameHeight.ToString()); //替换游戏显示高度
+            indexHtml = indexHtml.Replace("{key2}", Root.RV.NowProject.key); //替换GameKey
+            indexHtml = indexHtml.Replace("{width}", Root.RV.NowProject.gameWidth.ToString()); //替换游戏显示宽度
+            indexHtml = indexHtml.Replace("{height}", Root.RV.NowProject.gameHeight.ToString()); //替换游戏显示高度
             if (mods != null)
             {
-                _index = _index.Replace("{mod_zip}", "true");
+                indexHtml = indexHtml.Replace("{mod_zip}", "true");
                 StringBuilder sb = new StringBuilder();
                 for (int z = 0; z < mods.mods.Count; z++)
                 {
@@ -311,31 +311,31 @@ namespace GarneLix._selviza
                     // initJs must end its own statements.
                     sb.Append(mods.mods[z].project.js.initJs);
                 }
-                _index = _index.Replace("{mod_init_js}", sb.ToString()); //MOD初始Js脚本
+                indexHtml = indexHtml.Replace("{mod_init_js}", sb.ToString()); //MOD初始Js脚本
             }
             else
             {
-                _index = _index.Replace("{mod_zip}", "false");
-                _index = _index.Replace("{mod_init_js}", "");
+                indexHtml = indexHtml.Replace("{mod_zip}", "false");
+                indexHtml = indexHtml.Replace("{mod_init_js}", "");
             }
-            res = Encoding.UTF8.GetBytes(_index);
-            Root.WriteData.writeFile(res, endPath2 + "/index.html");
+            fileBytes = Encoding.UTF8.GetBytes(indexHtml);
+            Root.WriteData.writeFile(fileBytes, buildPath + "/index.html");
             if (mods != null)
             {
-                StringBuilder sb2 = new StringBuilder();
+                StringBuilder modScripts = new StringBuilder();
                 for (int z = 0; z < mods.mods.Count; z++)
                 {
                     if (mods.mods[z].script.list.Count > 0)
                     {
                         for (int i = 0; i < mods.mods[z].script.list.Count; i++)
                         {
-                            sb2.Append(mods.mods[z].script.list[i].script);
+                            modScripts.Append(mods.mods[z].script.list[i].script);
                         }
                     }
 
                 }
-                res = Encoding.UTF8.GetBytes(sb2.ToString());
-                Root.WriteData.writeFile(res, endPath2 + "/mod.script");
+                fileBytes = Encoding.UTF8.GetBytes(modScripts.ToString());
+                Root.WriteData.writeFile(fileBytes, buildPath + "/mod.script");
             }
             Thread.Sleep(1000);
 
@@ -343,13 +343,13 @@ namespace GarneLix._selviza
 
 
             Root.RP.FileCopy(Root.RV.WorkPath + "_selviza_/XChangeProta.js", endPath + "/XChangeProta.js");
-            Root.RP.DirCreat(endPath2 + "/fonts");
-            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZDBSJW.ttf"), endPath2 + "/fonts/FZDBSJW.ttf");
-            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZLTBSJW.ttf"), endPath2 + "/fonts/FZLTBSJW.ttf");
-            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZLTCHJW.ttf"), endPath2 + "/fonts/FZLTCHJW.ttf");
-            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZDBSJW.bmp"), endPath2 + "/fonts/FZDBSJW.bmp");
-            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZDBSJW.fnt"), endPath2 + "/fonts/FZDBSJW.fnt");
-            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZDBSJW.zfnt"), endPath2 + "/fonts/FZDBSJW.zfnt");
+            Root.RP.DirCreat(buildPath + "/fonts");
+            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZDBSJW.ttf"), buildPath + "/fonts/FZDBSJW.ttf");
+            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZLTBSJW.ttf"), buildPath + "/fonts/FZLTBSJW.ttf");
+            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZLTCHJW.ttf"), buildPath + "/fonts/FZLTCHJW.ttf");
+            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZDBSJW.bmp"), buildPath + "/fonts/FZDBSJW.bmp");
+            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZDBSJW.fnt"), buildPath + "/fonts/FZDBSJW.fnt");
+            Root.WriteData.writeFile(Root.RF.loadByteFormApp("app/fonts/FZDBSJW.zfnt"), buildPath + "/fonts/FZDBSJW.zfnt");
 
 
 
@@ -369,15 +369,15 @@ namespace GarneLix._selviza
             byte[] datas = bytes.ToArray();
             // Data/Managed/Metadata is never created above, so this relies on writeFile creating
             // missing folders.
-            Root.WriteData.writeFile(datas, endPath2 + "/Data/Managed/Metadata/global-metadata.dat");
-            Root.RP.FileDel(endPath2 + "/Data/app.info");
+            Root.WriteData.writeFile(datas, buildPath + "/Data/Managed/Metadata/global-metadata.dat");
+            Root.RP.FileDel(buildPath + "/Data/app.info");
 
 
 
 
 
 
-            this.Dispatcher.Invoke(u, "正在打包资源压缩....", 5);
+            this.Dispatcher.Invoke(updateHandler, "正在打包资源压缩....", 5);
             ZipFile zip = new ZipFile(System.Text.Encoding.UTF8);
             // The zip root is the contents of the "build" folder, so the uploaded archive holds
             // index.html, boot.js, Data/ and fonts/ at its top level; XChangeProta.js sits beside
@@ -391,20 +391,20 @@ namespace GarneLix._selviza
             // uploaded, so nothing may touch zipFile between here and upLoadFileAsync.
             zipMd5 = Root.RF.GetMD5HashFromFile(zipFile);
 
-            this.Dispatcher.Invoke(u, "正在使用七牛SDK上传.....", 6);
+            this.Dispatcher.Invoke(updateHandler, "正在使用七牛SDK上传.....", 6);
 
-            DJo json2 = Root.RN.GetCosWKey();
+            DJo cosKey = Root.RN.GetCosWKey();
 
-            if (json2.code == 0)
+            if (cosKey.code == 0)
             {
-                string appId = json2.json.Value<string>("appId");
-                string wsecertID = json2.json.Value<string>("wsecertID");
-                string wsertKey = json2.json.Value<string>("wsertKey");
-                string wregion = json2.json.Value<string>("wregion");
-                string bucketName = json2.json.Value<string>("bucketName");
-                string bookPrefix = json2.json.Value<string>("bookPrefix");
-                string dayTime = json2.json.Value<string>("dayTime");
-                long wexpired_time = json2.json.Value<long>("wexpired_time");
+                string appId = cosKey.json.Value<string>("appId");
+                string wsecertID = cosKey.json.Value<string>("wsecertID");
+                string wsertKey = cosKey.json.Value<string>("wsertKey");
+                string wregion = cosKey.json.Value<string>("wregion");
+                string bucketName = cosKey.json.Value<string>("bucketName");
+                string bookPrefix = cosKey.json.Value<string>("bookPrefix");
+                string dayTime = cosKey.json.Value<string>("dayTime");
+                long wexpired_time = cosKey.json.Value<long>("wexpired_time");
                 // nowBucket is only shown in DEBUG builds; the upload itself uses bookPrefix as
                 // bucket and dayTime as the key.
                 nowBucket = bookPrefix + dayTime;
@@ -419,36 +419,36 @@ namespace GarneLix._selviza
             }
             else
             {
-                this.Dispatcher.Invoke(ep, "[错误]" + json2.msg);
+                this.Dispatcher.Invoke(endPackHandler, "[错误]" + cosKey.msg);
             }
         }
 
         private List<string> getNeedFile()
         {
-            List<string> lis = new List<string>();
+            List<string> files = new List<string>();
             // These settings paths are appended without a separator, so the stored file values are
             // expected to begin with one.
-            lis.Add("gamePic" + Root.RV.NowSettingAVG.setAll.titleMusic.file);
-            lis.Add("gamePic" + Root.RV.NowSettingAVG.setAll.enterSound.file);
-            lis.Add("gamePic" + Root.RV.NowSettingAVG.setAll.cancelSound.file);
-            lis.Add("gamePic" + Root.RV.NowSettingAVG.setAll.selectSound.file);
+            files.Add("gamePic" + Root.RV.NowSettingAVG.setAll.titleMusic.file);
+            files.Add("gamePic" + Root.RV.NowSettingAVG.setAll.enterSound.file);
+            files.Add("gamePic" + Root.RV.NowSettingAVG.setAll.cancelSound.file);
+            files.Add("gamePic" + Root.RV.NowSettingAVG.setAll.selectSound.file);
             for (int i = 0; i < Root.RV.NowSettingAVG.setCG.Count; i++)
             {
                 DSetCG cg = Root.RV.NowSettingAVG.setCG[i];
-                lis.Add("gamePic" + "\\" + cg.pic);
+                files.Add("gamePic" + "\\" + cg.pic);
             }
             for (int i = 0; i < Root.RV.NowSettingAVG.setBGM.Count; i++)
             {
                 DSetBGM bgm = Root.RV.NowSettingAVG.setBGM[i];
-                lis.Add("gamePic" + "\\" + bgm.cover);
-                lis.Add("gamePic" + bgm.music);
+                files.Add("gamePic" + "\\" + bgm.cover);
+                files.Add("gamePic" + bgm.music);
             }
             for (int i = 0; i < Root.RV.NowSettingAVG.setEvent.Count; i++)
             {
                 DSet.DSetEvent ev = Root.RV.NowSettingAVG.setEvent[i];
                 // checkEvents recurses into child events, so nested commands anywhere in the tree
                 // add their files too.
-                lis.AddRange(checkEvents(ev.events));
+                files.AddRange(checkEvents(ev.events));
             }
             for (int i = 0; i < Root.RV.NowSettingAVG.setAnim.Count; i++)
             {
@@ -456,14 +456,14 @@ namespace GarneLix._selviza
                 if (res is DResAnimFrame)
                 {
                     DResAnimFrame frame = res as DResAnimFrame;
-                    lis.Add("gamePic/" + frame.file);
+                    files.Add("gamePic/" + frame.file);
                 }
                 else if (res is DResAnimParticle)
                 {
                     DResAnimParticle particle = res as DResAnimParticle;
                     for (int p = 0; p < particle.files.Count; p++)
                     {
-                        lis.Add("gamePic/" + particle.files[p]);
+                        files.Add("gamePic/" + particle.files[p]);
                     }
                 }
             }
@@ -473,13 +473,13 @@ namespace GarneLix._selviza
                 for (int i = 0; i < Root.RV.NowSettingAVG.oneSet.chapters.Count; i++)
                 {
                     garneLix._selviza.OneDChapter c2 = Root.RV.NowSettingAVG.oneSet.chapters[i];
-                    lis.Add("gamePic" + "\\" + c2.pic);
+                    files.Add("gamePic" + "\\" + c2.pic);
                 }
 
                 for (int i = 0; i < Root.RV.NowSettingAVG.oneSet.shops.Count; i++)
                 {
                     garneLix._selviza.OneDShop c2 = Root.RV.NowSettingAVG.oneSet.shops[i];
-                    lis.Add("gamePic" + "\\" + c2.icon);
+                    files.Add("gamePic" + "\\" + c2.icon);
                 }
             }
 
@@ -487,59 +487,59 @@ namespace GarneLix._selviza
             {
                 SelfUI.Data.DUIMain data = Root.RV.UIs.uis[i];
 
-                lis.AddRange(checkEvents(data.initEvent.eventEvents));
-                lis.AddRange(checkEvents(data.initAfterEvent.eventEvents));
-                lis.AddRange(checkEvents(data.updateEvent.eventEvents));
-                lis.AddRange(checkEvents(data.closeEvent.eventEvents));
+                files.AddRange(checkEvents(data.initEvent.eventEvents));
+                files.AddRange(checkEvents(data.initAfterEvent.eventEvents));
+                files.AddRange(checkEvents(data.updateEvent.eventEvents));
+                files.AddRange(checkEvents(data.closeEvent.eventEvents));
 
-                lis.AddRange(checkCtrls(data.ctrls));
+                files.AddRange(checkCtrls(data.ctrls));
             }
 
             for (int i = 0; i < Root.RV.UIs.ctrls.Count; i++)
             {
                 SelfUI.Data.DUISelfCtrl data = Root.RV.UIs.ctrls[i];
 
-                lis.AddRange(checkEvents(data.initEvent.eventEvents));
-                lis.AddRange(checkEvents(data.initAfterEvent.eventEvents));
-                lis.AddRange(checkEvents(data.updateEvent.eventEvents));
+                files.AddRange(checkEvents(data.initEvent.eventEvents));
+                files.AddRange(checkEvents(data.initAfterEvent.eventEvents));
+                files.AddRange(checkEvents(data.updateEvent.eventEvents));
 
-                lis.AddRange(checkCtrls(data.ctrls));
+                files.AddRange(checkCtrls(data.ctrls));
             }
 
             for (int i = 0; i < Root.RV.NowProject.storys.Count; i++)
             {
                 DStory story = Root.RV.NowProject.storys[i];
-                List<DEvent> l;
+                List<DEvent> events;
                 if (story.isHard)
                 {
-                    l = story.events;
+                    events = story.events;
                 }
                 else
                 {
                     // Stories not marked isHard keep regions and are turned into an event list
                     // first; an empty or null result adds nothing.
-                    l = DRegion.regionsToEvents(story.regions, false);
+                    events = DRegion.regionsToEvents(story.regions, false);
                 }
-                if (l != null && l.Count > 0)
+                if (events != null && events.Count > 0)
                 {
-                    lis.AddRange(checkEvents(l));
+                    files.AddRange(checkEvents(events));
                 }
             }
-            return lis;
+            return files;
         }
         private List<string> checkCtrls(List<SelfUI.Data.DUICtrlBase> ctrls)
         {
-            List<string> lis = new List<string>();
+            List<string> files = new List<string>();
             for (int i = 0; i < ctrls.Count; i++)
             {
                 SelfUI.Data.DUICtrlBase ctrl = ctrls[i];
                 if (ctrl is SelfUI.Data.DUIButton)
                 {
                     SelfUI.Data.DUIButton data = ctrl as SelfUI.Data.DUIButton;
-                    lis.AddRange(checkEvents(data.clickEvent.eventEvents));
-                    lis.AddRange(checkEvents(data.downEvent.eventEvents));
-                    lis.AddRange(checkEvents(data.hoverEvent.eventEvents));
-                    lis.AddRange(checkEvents(data.leaveEvent.eventEvents));
+                    files.AddRange(checkEvents(data.clickEvent.eventEvents));
+                    files.AddRange(checkEvents(data.downEvent.eventEvents));
+                    files.AddRange(checkEvents(data.hoverEvent.eventEvents));
+                    files.AddRange(checkEvents(data.leaveEvent.eventEvents));
                 }
                 else if (ctrl is SelfUI.Data.DUICheck)
                 {
@@ -547,70 +547,70 @@ namespace GarneLix._selviza
 
                     foreach (SelfUI.Data.DUICheckMin min in data.checks)
                     {
-                        lis.AddRange(checkEvents(min.changeEvent.eventEvents));
-                        lis.AddRange(checkEvents(min.doEvent.eventEvents));
+                        files.AddRange(checkEvents(min.changeEvent.eventEvents));
+                        files.AddRange(checkEvents(min.doEvent.eventEvents));
                     }
                 }
                 else if (ctrl is SelfUI.Data.DUIRegion)
                 {
                     SelfUI.Data.DUIRegion data = ctrl as SelfUI.Data.DUIRegion;
-                    lis.AddRange(checkEvents(data.clickEvent.eventEvents));
-                    lis.AddRange(checkEvents(data.downEvent.eventEvents));
-                    lis.AddRange(checkEvents(data.hoverEvent.eventEvents));
-                    lis.AddRange(checkEvents(data.leaveEvent.eventEvents));
-                    lis.AddRange(checkEvents(data.longEvent.eventEvents));
+                    files.AddRange(checkEvents(data.clickEvent.eventEvents));
+                    files.AddRange(checkEvents(data.downEvent.eventEvents));
+                    files.AddRange(checkEvents(data.hoverEvent.eventEvents));
+                    files.AddRange(checkEvents(data.leaveEvent.eventEvents));
+                    files.AddRange(checkEvents(data.longEvent.eventEvents));
                 }
             }
-            return lis;
+            return files;
         }
         private List<string> checkEvents(List<DEvent> events)
         {
-            List<string> lis = new List<string>();
+            List<string> files = new List<string>();
             for (int i = 0; i < events.Count; i++)
             {
-                DEvent try1 = events[i];
-                if (try1.code == 110)
+                DEvent evt = events[i];
+                if (evt.code == 110)
                 {
                     // Code 110 names a file in args[8] only when it has at least 15 arguments and
                     // the ninth is not empty.
-                    if (try1.args.Length >= 15 && try1.args[8].Length > 0)
+                    if (evt.args.Length >= 15 && evt.args[8].Length > 0)
                     {
-                        lis.Add("gamePic" + "\\" + try1.args[8]);
+                        files.Add("gamePic" + "\\" + evt.args[8]);
                     }
                 }
-                if (try1.code == 306)
+                if (evt.code == 306)
                 {
-                    if (try1.args[1] == "bg")
+                    if (evt.args[1] == "bg")
                     {
-                        lis.Add("gamePic" + "\\" + try1.args[2]);
+                        files.Add("gamePic" + "\\" + evt.args[2]);
                     }
                 }
-                if (try1.code == 501 || try1.code == 502 || try1.code == 503 || try1.code == 504)
+                if (evt.code == 501 || evt.code == 502 || evt.code == 503 || evt.code == 504)
                 {
-                    lis.Add("gamePic" + try1.args[0]);
+                    files.Add("gamePic" + evt.args[0]);
                 }
-                if (try1.code == 804)
+                if (evt.code == 804)
                 {
-                    if (try1.args[0].Length > 0)
+                    if (evt.args[0].Length > 0)
                     {
                         // Code 804 can list several files separated by '|'; each becomes its own
                         // gamePic entry.
-                        string[] @as = try1.args[0].Split('|');
-                        for (int q = 0; q < @as.Length; q++)
+                        string[] names = evt.args[0].Split('|');
+                        for (int q = 0; q < names.Length; q++)
                         {
-                            lis.Add("gamePic/" + @as[q]);
+                            files.Add("gamePic/" + names[q]);
                         }
                     }
                 }
-                if (try1.events != null && try1.events.Count > 0)
+                if (evt.events != null && evt.events.Count > 0)
                 {
-                    lis.AddRange(checkEvents(try1.events));
+                    files.AddRange(checkEvents(evt.events));
                 }
             }
-            return lis;
+            return files;
         }
 
-        public string abc()
+        public string projectMissingText()
         {
             if (Root.RV.WorkPath != null)
             {
@@ -620,28 +620,28 @@ namespace GarneLix._selviza
         }
         private void Cloud_onFild()
         {
-            this.Dispatcher.Invoke(ep, "[错误]");
+            this.Dispatcher.Invoke(endPackHandler, "[错误]");
         }
 
         private void Cloud_onSuccess()
         {
-            this.Dispatcher.Invoke(u, "正在上传:完成", 7);
+            this.Dispatcher.Invoke(updateHandler, "正在上传:完成", 7);
             DJo json = Root.RN.Submitbook(zipMd5, "");
             if (json.code == 0)
             {
                 if (Root.RV.DEBUG)
                 {
-                    this.Dispatcher.Invoke(ep, "success" + nowBucket);
+                    this.Dispatcher.Invoke(endPackHandler, "success" + nowBucket);
                     MessageBox.Show(zipMd5);
                 }
                 else
                 {
-                    this.Dispatcher.Invoke(ep, "success");
+                    this.Dispatcher.Invoke(endPackHandler, "success");
                 }
             }
             else
             {
-                this.Dispatcher.Invoke(ep, "[错误]" + json.msg);
+                this.Dispatcher.Invoke(endPackHandler, "[错误]" + json.msg);
             }
         }
 
@@ -649,7 +649,7 @@ namespace GarneLix._selviza
         {
             // completed * 100.0 forces floating-point division, so 512 of 2048 shows 25%. A total
             // of 0 would show NaN or infinity rather than throw.
-            this.Dispatcher.Invoke(u, string.Format("正在上传:进度 {0}%,{1}/{2}", completed * 100.0 / total, completed, total), 6);
+            this.Dispatcher.Invoke(updateHandler, string.Format("正在上传:进度 {0}%,{1}/{2}", completed * 100.0 / total, completed, total), 6);
         }
 
         private void okBtn_Click(object sender, RoutedEventArgs e)
@@ -680,8 +680,8 @@ namespace GarneLix._selviza
             okBtn.IsEnabled = false;
             // WorkPath is expected to end with a backslash; the last folder name becomes the
             // output name, so C:\Games\MyGame\ gives temp\MyGame\.
-            string tmp = Root.RV.WorkPath.Substring(0, Root.RV.WorkPath.Length - 1);
-            endPath = outPath + tmp.Substring(tmp.LastIndexOf('\\') + 1) + "\\";
+            string workDir = Root.RV.WorkPath.Substring(0, Root.RV.WorkPath.Length - 1);
+            endPath = outPath + workDir.Substring(workDir.LastIndexOf('\\') + 1) + "\\";
             DoPack();
         }
 
