@@ -44,7 +44,7 @@ namespace garneLix._selviza
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             data = OneDPack.load();
-            ib = (t2.BorderBrush as ImageBrush);
+            pendingBrush = (t2.BorderBrush as ImageBrush);
             // The navigation buttons stay disabled until the server check finishes and the first
             // page loads.
             enbaleND(false);
@@ -64,33 +64,33 @@ namespace garneLix._selviza
             // straight to "1", and oldData stays null.
             if (RV.NowProject.getKeyType() == 1)
             {
-                var v = RN.getBookUpdateStatus();
-                if (v.code == 0)
+                var status = RN.getBookUpdateStatus();
+                if (status.code == 0)
                 {
-                    var isUp = (bool)v.json.Value<bool>("isUp");
+                    var isUp = status.json.Value<bool>("isUp");
                     if (isUp)
                     {
                         e.Result = "0";
                         return;
                     }
-                    contentUpdateStatus = (int)v.json.Value<int>("contentUpdateStatus");
-                    chapterUpdateStatus = (int)v.json.Value<int>("chapterUpdateStatus");
-                    commodityUpdateStatus = (int)v.json.Value<int>("commodityUpdateStatus");
+                    contentUpdateStatus = status.json.Value<int>("contentUpdateStatus");
+                    chapterUpdateStatus = status.json.Value<int>("chapterUpdateStatus");
+                    commodityUpdateStatus = status.json.Value<int>("commodityUpdateStatus");
                 }
                 else
                 {
-                    e.Result = "更新分析失败:" + v.code + ":" + v.msg;
+                    e.Result = "更新分析失败:" + status.code + ":" + status.msg;
                 }
-                var d = RN.getAvgBookInfo();
-                if (d.code == 0)
+                var bookInfo = RN.getAvgBookInfo();
+                if (bookInfo.code == 0)
                 {
 
                     e.Result = "1";
-                    oldData = OutPackData.load(d.json.Value<JToken>("data"));
+                    oldData = OutPackData.load(bookInfo.json.Value<JToken>("data"));
                 }
                 else
                 {
-                    e.Result = "获取所有数据失败" + d.code + ":" + d.msg;
+                    e.Result = "获取所有数据失败" + bookInfo.code + ":" + bookInfo.msg;
                     return;
                 }
             }
@@ -108,9 +108,9 @@ namespace garneLix._selviza
             if ((string)e.Result == "1")
             {
                 mg.Children.Clear();
-                var c1 = new OneCPack1(this, data);
-                mg.Children.Add(c1);
-                nowPage = c1;
+                var page = new OneCPack1(this, data);
+                mg.Children.Add(page);
+                nowPage = page;
                 this.packMsg.Visibility = System.Windows.Visibility.Hidden;
                 this.enbaleND(true);
             }
@@ -166,13 +166,13 @@ namespace garneLix._selviza
                 string outpath = System.AppDomain.CurrentDomain.BaseDirectory + "PackMaster\\";
                 // Takes the drive letter in front of ":\". BaseDirectory has to sit on a lettered
                 // drive for this to work.
-                string pp = outpath.Substring(0, outpath.IndexOf(@":\"));
-                long yu = GetHardDiskSpace(pp);
+                string drive = outpath.Substring(0, outpath.IndexOf(@":\"));
+                long freeSpace = GetHardDiskSpace(drive);
                 // The free space is in MB, so 1024 means 1 GB. GetHardDiskSpace returns 0 when no
                 // drive name matches, which also blocks packing.
-                if (yu < 1024)
+                if (freeSpace < 1024)
                 {
-                    MessageBox.Show("硬盘(" + pp + ")剩余空间不足,请清理硬盘至1G以上然后再次尝试打包~");
+                    MessageBox.Show("硬盘(" + drive + ")剩余空间不足,请清理硬盘至1G以上然后再次尝试打包~");
                     return;
                 }
                 if (!Directory.Exists(outpath))
@@ -199,10 +199,10 @@ namespace garneLix._selviza
                 b1.IsEnabled = false;
                 b2.IsEnabled = false;
                 // RV.WorkPath ends with one separator and uses '\', as RP.openProject sets it. For
-                // example, "D:\proj\Story1\" gives ppp "D:\proj\Story1" and endPath = outPath +
+                // example, "D:\proj\Story1\" gives workDir "D:\proj\Story1" and endPath = outPath +
                 // "Story1/".
-                string ppp = RV.WorkPath.Substring(0, RV.WorkPath.Length - 1);
-                endPath = outPath + ppp.Substring(ppp.LastIndexOf(@"\") + 1) + @"/";
+                string workDir = RV.WorkPath.Substring(0, RV.WorkPath.Length - 1);
+                endPath = outPath + workDir.Substring(workDir.LastIndexOf(@"\") + 1) + @"/";
                 DoPack();
             }
         }
@@ -225,30 +225,30 @@ namespace garneLix._selviza
 
         public void DoPack()
         {
-            u = new update(updateText);
-            ep = new endPack(endPackButton);
+            updateHandler = new update(updateText);
+            endPackHandler = new endPack(endPackButton);
             // Only one pack thread runs at a time. A pack that is still running is aborted before
             // a new one starts.
-            if (m_timer != null)
+            if (packThread != null)
             {
-                m_timer.Abort();
-                m_timer = null;
+                packThread.Abort();
+                packThread = null;
             }
-            m_timer = new Thread(packDo);
+            packThread = new Thread(packDo);
             // As a background thread, it does not keep the process alive after the window closes.
-            m_timer.IsBackground = true;
-            m_timer.Start();
+            packThread.IsBackground = true;
+            packThread.Start();
         }
 
         void updateText(string text, int index)
         {
             if (nowPage is OneCPack4)
             {
-                OneCPack4 d = nowPage as OneCPack4;
+                OneCPack4 page = nowPage as OneCPack4;
                 // The bar assumes 8 steps over 500 px. For example, step 6 gives 6/8 × 500 = 375
                 // px.
-                d.packLine.Width = ((double)index / (double)8) * 500;
-                d.packText.Text = text;
+                page.packLine.Width = ((double)index / 8) * 500;
+                page.packText.Text = text;
             }
         }
         public string endUrl = "";
@@ -259,16 +259,16 @@ namespace garneLix._selviza
             // "also show a box", and "请下载" means the pack succeeded.
             if (text.IndexOf("初始化异常") >= 0)
             {
-                string ss = text.Replace("初始化异常", "");
-                MessageBox.Show(ss);
+                string message = text.Replace("初始化异常", "");
+                MessageBox.Show(message);
             }
             
 
             if (nowPage is OneCPack4)
             {
-                OneCPack4 d = nowPage as OneCPack4;
-                d.packLine.Width = 0;
-                d.packText.Text = text;
+                OneCPack4 page = nowPage as OneCPack4;
+                page.packLine.Width = 0;
+                page.packText.Text = text;
             }
             b1.IsEnabled = true;
             b2.IsEnabled = true;
@@ -276,51 +276,51 @@ namespace garneLix._selviza
             // opens with the URL stored there.
             if (text.IndexOf("请下载") >= 0)
             {
-                OneWPackOver ow = new OneWPackOver(endUrl);
-                ow.ShowDialog();
+                OneWPackOver overWindow = new OneWPackOver(endUrl);
+                overWindow.ShowDialog();
             }
         }
         private delegate void endPack(string text);
         private delegate void update(string text, int index);
-        Thread m_timer = null;
+        Thread packThread = null;
         bool isUpPack = false;
         bool isUpShop = false;
         bool isUpStory = false;
         public string outPath = "";
         public string endPath = "";
         garneLix.Data.DMods mods = null;
-        update u = null;
-        endPack ep = null;
+        update updateHandler = null;
+        endPack endPackHandler = null;
         void packDo()
         {
             // packDo runs off the UI thread, so all progress and end messages go through
             // Dispatcher.Invoke.
-            Dispatcher.Invoke(u, new object[] { "打ZIP包第一步：更新数据文件", 1 });
-            string load1 = "";
-            string load2 = "";
+            Dispatcher.Invoke(updateHandler, new object[] { "打ZIP包第一步：更新数据文件", 1 });
+            string oldJson = "";
+            string newJson = "";
             // When oldData is null, both strings stay empty and compare equal. So the book-info
             // upload below is skipped for projects that never loaded server data.
             if (oldData != null)
             {
-                load1 = JsonConvert.SerializeObject(oldData);
-                load2 = JsonConvert.SerializeObject(data.toOutData());
+                oldJson = JsonConvert.SerializeObject(oldData);
+                newJson = JsonConvert.SerializeObject(data.toOutData());
             }
             // The book info is sent only when the local data, serialized, differs from the copy
             // the server returned.
-            if (load1 != load2)
+            if (oldJson != newJson)
             {
-                DJo v = RN.setAvgBookInfo(data);
-                if (v.code == 0)
+                DJo reply = RN.setAvgBookInfo(data);
+                if (reply.code == 0)
                 {
-                    JToken book = (JToken)(v.json.Value<JToken>("data")?.ToString() ?? "");
+                    JToken book = (JToken)(reply.json.Value<JToken>("data")?.ToString() ?? "");
 
-                    var bdata = OutPackData.load(book);
-                    RF.Log("故事包id = " + bdata.bookId.ToString());
+                    var bookData = OutPackData.load(book);
+                    RF.Log("故事包id = " + bookData.bookId.ToString());
                     // The bookId from the server becomes the project key. It is later written into
                     // device_main.js in place of the ★~selviza~★ placeholder, so it must be saved
                     // before that step.
-                    RV.NowProject.key = bdata.bookId.ToString();
-                    data.roles = bdata.roleList;
+                    RV.NowProject.key = bookData.bookId.ToString();
+                    data.roles = bookData.roleList;
                     data.save();
 
                     RP.saveProject(false);
@@ -329,39 +329,39 @@ namespace garneLix._selviza
                 {
                     // Error texts that start with "初始化异常" get that marker stripped in
                     // endPackButton and are also shown in a message box.
-                    Dispatcher.Invoke(ep, new object[] { "初始化异常" + v.msg });
+                    Dispatcher.Invoke(endPackHandler, new object[] { "初始化异常" + reply.msg });
                     return;
                 }
             }
-            Dispatcher.Invoke(u, new object[] { "打ZIP包第二步：更新章节，上架，活动，等操作", 2 });
+            Dispatcher.Invoke(updateHandler, new object[] { "打ZIP包第二步：更新章节，上架，活动，等操作", 2 });
             if (isUpStory)
             {
-                DJo v = RN.SubChapter();
-                if (v.code == 0)
+                DJo reply = RN.SubChapter();
+                if (reply.code == 0)
                 {
 
                 }
                 else
                 {
-                    Dispatcher.Invoke(ep, new object[] { "章节更新异常" + v.msg });
+                    Dispatcher.Invoke(endPackHandler, new object[] { "章节更新异常" + reply.msg });
                     return;
                 }
             }
-            Dispatcher.Invoke(u, new object[] { "打ZIP包第三步：更新商店", 3 });
+            Dispatcher.Invoke(updateHandler, new object[] { "打ZIP包第三步：更新商店", 3 });
             if (isUpShop)
             {
-                DJo v = RN.SubCommodity();
-                if (v.code == 0)
+                DJo reply = RN.SubCommodity();
+                if (reply.code == 0)
                 {
 
                 }
                 else
                 {
-                    Dispatcher.Invoke(ep, new object[] { "商店同步异常" + v.msg });
+                    Dispatcher.Invoke(endPackHandler, new object[] { "商店同步异常" + reply.msg });
                     return;
                 }
             }
-            Dispatcher.Invoke(u, new object[] { "打ZIP包第四步：更新修改器", 4 });
+            Dispatcher.Invoke(updateHandler, new object[] { "打ZIP包第四步：更新修改器", 4 });
             modToJs();
 
             // Dropping the trailing '/' turns "…/Story1/" into "…/Story1". The staging folder then
@@ -377,22 +377,22 @@ namespace garneLix._selviza
             // them again under their original paths.
             files.Add(@"game/app/script/e4c512e2.custom.js");
             files.Add(@"game/app/app.config.js");
-            string newValue = endPath + "packages";
+            string packagesPath = endPath + "packages";
             string zipFile = endPath + ".zip";
             if (File.Exists(zipFile))
             {
                 File.Delete(zipFile);
             }
-            if (Directory.Exists(newValue))
+            if (Directory.Exists(packagesPath))
             {
-                Directory.Delete(newValue, true);
+                Directory.Delete(packagesPath, true);
             }
-            RP.DirCreat(newValue);
-            RP.DirCreat(newValue + @"/game");
-            RP.DirCreat(newValue + @"/game/routes");
-            RP.DirCreat(newValue + @"/game/system");
-            Dictionary<string, string> pics = new Dictionary<string, string>();
-            int n = 0;
+            RP.DirCreat(packagesPath);
+            RP.DirCreat(packagesPath + @"/game");
+            RP.DirCreat(packagesPath + @"/game/routes");
+            RP.DirCreat(packagesPath + @"/game/system");
+            Dictionary<string, string> fileMap = new Dictionary<string, string>();
+            int copied = 0;
             for (int i = 0; i < files.Count; i++)
             {
                 var zipName = files[i].Replace('\\', '/');
@@ -401,7 +401,7 @@ namespace garneLix._selviza
                     // Entries with no '.' after the first character are skipped, and so are
                     // repeats of a path already handled. The category is the text before the first
                     // '/'.
-                    if (zipName.IndexOf(".") > 0 && !pics.ContainsKey(zipName))
+                    if (zipName.IndexOf(".") > 0 && !fileMap.ContainsKey(zipName))
                     {
                         // Only "games" and "game" entries are copied here. "audios/..." entries
                         // fall through without a copy.
@@ -412,152 +412,151 @@ namespace garneLix._selviza
                             // Each file is stored under its content MD5 plus its extension. Two
                             // sources with the same bytes end up in one stored file.
                             string md5name = @"games/" + md5 + "." + RP.FileExtensionName(files[i]);
-                            pics.Add(zipName, md5name);
-                            RP.FileCopy(RV.WorkPath + zipName, newValue + "/" + md5name);
-                            n++;
+                            fileMap.Add(zipName, md5name);
+                            RP.FileCopy(RV.WorkPath + zipName, packagesPath + "/" + md5name);
+                            copied++;
                         }
                         else if (type == "game")
                         {
                             string md5 = RF.GetMD5HashFromFile(RV.WorkPath + zipName);
                             string md5name = @"game/" + md5 + "." + RP.FileExtensionName(files[i]);
-                            pics.Add(zipName, md5name);
-                            RP.FileCopy(RV.WorkPath + zipName, newValue + "/" + md5name);
-                            n++;
+                            fileMap.Add(zipName, md5name);
+                            RP.FileCopy(RV.WorkPath + zipName, packagesPath + "/" + md5name);
+                            copied++;
                         }
                     }
                 }
             }
             // files.json maps each original relative path to its hashed name, so the packed game
             // can find assets.
-            string picLoad = JsonConvert.SerializeObject(pics);
-            File.WriteAllText(newValue + "/files.json", picLoad);
-            RP.FileCopy(RV.WorkPath + @"game/app/script/e4c512e2.custom.js", newValue + @"/game/app/script/e4c512e2.custom.js");
-            RP.FileCopy(RV.WorkPath + @"game/app/app.config.js", newValue + @"/game/app/app.config.js");
-            RP.FileCopy(RV.WorkPath + @"game/app/script/iFHttp.js", newValue + @"/game/app/script/iFHttp.js");
-            RP.FileCopy(RV.WorkPath + @"game/app/index.html", newValue + @"/game/app/index.html");
-            RP.FileCopy(RV.WorkPath + @"game/app/manual.html", newValue + @"/game/app/manual.html");
-            RP.FileCopy(RV.WorkPath + @"game/app/main.js", newValue + @"/game/app/main.js");
+            string filesJson = JsonConvert.SerializeObject(fileMap);
+            File.WriteAllText(packagesPath + "/files.json", filesJson);
+            RP.FileCopy(RV.WorkPath + @"game/app/script/e4c512e2.custom.js", packagesPath + @"/game/app/script/e4c512e2.custom.js");
+            RP.FileCopy(RV.WorkPath + @"game/app/app.config.js", packagesPath + @"/game/app/app.config.js");
+            RP.FileCopy(RV.WorkPath + @"game/app/script/iFHttp.js", packagesPath + @"/game/app/script/iFHttp.js");
+            RP.FileCopy(RV.WorkPath + @"game/app/index.html", packagesPath + @"/game/app/index.html");
+            RP.FileCopy(RV.WorkPath + @"game/app/manual.html", packagesPath + @"/game/app/manual.html");
+            RP.FileCopy(RV.WorkPath + @"game/app/main.js", packagesPath + @"/game/app/main.js");
 
             if (File.Exists(RV.WorkPath + RV.ProMods))
             {
-                RP.FileCopy(RV.WorkPath + RV.ProMods, newValue + @"/game/app/script/iFMod.js");
+                RP.FileCopy(RV.WorkPath + RV.ProMods, packagesPath + @"/game/app/script/iFMod.js");
             }
 
             // device_main.js is a template. Its ★~…~★ placeholders are replaced with the project
             // key, the game size and the mod settings.
-            var func = RF.loadByteFormApp("iFChip/selviza/device_main.js");
-            var string1 = Encoding.UTF8.GetString(func);
-            string1 = string1.Replace(@"★~selviza~★", RV.NowProject.key);
-            string1 = string1.Replace(@"★~width~★", RV.NowProject.gameWidth.ToString());
-            string1 = string1.Replace(@"★~height~★", RV.NowProject.gameHeight.ToString());
+            var fileBytes = RF.loadByteFormApp("iFChip/selviza/device_main.js");
+            var deviceMain = Encoding.UTF8.GetString(fileBytes);
+            deviceMain = deviceMain.Replace(@"★~selviza~★", RV.NowProject.key);
+            deviceMain = deviceMain.Replace(@"★~width~★", RV.NowProject.gameWidth.ToString());
+            deviceMain = deviceMain.Replace(@"★~height~★", RV.NowProject.gameHeight.ToString());
             if (mods != null)
             {
-                string1 = string1.Replace(@"★~use_mod~★", "1");
-                StringBuilder s3 = new StringBuilder();
+                deviceMain = deviceMain.Replace(@"★~use_mod~★", "1");
+                StringBuilder modInitJs = new StringBuilder();
                 // The init scripts of all mods are joined in list order, with no separator, into
                 // the ★~mod_js~★ slot.
                 for (int i = 0; i < mods.mods.Count; i++)
                 {
-                    s3.Append(mods.mods[i].project.js.initJs);
+                    modInitJs.Append(mods.mods[i].project.js.initJs);
                 }
-                string1 = string1.Replace(@"★~mod_js~★", s3.ToString());
+                deviceMain = deviceMain.Replace(@"★~mod_js~★", modInitJs.ToString());
             }
             else
             {
-                string1 = string1.Replace(@"★~use_mod~★", "0");
-                string1 = string1.Replace(@"★~mod_js~★", "");
+                deviceMain = deviceMain.Replace(@"★~use_mod~★", "0");
+                deviceMain = deviceMain.Replace(@"★~mod_js~★", "");
             }
-            func = Encoding.UTF8.GetBytes(string1);
-            WriteData.writeFile(func, newValue + @"/game/app/script/device_main.js");
+            fileBytes = Encoding.UTF8.GetBytes(deviceMain);
+            WriteData.writeFile(fileBytes, packagesPath + @"/game/app/script/device_main.js");
             // routes/index.js is written only when data.mods exists. It holds every mod script in
             // mod order, then script order.
             if (mods != null)
             {
-                StringBuilder s4 = new StringBuilder();
+                StringBuilder modScripts = new StringBuilder();
                 for (int i = 0; i < mods.mods.Count; i++)
                 {
                     if (mods.mods[i].script.list.Count > 0)
                     {
                         for (int j = 0; j < mods.mods[i].script.list.Count; j++)
                         {
-                            s4.Append(mods.mods[i].script.list[j].script);
+                            modScripts.Append(mods.mods[i].script.list[j].script);
                         }
                     }
                 }
-                func = Encoding.UTF8.GetBytes(s4.ToString());
-                WriteData.writeFile(func, newValue + @"/game/routes/index.js");
+                fileBytes = Encoding.UTF8.GetBytes(modScripts.ToString());
+                WriteData.writeFile(fileBytes, packagesPath + @"/game/routes/index.js");
             }
 
             Thread.Sleep(1000);
             RP.FileCopy(RV.WorkPath + "sdk.dll", endPath + "微信SDK.dll");
-            RP.DirCreat(newValue + @"/game/system/second");
+            RP.DirCreat(packagesPath + @"/game/system/second");
             {
-                WriteData.writeFile(RF.loadByteFormApp("first/20000.m4a"), newValue + @"/game/system/second/20000.m4a");
-                WriteData.writeFile(RF.loadByteFormApp("first/20000.webm"), newValue + @"/game/system/second/20000.webm");
+                WriteData.writeFile(RF.loadByteFormApp("first/20000.m4a"), packagesPath + @"/game/system/second/20000.m4a");
+                WriteData.writeFile(RF.loadByteFormApp("first/20000.webm"), packagesPath + @"/game/system/second/20000.webm");
             }
             {
-                WriteData.writeFile(RF.loadByteFormApp("first/20010.m4a"), newValue + @"/game/system/second/20010.m4a");
-                WriteData.writeFile(RF.loadByteFormApp("first/20010.webm"), newValue + @"/game/system/second/20010.webm");
+                WriteData.writeFile(RF.loadByteFormApp("first/20010.m4a"), packagesPath + @"/game/system/second/20010.m4a");
+                WriteData.writeFile(RF.loadByteFormApp("first/20010.webm"), packagesPath + @"/game/system/second/20010.webm");
             }
             {
-                WriteData.writeFile(RF.loadByteFormApp("first/20020.m4a"), newValue + @"/game/system/second/20020.m4a");
-                WriteData.writeFile(RF.loadByteFormApp("first/20020.webm"), newValue + @"/game/system/second/20020.webm");
+                WriteData.writeFile(RF.loadByteFormApp("first/20020.m4a"), packagesPath + @"/game/system/second/20020.m4a");
+                WriteData.writeFile(RF.loadByteFormApp("first/20020.webm"), packagesPath + @"/game/system/second/20020.webm");
             }
             Thread.Sleep(1000);
             // qiufen.fires is read as: a count, then for each entry a string (discarded), a
             // length, and that many bytes. The output keeps only the joined bytes.
-            var rr = new ReadData(RV.WorkPath + "qiufen.fires");
-            var num = rr.ReadInt();
-            var list = new List<byte>();
-            for (var i = 0; i < num; i++)
+            var reader = new ReadData(RV.WorkPath + "qiufen.fires");
+            var count = reader.ReadInt();
+            var bytes = new List<byte>();
+            for (var i = 0; i < count; i++)
             {
-                rr.ReadString();
-                var ll = rr.ReadInt();
-                list.AddRange(rr.ReadByte(ll));
+                reader.ReadString();
+                var length = reader.ReadInt();
+                bytes.AddRange(reader.ReadByte(length));
             }
-            var pos = list.ToArray();
-            WriteData.writeFile(pos, newValue + @"/game/system/second/qiufen.fires");
-            RP.FileDel(newValue + "/packages.svpackage");
+            WriteData.writeFile(bytes.ToArray(), packagesPath + @"/game/system/second/qiufen.fires");
+            RP.FileDel(packagesPath + "/packages.svpackage");
 
-            Dispatcher.Invoke(u, new object[] { "打ZIP包第五步：准备压缩ZIP包", 5 });
+            Dispatcher.Invoke(updateHandler, new object[] { "打ZIP包第五步：准备压缩ZIP包", 5 });
 
-            ZipFile z = new ZipFile(System.Text.Encoding.UTF8);
-            z.AddDirectory(endPath + "packages");
-            z.Save(zipFile);
+            ZipFile zip = new ZipFile(System.Text.Encoding.UTF8);
+            zip.AddDirectory(endPath + "packages");
+            zip.Save(zipFile);
             // The staging folder is deleted after zipping. The MD5 is taken from the finished
             // archive, and that is the value reported to the server.
             RP.DirDel(endPath + @"/");
             zipMd5 = RF.GetMD5HashFromFile(zipFile);
 
-            Dispatcher.Invoke(u, new object[] { "打ZIP包第六步：准备上传ZIP包", 6 });
-            var cc = RN.GetCosWKey();
-            if (cc.code == 0)
+            Dispatcher.Invoke(updateHandler, new object[] { "打ZIP包第六步：准备上传ZIP包", 6 });
+            var cosKey = RN.GetCosWKey();
+            if (cosKey.code == 0)
             {
-                var secretId = cc.json.Value<string>("SecretId");
-                var secretKey = cc.json.Value<string>("SecretKey");
-                var region = cc.json.Value<string>("Region");
-                var bucketName = cc.json.Value<string>("BucketName");
-                var appId = cc.json.Value<string>("AppId");
-                var ossBucket = cc.json.Value<string>("OssBucket");
-                var ossKN = cc.json.Value<string>("OssKN");
-                var timeOut = cc.json.Value<long>("TimeOut");
+                var secretId = cosKey.json.Value<string>("SecretId");
+                var secretKey = cosKey.json.Value<string>("SecretKey");
+                var region = cosKey.json.Value<string>("Region");
+                var bucketName = cosKey.json.Value<string>("BucketName");
+                var appId = cosKey.json.Value<string>("AppId");
+                var ossBucket = cosKey.json.Value<string>("OssBucket");
+                var ossKN = cosKey.json.Value<string>("OssKN");
+                var timeOut = cosKey.json.Value<long>("TimeOut");
 
                 nowBucket = ossBucket + ossKN;
 
-                OneCloud sv = new OneCloud(secretId, secretKey, region, bucketName, appId, timeOut);
+                OneCloud cloud = new OneCloud(secretId, secretKey, region, bucketName, appId, timeOut);
                 // The constructor got BucketName, but the upload goes to OssBucket under key
                 // OssKN. nowBucket is that combination, shown only in debug mode.
-                sv.bucketName = ossBucket;
-                sv.onUpLoad += Cloud_onUpLoad;
-                sv.onSuccess += Cloud_onSuccess;
-                sv.onFild += Cloud_onFild;
+                cloud.bucketName = ossBucket;
+                cloud.onUpLoad += Cloud_onUpLoad;
+                cloud.onSuccess += Cloud_onSuccess;
+                cloud.onFild += Cloud_onFild;
                 // The upload is asynchronous, so packDo returns here. The pack goes on or ends in
                 // Cloud_onSuccess or Cloud_onFild.
-                sv.upLoadFileAsync(ossKN, zipFile);
+                cloud.upLoadFileAsync(ossKN, zipFile);
             }
             else
             {
-                Dispatcher.Invoke(ep, new object[] { "初始化异常" + cc.msg });
+                Dispatcher.Invoke(endPackHandler, new object[] { "初始化异常" + cosKey.msg });
                 return;
             }
         }
@@ -567,7 +566,7 @@ namespace garneLix._selviza
         /// </summary>
         private void Cloud_onFild()
         {
-            Dispatcher.Invoke(ep, new object[] { "初始化异常" });
+            Dispatcher.Invoke(endPackHandler, new object[] { "初始化异常" });
         }
         string nowBucket = "";
         string zipMd5 = "";
@@ -577,24 +576,24 @@ namespace garneLix._selviza
         /// </summary>
         private void Cloud_onSuccess()
         {
-            Dispatcher.Invoke(u, new object[] { "打ZIP包第七步：补充ZIP包信息到服务器", 7 });
-            var a = RN.Submitbook(zipMd5, data.updateDesc);
-            if (a.code == 0)
+            Dispatcher.Invoke(updateHandler, new object[] { "打ZIP包第七步：补充ZIP包信息到服务器", 7 });
+            var reply = RN.Submitbook(zipMd5, data.updateDesc);
+            if (reply.code == 0)
             {
-                endUrl = a.json.Value<string>("url");
+                endUrl = reply.json.Value<string>("url");
                 if (RV.DEBUG)
                 {
-                    Dispatcher.Invoke(ep, new object[] { "上传SDK成功，请下载" + nowBucket });
+                    Dispatcher.Invoke(endPackHandler, new object[] { "上传SDK成功，请下载" + nowBucket });
                     MessageBox.Show(zipMd5);
                 }
                 else
                 {
-                    Dispatcher.Invoke(ep, new object[] { "上传SDK成功，请下载" });
+                    Dispatcher.Invoke(endPackHandler, new object[] { "上传SDK成功，请下载" });
                 }
             }
             else
             {
-                Dispatcher.Invoke(ep, new object[] { "上传SDK详情异常" + a.msg });
+                Dispatcher.Invoke(endPackHandler, new object[] { "上传SDK详情异常" + reply.msg });
                 return;
             }
         }
@@ -603,7 +602,7 @@ namespace garneLix._selviza
         {
             // The percentage is computed in double, so a total of 0 gives a non-finite value
             // instead of an exception. For example, 50 of 200 shows 25.00%.
-            Dispatcher.Invoke(u, new object[] { string.Format("打ZIP包第六步：继续上传ZIP包:({0:f2}%)({1}/{2})", completed * 100.0 / total, completed, total), 6 });
+            Dispatcher.Invoke(updateHandler, new object[] { string.Format("打ZIP包第六步：继续上传ZIP包:({0:f2}%)({1}/{2})", completed * 100.0 / total, completed, total), 6 });
         }
         /// <summary>
         /// mods stays null when data.mods does not exist, and packDo uses that null check to pick
@@ -649,15 +648,15 @@ namespace garneLix._selviza
                 DResAnimBase ani = RV.NowSettingAVG.setAnim[i];
                 if (ani is DResAnimFrame)
                 {
-                    var a = ani as DResAnimFrame;
-                    files.Add(@"games/" + a.file);
+                    var frame = ani as DResAnimFrame;
+                    files.Add(@"games/" + frame.file);
                 }
                 else if (ani is DResAnimParticle)
                 {
-                    var b = ani as DResAnimParticle;
-                    for (int j = 0; j < b.files.Count; j++)
+                    var particle = ani as DResAnimParticle;
+                    for (int j = 0; j < particle.files.Count; j++)
                     {
-                        files.Add(@"games/" + b.files[j]);
+                        files.Add(@"games/" + particle.files[j]);
                     }
                 }
             }
@@ -677,12 +676,12 @@ namespace garneLix._selviza
             }
             for (int i = 0; i < RV.UIs.uis.Count; i++)
             {
-                DUIMain d = RV.UIs.uis[i];
-                files.AddRange(checkEvents(d.initEvent.eventEvents));
-                files.AddRange(checkEvents(d.initAfterEvent.eventEvents));
-                files.AddRange(checkEvents(d.updateEvent.eventEvents));
-                files.AddRange(checkEvents(d.closeEvent.eventEvents));
-                files.AddRange(checkCtrls(d.ctrls));
+                DUIMain ui = RV.UIs.uis[i];
+                files.AddRange(checkEvents(ui.initEvent.eventEvents));
+                files.AddRange(checkEvents(ui.initAfterEvent.eventEvents));
+                files.AddRange(checkEvents(ui.updateEvent.eventEvents));
+                files.AddRange(checkEvents(ui.closeEvent.eventEvents));
+                files.AddRange(checkCtrls(ui.ctrls));
             }
             for (int i = 0; i < RV.UIs.ctrls.Count; i++)
             {
@@ -722,29 +721,29 @@ namespace garneLix._selviza
                 DUICtrlBase ctrl = ctrls[i];
                 if (ctrl is DUIButton)
                 {
-                    DUIButton b = ctrl as DUIButton;
-                    files.AddRange(checkEvents(b.clickEvent.eventEvents));
-                    files.AddRange(checkEvents(b.downEvent.eventEvents));
-                    files.AddRange(checkEvents(b.hoverEvent.eventEvents));
-                    files.AddRange(checkEvents(b.leaveEvent.eventEvents));
+                    DUIButton button = ctrl as DUIButton;
+                    files.AddRange(checkEvents(button.clickEvent.eventEvents));
+                    files.AddRange(checkEvents(button.downEvent.eventEvents));
+                    files.AddRange(checkEvents(button.hoverEvent.eventEvents));
+                    files.AddRange(checkEvents(button.leaveEvent.eventEvents));
                 }
                 else if (ctrl is DUICheck)
                 {
-                    DUICheck b = ctrl as DUICheck;
-                    foreach (var c in b.checks)
+                    DUICheck check = ctrl as DUICheck;
+                    foreach (var item in check.checks)
                     {
-                        files.AddRange(checkEvents(c.changeEvent.eventEvents));
-                        files.AddRange(checkEvents(c.doEvent.eventEvents));
+                        files.AddRange(checkEvents(item.changeEvent.eventEvents));
+                        files.AddRange(checkEvents(item.doEvent.eventEvents));
                     }
                 }
                 else if (ctrl is DUIRegion)
                 {
-                    DUIRegion d = ctrl as DUIRegion;
-                    files.AddRange(checkEvents(d.clickEvent.eventEvents));
-                    files.AddRange(checkEvents(d.downEvent.eventEvents));
-                    files.AddRange(checkEvents(d.hoverEvent.eventEvents));
-                    files.AddRange(checkEvents(d.leaveEvent.eventEvents));
-                    files.AddRange(checkEvents(d.longEvent.eventEvents));
+                    DUIRegion region = ctrl as DUIRegion;
+                    files.AddRange(checkEvents(region.clickEvent.eventEvents));
+                    files.AddRange(checkEvents(region.downEvent.eventEvents));
+                    files.AddRange(checkEvents(region.hoverEvent.eventEvents));
+                    files.AddRange(checkEvents(region.leaveEvent.eventEvents));
+                    files.AddRange(checkEvents(region.longEvent.eventEvents));
                 }
             }
             return files;
@@ -781,10 +780,10 @@ namespace garneLix._selviza
                     {
                         // For code 804, args[0] is a '|'-separated list. For example,
                         // "a.png|b.png" adds two entries.
-                        var a = eve.args[0].Split(new char[] { '|' });
-                        for (int j = 0; j < a.Length; j++)
+                        var names = eve.args[0].Split(new char[] { '|' });
+                        for (int j = 0; j < names.Length; j++)
                         {
-                            files.Add(@"games/" + a[j]);
+                            files.Add(@"games/" + names[j]);
                         }
                     }
                 }
@@ -818,9 +817,9 @@ namespace garneLix._selviza
                 l2.StrokeDashArray = new DoubleCollection() { 3 };
                 l3.StrokeDashCap = PenLineCap.Flat;
                 l3.StrokeDashArray = new DoubleCollection() { 3 };
-                var c1 = new OneCPack1(this, data);
-                mg.Children.Add(c1);
-                nowPage = c1;
+                var page = new OneCPack1(this, data);
+                mg.Children.Add(page);
+                nowPage = page;
                 this.packMsg.Visibility = System.Windows.Visibility.Hidden;
             }
             else if (selectIndex == 1)
@@ -839,9 +838,9 @@ namespace garneLix._selviza
                 l2.StrokeDashArray = new DoubleCollection() { 3 };
                 l3.StrokeDashCap = PenLineCap.Flat;
                 l3.StrokeDashArray = new DoubleCollection() { 3 };
-                var c1 = new OneCPack2(this, data);
-                mg.Children.Add(c1);
-                nowPage = c1;
+                var page = new OneCPack2(this, data);
+                mg.Children.Add(page);
+                nowPage = page;
                 this.packMsg.Visibility = System.Windows.Visibility.Hidden;
             }
             else if (selectIndex == 2)
@@ -860,9 +859,9 @@ namespace garneLix._selviza
                 l2.StrokeDashArray = new DoubleCollection(1);
                 l3.StrokeDashCap = PenLineCap.Flat;
                 l3.StrokeDashArray = new DoubleCollection() { 3 };
-                var c1 = new OneCPack3(this, data);
-                mg.Children.Add(c1);
-                nowPage = c1;
+                var page = new OneCPack3(this, data);
+                mg.Children.Add(page);
+                nowPage = page;
                 this.packMsg.Visibility = System.Windows.Visibility.Hidden;
             }
             else if (selectIndex == 3)
@@ -881,9 +880,9 @@ namespace garneLix._selviza
                 l2.StrokeDashArray = new DoubleCollection(1);
                 l3.StrokeDashCap = PenLineCap.Flat;
                 l3.StrokeDashArray = new DoubleCollection(1);
-                var c1 = new OneCPack4(this, data);
-                mg.Children.Add(c1);
-                nowPage = c1;
+                var page = new OneCPack4(this, data);
+                mg.Children.Add(page);
+                nowPage = page;
                 this.packMsg.Visibility = System.Windows.Visibility.Visible;
             }
         }
@@ -896,33 +895,33 @@ namespace garneLix._selviza
             if (type == 0)
             {
                 border.BorderThickness = new Thickness(0, 0, 0, 0);
-                // ib is the ImageBrush read from t2 in Window_Loaded. It must be set before any
+                // pendingBrush is the ImageBrush read from t2 in Window_Loaded. It must be set before any
                 // type-0 call.
-                border.BorderBrush = ib;
-                SolidColorBrush sib2 = new SolidColorBrush();
-                sib2.Color = Color.FromArgb(0, 0, 0, 0);
-                border.Background = sib2;
+                border.BorderBrush = pendingBrush;
+                SolidColorBrush background = new SolidColorBrush();
+                background.Color = Color.FromArgb(0, 0, 0, 0);
+                border.Background = background;
                 border.BorderThickness = new Thickness(2, 2, 2, 2);
             }
             else if (type == 1)
             {
-                SolidColorBrush sib = new SolidColorBrush();
-                sib.Color = Color.FromArgb(255, 0, 0, 0);
+                SolidColorBrush borderBrush = new SolidColorBrush();
+                borderBrush.Color = Color.FromArgb(255, 0, 0, 0);
                 border.BorderThickness = new Thickness(2, 2, 2, 2);
-                border.BorderBrush = sib;
-                SolidColorBrush sib2 = new SolidColorBrush();
-                sib2.Color = Color.FromArgb(0, 0, 0, 0);
-                border.Background = sib2;
+                border.BorderBrush = borderBrush;
+                SolidColorBrush background = new SolidColorBrush();
+                background.Color = Color.FromArgb(0, 0, 0, 0);
+                border.Background = background;
             }
             else if (type == 2)
             {
-                SolidColorBrush sib2 = new SolidColorBrush();
-                sib2.Color = Color.FromArgb(255, 255, 255, 255);
+                SolidColorBrush background = new SolidColorBrush();
+                background.Color = Color.FromArgb(255, 255, 255, 255);
                 border.BorderThickness = new Thickness(2, 2, 2, 2);
-                SolidColorBrush sib = new SolidColorBrush();
-                sib.Color = Color.FromArgb(255, 0, 0, 0);
-                border.BorderBrush = sib;
-                border.Background = sib2;
+                SolidColorBrush borderBrush = new SolidColorBrush();
+                borderBrush.Color = Color.FromArgb(255, 0, 0, 0);
+                border.BorderBrush = borderBrush;
+                border.Background = background;
             }
         }
 
@@ -932,16 +931,16 @@ namespace garneLix._selviza
             {
                 // Ctrl+T lets the project key be entered by hand; it is kept only when the dialog
                 // returns true.
-                WTextBox w = new WTextBox("功能", "请输入入库码", new string[] { }, RV.NowProject.key);
-                var a = w.ShowDialog();
-                if ((bool)a == true)
+                WTextBox dialog = new WTextBox("功能", "请输入入库码", new string[] { }, RV.NowProject.key);
+                var result = dialog.ShowDialog();
+                if ((bool)result == true)
                 {
-                    RV.NowProject.key = w.RText;
+                    RV.NowProject.key = dialog.RText;
                 }
             }
         }
 
-        public void showTips(UIElement ele, string t1, string t2, BitmapImage image, double px = 0)
+        public void showTips(UIElement ele, string title1, string title2, BitmapImage image, double px = 0)
         {
             Popup popup = this.Resources["popTips1"] as Popup;
             // The popup is closed before it is moved to a new target, and StaysOpen is turned off
@@ -951,10 +950,10 @@ namespace garneLix._selviza
                 popup.IsOpen = false;
             }
             popup.PlacementTarget = ele;
-            OneCPackTips p = popup.Child as OneCPackTips;
-            if (p != null)
+            OneCPackTips tips = popup.Child as OneCPackTips;
+            if (tips != null)
             {
-                p.setMain(t1, t2, image, px);
+                tips.setMain(title1, title2, image, px);
                 popup.IsOpen = true;
                 popup.Focus();
                 popup.StaysOpen = false;
@@ -962,35 +961,34 @@ namespace garneLix._selviza
         }
 
         //以下为公用方法~
-        public Tuple<string, string> selectFile(string b, int w, int h, int kb)
+        public Tuple<string, string> selectFile(string pattern, int width, int height, int kb)
         {
-            System.Windows.Forms.OpenFileDialog a = new System.Windows.Forms.OpenFileDialog();
-            a.Filter = "图片文件(" + b + ")|" + b;
-            if (a.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog();
+            dialog.Filter = "图片文件(" + pattern + ")|" + pattern;
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                FileInfo f = new FileInfo(a.FileName);
+                FileInfo info = new FileInfo(dialog.FileName);
                 // The limit is in KB. For example, kb = 200 allows up to 204,800 bytes.
-                if (f.Length > kb * 1024)
+                if (info.Length > kb * 1024)
                 {
                     MessageBox.Show("文件过大！你需要选择小于" + kb + "KB的图片！");
                     return null;
                 }
                 else
                 {
-                    BitmapImage b1 = RF.LoadBitmapImage(a.FileName, 0, 0);
-                    if (b1 != null)
+                    BitmapImage bitmap = RF.LoadBitmapImage(dialog.FileName, 0, 0);
+                    if (bitmap != null)
                     {
                         // The image must match the requested pixel size exactly. On success the
                         // path is returned with the file's MD5.
-                        if (b1.PixelWidth != w || b1.PixelHeight != h)
+                        if (bitmap.PixelWidth != width || bitmap.PixelHeight != height)
                         {
-                            MessageBox.Show("图片尺寸错误！图片尺寸宽" + w + "高" + h);
+                            MessageBox.Show("图片尺寸错误！图片尺寸宽" + width + "高" + height);
                             return null;
                         }
                         else
                         {
-                            Tuple<string, string> r = new Tuple<string, string>(a.FileName, RF.GetMD5HashFromFile(a.FileName));
-                            return r;
+                            return new Tuple<string, string>(dialog.FileName, RF.GetMD5HashFromFile(dialog.FileName));
                         }
                     }
                     else
@@ -1004,12 +1002,12 @@ namespace garneLix._selviza
             return null;
         }
 
-        public void enbaleND(bool b)
+        public void enbaleND(bool enabled)
         {
-            b1.IsEnabled = b;
-            b2.IsEnabled = b;
+            b1.IsEnabled = enabled;
+            b2.IsEnabled = enabled;
         }
-        ImageBrush ib;
+        ImageBrush pendingBrush;
 
         private void Grid_MouseDown(object sender, MouseButtonEventArgs e)
         {
