@@ -21,7 +21,6 @@ namespace GarneLix._selviza
         public OneWTime(long time)
         {
             isInit = true;
-            isInit = true;
             InitializeComponent();
             if (time == 0)
             {
@@ -65,10 +64,10 @@ namespace GarneLix._selviza
         {
             if (calendarCtl.SelectedDate != null)
             {
-                var old = (DateTime)calendarCtl.SelectedDate;
+                var date = (DateTime)calendarCtl.SelectedDate;
                 // Hours, minutes and seconds come from the text boxes; the date part is taken from
                 // the calendar selection only.
-                selectTime = new DateTime(old.Year, old.Month, old.Day, int.Parse(H.Text), int.Parse(M.Text), int.Parse(S.Text));
+                selectTime = new DateTime(date.Year, date.Month, date.Day, int.Parse(H.Text), int.Parse(M.Text), int.Parse(S.Text));
                 DialogResult = true;
             }
             else
@@ -85,18 +84,18 @@ namespace GarneLix._selviza
             {
                 if (!isInit)
                 {
-                    int.TryParse(H.Text, out int a);
+                    int.TryParse(H.Text, out int value);
                     // Clamps typed hours to 0..23, so "99" becomes "23"; an empty box is left as
                     // is.
-                    if (a < 0)
+                    if (value < 0)
                     {
-                        a = 0;
+                        value = 0;
                     }
-                    else if (a > 23)
+                    else if (value > 23)
                     {
-                        a = 23;
+                        value = 23;
                     }
-                    H.Text = a + "";
+                    H.Text = value + "";
                 }
             }
         }
@@ -105,11 +104,11 @@ namespace GarneLix._selviza
         {
             // Set so the rewrite below does not re-enter the clamping in TextChanged.
             isInit = true;
-            int a;
-            // An empty or unparsable box falls back to 0 because TryParse leaves a at 0 on
+            int value;
+            // An empty or unparsable box falls back to 0 because TryParse leaves value at 0 on
             // failure.
-            int.TryParse(((TextBox)sender).Text, out a);
-            ((TextBox)sender).Text = string.Format("{0:D}", a);
+            int.TryParse(((TextBox)sender).Text, out value);
+            ((TextBox)sender).Text = string.Format("{0:D}", value);
             isInit = false;
         }
 
@@ -122,16 +121,16 @@ namespace GarneLix._selviza
             {
                 if (!isInit)
                 {
-                    int.TryParse(((TextBox)sender).Text, out int a);
-                    if (a < 0)
+                    int.TryParse(((TextBox)sender).Text, out int value);
+                    if (value < 0)
                     {
-                        a = 0;
+                        value = 0;
                     }
-                    else if (a > 59)
+                    else if (value > 59)
                     {
-                        a = 59;
+                        value = 59;
                     }
-                    ((TextBox)sender).Text = a + "";
+                    ((TextBox)sender).Text = value + "";
                 }
             }
         }
