@@ -32,20 +32,20 @@ namespace garneLix.shop
 
         private void GetData_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            DJo htm = e.Error == null ? e.Result as DJo : null;
+            DJo reply = e.Error == null ? e.Result as DJo : null;
             // 旧接口 1 为成功，1001 的接口 0 为成功
-            if (htm == null || (htm.code != 1 && htm.code != 0) || htm.json == null)
+            if (reply == null || (reply.code != 1 && reply.code != 0) || reply.json == null)
             {
                 load.Text = RF.T("加载失败...");
                 return;
             }
             load.Visibility = Visibility.Collapsed;
             SWIndex.trees.Clear();
-            foreach (JToken j in htm.json["trees"] ?? new JArray())
+            foreach (JToken j in reply.json["trees"] ?? new JArray())
             {
                 SWIndex.trees.Add(new SWIndex.STree(j));
             }
-            foreach (JObject j in (htm.json["list"] ?? new JArray()).OfType<JObject>())
+            foreach (JObject j in (reply.json["list"] ?? new JArray()).OfType<JObject>())
             {
                 SDItem item = new SDItem(j);
                 if (!RV.ShopItems.ContainsKey(item.id))
