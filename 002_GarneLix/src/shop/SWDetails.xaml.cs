@@ -82,15 +82,15 @@ namespace garneLix.shop
             }
             else
             {
-                DJo htm = ShopDetails(data.id);
-                if (htm.code == 1)
+                DJo reply = ShopDetails(data.id);
+                if (reply.code == 1)
                 {
-                    DefShopItem(data, htm.json);
-                    e.Result = htm.code;
+                    DefShopItem(data, reply.json);
+                    e.Result = reply.code;
                 }
                 else
                 {
-                    e.Result = htm.code;
+                    e.Result = reply.code;
                 }
             }
         }
@@ -225,8 +225,8 @@ namespace garneLix.shop
                         // preview_file so each picture lands on its own placeholder.
                         if (FileExtensionName(urls[i]) == "jpg" || FileExtensionName(urls[i]) == "png" || FileExtensionName(urls[i]) == "gif" || FileExtensionName(urls[i]) == "jpeg")
                         {
-                            BitmapImage bimg = LoadWebImage(urls[i]);
-                            this.Dispatcher.Invoke(up, i, bimg);
+                            BitmapImage bitmap = LoadWebImage(urls[i]);
+                            this.Dispatcher.Invoke(up, i, bitmap);
                         }
                     }
                 }
@@ -385,9 +385,9 @@ namespace garneLix.shop
                         Mods = new DMods();
                     }
 
-                    DMods.Mod mods = Mods.findMod(mod.project.key);
+                    DMods.Mod installed = Mods.findMod(mod.project.key);
 
-                    if (mods == null)
+                    if (installed == null)
                     {
                         // Only the override case saves UIs as well, since that mod is forced into
                         // the game's interface.
@@ -441,7 +441,7 @@ namespace garneLix.shop
                         {
                             // The old entry is removed before addMod, so a failed add leaves the
                             // mod uninstalled.
-                            Mods.mods.Remove(mods);
+                            Mods.mods.Remove(installed);
 
                             if (Mods.addMod(mod, file, false))
                             {
@@ -478,8 +478,8 @@ namespace garneLix.shop
                     selfFile = selfFile.Replace(@"\", "/");
                     string file = selfFile;
                     // Keeps the trailing '/' so the folder, not the file, is opened in the shell.
-                    string file1 = file.Substring(0, file.LastIndexOf("/") + 1);
-                    System.Diagnostics.Process.Start(file1);
+                    string folder = file.Substring(0, file.LastIndexOf("/") + 1);
+                    System.Diagnostics.Process.Start(folder);
                 }
             }
             else if (isBuyOver)
