@@ -29,7 +29,7 @@ namespace GarneLix.pack
         private string pathS;
         private string verCode;
 
-        private Thread m_timer;
+        private Thread packThread;
 
         int selectIndex;
 
@@ -77,22 +77,22 @@ namespace GarneLix.pack
             // Each dot-separated part of the saved version goes into v1, v2 and so on, in order.
             for (int i = 0; i < vers.Length; i++)
             {
-                var v = this.FindName("v" + (i + 1).ToString()) as System.Windows.Controls.TextBox;
-                v.Text = vers[i];
+                var box = this.FindName("v" + (i + 1).ToString()) as System.Windows.Controls.TextBox;
+                box.Text = vers[i];
             }
             path.Text = RV.PInfo.pack.pathAndroid;
         }
 
         private string getPackKey(int num)
         {
-            string str = "qazxswedcvfrtgbnhyujmkiolpQAZXSWEDCVFRTGBNHYUJMKIOLP";
-            Random res = new Random();
+            string letters = "qazxswedcvfrtgbnhyujmkiolpQAZXSWEDCVFRTGBNHYUJMKIOLP";
+            Random random = new Random();
             string packKey = "";
             for (int i = 0; i < num; i++)
             {
                 // Next(52) gives 0 to 51, which covers all 52 letters. With num = 8 the result is
                 // eight random letters.
-                packKey += str[res.Next(52)].ToString();
+                packKey += letters[random.Next(52)].ToString();
             }
             return packKey;
         }
@@ -140,11 +140,11 @@ namespace GarneLix.pack
             }
         }
 
-        private void setIcon(string iconP)
+        private void setIcon(string iconPath)
         {
-            if (!File.Exists(iconP))
+            if (!File.Exists(iconPath))
                 return;
-            if (RP.FileExtensionName(iconP).ToLower() != "png")
+            if (RP.FileExtensionName(iconPath).ToLower() != "png")
             {
                 System.Windows.MessageBox.Show(this, RF.T("请选择格式为png的底图"), RF.T("提示"));
                 return;
@@ -154,7 +154,7 @@ namespace GarneLix.pack
                 // The preview is cleared before the checks, so a rejected image leaves the box
                 // empty.
                 icon.Fill = null;
-                var img = RF.LoadBitmapImage(iconP, 0, 0);
+                var img = RF.LoadBitmapImage(iconPath, 0, 0);
                 if (img == null)
                 {
                     System.Windows.MessageBox.Show(this, RF.T("获取图片失败"), RF.T("提示"));
@@ -167,11 +167,11 @@ namespace GarneLix.pack
                 }
                 else
                 {
-                    iconS = iconP;
+                    iconS = iconPath;
 
-                    ImageBrush imgB = new ImageBrush();
-                    imgB.ImageSource = img;
-                    icon.Fill = imgB;
+                    ImageBrush brush = new ImageBrush();
+                    brush.ImageSource = img;
+                    icon.Fill = brush;
                     help.Visibility = System.Windows.Visibility.Hidden;
                 }
             }
@@ -205,7 +205,7 @@ namespace GarneLix.pack
             // ComboBox itself.
             selectIndex = aVer.SelectedIndex;
 
-            m_timer = new Thread(() =>
+            packThread = new Thread(() =>
             {
                 try
                 {
@@ -221,8 +221,8 @@ namespace GarneLix.pack
                     });
                 }
             });
-            m_timer.IsBackground = true;
-            m_timer.Start();
+            packThread.IsBackground = true;
+            packThread.Start();
         }
         bool IsFileNameValid(string name)
         {
@@ -278,8 +278,8 @@ namespace GarneLix.pack
             {
                 Directory.CreateDirectory(outputPath);
             }
-            DPack pack1 = new DPack(appPath + "Pack.data");
-            if (pack1 == null)
+            DPack template = new DPack(appPath + "Pack.data");
+            if (template == null)
             {
                 System.Windows.MessageBox.Show(this, RF.T("获取打包数据失败"));
                 return;
@@ -287,14 +287,14 @@ namespace GarneLix.pack
             // This unpacks the build template from Pack.data into the Android folder next to the
             // program. Entries with no data are skipped. The parent folder of each file is created
             // first, so nested paths can be written.
-            for (int i = 0; i < pack1.fileList.list.Count; i++)
+            for (int i = 0; i < template.fileList.list.Count; i++)
             {
-                byte[] bin = pack1.getFile(pack1.fileList.list[i]);
-                if (bin != null)
+                byte[] data = template.getFile(template.fileList.list[i]);
+                if (data != null)
                 {
-                    string tf = temp + pack1.fileList.list[i].name;
-                    Directory.CreateDirectory(tf.Substring(0, tf.LastIndexOf(@"\") + 1));
-                    WriteData.writeFile(bin, tf);
+                    string target = temp + template.fileList.list[i].name;
+                    Directory.CreateDirectory(target.Substring(0, target.LastIndexOf(@"\") + 1));
+                    WriteData.writeFile(data, target);
                 }
             }
             this.Dispatcher.Invoke(updatedelegate, 10);
@@ -307,25 +307,24 @@ namespace GarneLix.pack
             // extension. Files under the ".target" folder are copied one by one under numbered
             // names, and each one's relative path is mapped to its new name. All other subfolders
             // go into the pack.
-            foreach (string sf in RP.DirEach(workPath))
+            foreach (string file in RP.DirEach(workPath))
             {
-                string name = sf.Replace(workPath, "");
+                string name = file.Replace(workPath, "");
                 if (name.IndexOf(@"\") >= 0)
                 {
-                    string out1 = name.Substring(0, name.IndexOf(@"\"));
-                    if (out1 != ".target")
+                    string folder = name.Substring(0, name.IndexOf(@"\"));
+                    if (folder != ".target")
                     {
-                        pack.addFile(sf);
+                        pack.addFile(file);
                     }
                     else
                     {
-                        string vp = name;
                         // The number counts up per copied file, so the first gets Data\0 plus its
                         // extension and the second gets Data\1. The original path is recovered
                         // only through filelist.bin.
-                        string rp = @"Data\" + nowFile.ToString() + "." + RP.FileExtensionName(sf);
-                        File.Copy(sf, assets + rp, true);
-                        filesList.Add(vp, rp);
+                        string copyName = @"Data\" + nowFile.ToString() + "." + RP.FileExtensionName(file);
+                        File.Copy(file, assets + copyName, true);
+                        filesList.Add(name, copyName);
                         nowFile++;
                     }
                 }
@@ -333,7 +332,7 @@ namespace GarneLix.pack
                 {
                     if (RP.FileExtensionName(name) != "exe")
                     {
-                        pack.addFile(sf);
+                        pack.addFile(file);
                     }
                 }
             }
@@ -360,29 +359,29 @@ namespace GarneLix.pack
             this.Dispatcher.Invoke(updatedelegate, 20);
 
             //写入Manifest参数
-            string af = File.ReadAllText(temp + @"AndroidManifest.xml");
+            string manifest = File.ReadAllText(temp + @"AndroidManifest.xml");
             // The template manifest holds these placeholder words. Each is replaced with what the
             // user entered when the build button was clicked.
-            af = af.Replace(@"java_package_name", packS);
-            af = af.Replace(@"java_android_name", nameS);
-            af = af.Replace(@"java_version_name", verS);
-            af = af.Replace(@"java_version_code", verCode);
+            manifest = manifest.Replace(@"java_package_name", packS);
+            manifest = manifest.Replace(@"java_android_name", nameS);
+            manifest = manifest.Replace(@"java_version_name", verS);
+            manifest = manifest.Replace(@"java_version_code", verCode);
             // A portrait style is used only when the game is taller than it is wide, so a square
             // game gets the horizontal style.
-            af = af.Replace(@"java_screen_style", RV.NowProject.gameHeight > RV.NowProject.gameWidth ? @"style/SceneFullyVertical" : @"style/SceneFullyHorizontal");
+            manifest = manifest.Replace(@"java_screen_style", RV.NowProject.gameHeight > RV.NowProject.gameWidth ? @"style/SceneFullyVertical" : @"style/SceneFullyHorizontal");
             // Index 1 is the "Android 4.4+" entry, which lowers minSdkVersion from 21 to 19. Index
             // 0 keeps 21, which is Android 5.0.
             if (selectIndex == 1)
             {
-                af = af.Replace(@"android:minSdkVersion=""21""", @"android:minSdkVersion=""19""");
+                manifest = manifest.Replace(@"android:minSdkVersion=""21""", @"android:minSdkVersion=""19""");
             }
             else
             {
-                af = af.Replace(@"android:minSdkVersion=""21""", @"android:minSdkVersion=""21""");
+                manifest = manifest.Replace(@"android:minSdkVersion=""21""", @"android:minSdkVersion=""21""");
             }
 
             File.Delete(temp + @"AndroidManifest.xml");
-            File.WriteAllText(temp + @"AndroidManifest.xml", af, System.Text.Encoding.UTF8);
+            File.WriteAllText(temp + @"AndroidManifest.xml", manifest, System.Text.Encoding.UTF8);
 
             //写入图标
             if (iconS != "" && File.Exists(iconS))
@@ -400,10 +399,10 @@ namespace GarneLix.pack
             string javaExe = appPath + @"jre\bin\java.exe";
             string javacExe = appPath + @"jre\bin\javac.exe";
             string signExe = appPath + @"jre\bin\jarsigner.exe";
-            string apk1 = outputPath + nameS;
+            string apkPath = outputPath + nameS;
             // This is the folder where aapt writes R.java, taken from the package id. For example,
             // "com.example" becomes gen\com\example\, so javac compiles gen\com\example\R.java.
-            string apk2 = @"gen\" + packS.Replace(@".", @"\") + @"\";
+            string genPath = @"gen\" + packS.Replace(@".", @"\") + @"\";
             // The build steps must run in this order, because each one uses what the step before
             // it wrote. First aapt generates R.java, then javac compiles it into bin. Next dx
             // turns bin and libs into classes.dex, and aapt packs the res folder and the assets
@@ -411,15 +410,15 @@ namespace GarneLix.pack
             // signs it last. Each path is quoted, so a folder name with a space stays one argument.
             startcmd(@"cmd.exe", @"""" + appPath + @"aapt.exe"" package -f -m -J """ + temp + @"gen"" -M """ + temp + @"AndroidManifest.xml"" -I """ + appPath + @"android.jar"" -S """ + temp + @"res""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 40);
-            startcmd(@"cmd.exe", @"""" + javacExe + @""" -encoding UTF-8 -bootclasspath """ + appPath + @"android.jar"" -d """ + temp + @"bin"" """ + temp + @".\" + apk2 + @"R.java""", @"Log.txt");
+            startcmd(@"cmd.exe", @"""" + javacExe + @""" -encoding UTF-8 -bootclasspath """ + appPath + @"android.jar"" -d """ + temp + @"bin"" """ + temp + @".\" + genPath + @"R.java""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 50);
             startcmd(@"cmd.exe", @"""" + appPath + @"dx.bat"" --dex --output=""" + temp + @"bin\classes.dex"" """ + temp + @"bin"" """ + temp + @"libs""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 60);
             startcmd(@"cmd.exe", @"""" + appPath + @"aapt.exe"" package -f -M """ + temp + @"AndroidManifest.xml"" -I """ + appPath + @"android.jar"" -A """ + temp + @"src\assets"" -S """ + temp + @"res"" -F """ + temp + @"bin\resources.ap_""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 70);
-            startcmd(@"cmd.exe", @"""" + javaExe + @""" -classpath """ + appPath + @"sdklib.jar"" com.android.sdklib.build.ApkBuilderMain """ + apk1 + @".apk"" -u -z """ + temp + @"bin\resources.ap_"" -f """ + temp + @"bin\classes.dex"" -rf """ + temp + @"src"" -rj """ + temp + @"libs"" -nf """ + temp + @"libs""", @"Log.txt");
+            startcmd(@"cmd.exe", @"""" + javaExe + @""" -classpath """ + appPath + @"sdklib.jar"" com.android.sdklib.build.ApkBuilderMain """ + apkPath + @".apk"" -u -z """ + temp + @"bin\resources.ap_"" -f """ + temp + @"bin\classes.dex"" -rf """ + temp + @"src"" -rj """ + temp + @"libs"" -nf """ + temp + @"libs""", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 80);
-            startcmd(@"cmd.exe", @"""" + signExe + @""" -keystore """ + appPath + @"debug.keystore"" -storepass KEYSTORE_PASSWORD -keypass KEY_PASSWORD """ + apk1 + @".apk"" androiddebugkey", @"Log.txt");
+            startcmd(@"cmd.exe", @"""" + signExe + @""" -keystore """ + appPath + @"debug.keystore"" -storepass KEYSTORE_PASSWORD -keypass KEY_PASSWORD """ + apkPath + @".apk"" androiddebugkey", @"Log.txt");
             this.Dispatcher.Invoke(updatedelegate, 90);
 
             // The temporary build folder is removed after signing, and only the apk in the output
