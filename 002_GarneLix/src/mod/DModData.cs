@@ -103,14 +103,14 @@ namespace garneLix.mod
         public override string ToString()
         {
             string ret = "";
-            int ch = Encoding.Default.GetByteCount(name);
+            int byteCount = Encoding.Default.GetByteCount(name);
             int len = name.Length;
-            // xs is characters per byte. A 10-character name taking 20 bytes gives 0.5, so 18 *
+            // charsPerByte is characters per byte. A 10-character name taking 20 bytes gives 0.5, so 18 *
             // 0.5 keeps 9 characters.
-            float xs = len * 1.0f / ch * 1.0f;
+            float charsPerByte = len * 1.0f / byteCount * 1.0f;
             if (Encoding.Default.GetByteCount(name) > 19)
             {
-                ret = name.Substring(0, (int)(18 * xs)) + "…";
+                ret = name.Substring(0, (int)(18 * charsPerByte)) + "…";
             }
             else
             {

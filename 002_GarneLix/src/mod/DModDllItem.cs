@@ -46,14 +46,14 @@ namespace garneLix.mod
                 // Takes the part after the last backslash. With no backslash, LastIndexOf gives
                 // -1, so the whole string is used.
                 string ret = file.Substring(file.LastIndexOf("\\") + 1);
-                int ch = Encoding.Default.GetByteCount(ret);
+                int byteCount = Encoding.Default.GetByteCount(ret);
                 int len = ret.Length;
-                float xs = len * 1.0f / ch * 1.0f;
+                float charsPerByte = len * 1.0f / byteCount * 1.0f;
                 // Same display rule as DModData: over 19 bytes is cut to about 18 bytes of
                 // characters plus an ellipsis.
                 if (Encoding.Default.GetByteCount(ret) > 19)
                 {
-                    ret = ret.Substring(0, (int)(18 * xs)) + "…";
+                    ret = ret.Substring(0, (int)(18 * charsPerByte)) + "…";
                 }
                 return ret;
             }
