@@ -23,8 +23,8 @@ namespace garneLix.mod
         {
             js = new List<DModDllItem>();
             initJs = "";
-            int num = rd.ReadInt();
-            for (int i = 0; i < num; i++)
+            int count = rd.ReadInt();
+            for (int i = 0; i < count; i++)
             {
                 js.Add(new DModDllItem(rd));
             }
