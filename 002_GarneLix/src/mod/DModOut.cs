@@ -23,13 +23,13 @@ namespace garneLix.mod
         /// The project passed in replaces the empty one made just before. The script and UI start
         /// empty and are filled by write().
         /// </summary>
-        public DModOut(DModProject mp)
+        public DModOut(DModProject modProject)
         {
             code = 1;
             project = new DModProject();
             files = new DFileList();
             overrideUI = false;
-            project = mp;
+            project = modProject;
             script = new DScript();
             uis = new DUI("");
         }
@@ -44,8 +44,8 @@ namespace garneLix.mod
             files = new DFileList();
             overrideUI = false;
             ReadData rd = new ReadData(path);
-            string temp = rd.ReadMs(4);
-            if (temp== "iFm6")
+            string header = rd.ReadMs(4);
+            if (header== "iFm6")
             {
                 code = rd.ReadInt();
                 overrideUI = rd.ReadBool();
@@ -79,17 +79,17 @@ namespace garneLix.mod
             this.pack = rd.ReadByteToEnd();
         }
         private int pos;
-        private List<byte> tl;
+        private List<byte> packBytes;
         /// <summary>
         /// Returns null on success, or the path of the first source file that does not exist. In
         /// that case no package file is written.
         /// </summary>
         public string write(string path)
         {
-            // tl collects the packed bytes, but pos is not reset here, so offsets keep growing if
+            // packBytes collects the packed bytes, but pos is not reset here, so offsets keep growing if
             // write is called again on the same instance.
             overrideUI = project.overrideUI;
-            tl = new List<byte>();
+            packBytes = new List<byte>();
             WriteData writeData = new WriteData();
             writeData.aMString("iFm6");
             writeData.aInt(code);
@@ -110,43 +110,43 @@ namespace garneLix.mod
             //文件部分，最后有用
             for (int i = 0; i < project.fromDll.Count; i++)
             {
-                string f = project.fromDll[i].getFile();
-                bool isSuccess = writeFile(f, f.Substring(f.LastIndexOf("\\")));
+                string file = project.fromDll[i].getFile();
+                bool isSuccess = writeFile(file, file.Substring(file.LastIndexOf("\\")));
                 if (!isSuccess)
                 {
-                    return f;
+                    return file;
                 }
             }
             for (int i = 0; i < project.res.outFile.Count; i++)
             {
-                string f = project.res.outFile[i];
+                string file = project.res.outFile[i];
                 // The stored name is the path relative to the work folder's res directory.
-                bool isSuccess = writeFile(f, f.Replace(RV.WorkPath + "res", ""));
+                bool isSuccess = writeFile(file, file.Replace(RV.WorkPath + "res", ""));
                 if (!isSuccess)
                 {
-                    return f;
+                    return file;
                 }
             }
             if (project.res.resFile != "")
             {
-                string f = project.res.resFile;
-                bool isSuccess = writeFile(f, f.Substring(f.LastIndexOf("\\")));
+                string file = project.res.resFile;
+                bool isSuccess = writeFile(file, file.Substring(file.LastIndexOf("\\")));
                 if (!isSuccess)
                 {
-                    return f;
+                    return file;
                 }
             }
             // The file list is written only after every file has been added, and it comes before
             // the packed bytes, matching the reader's order.
             writeData.aByte(files.writeFileList());
 
-            pack = tl.ToArray();
+            pack = packBytes.ToArray();
             writeData.aByte(pack);
             WriteData.writeFile(writeData.getByts(), path);
             return null;
         }
         /// <summary>
-        /// Adds the file's bytes to tl and records its offset and length. For example, files of 100
+        /// Adds the file's bytes to packBytes and records its offset and length. For example, files of 100
         /// and 50 bytes get points 0 and 100. Returns false if the file is missing.
         /// </summary>
         private bool writeFile(string path, string savePath)
@@ -159,7 +159,7 @@ namespace garneLix.mod
                 thisFile.name = savePath;
                 thisFile.point = pos;
                 thisFile.length = (int)rd.getLength();
-                tl.AddRange(rd.getData());
+                packBytes.AddRange(rd.getData());
                 pos += thisFile.length;
                 files.list.Add(thisFile);
                 return true;
