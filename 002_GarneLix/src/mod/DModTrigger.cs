@@ -40,18 +40,18 @@ namespace garneLix.mod
             name = rd.ReadString();
             text = rd.ReadString();
             color = new List<int>();
-            int l = rd.ReadInt();
-            for (int i = 0; i < l; i++)
+            int count = rd.ReadInt();
+            for (int i = 0; i < count; i++)
             {
                 color.Add(rd.ReadInt());
             }
             args = new List<DModTriggerArg>();
-            l = rd.ReadInt();
-            for (int i = 0; i < l; i++)
+            count = rd.ReadInt();
+            for (int i = 0; i < count; i++)
             {
-                DModTriggerArg a = new DModTriggerArg();
-                a.type = rd.ReadInt();
-                args.Add(a);
+                DModTriggerArg arg = new DModTriggerArg();
+                arg.type = rd.ReadInt();
+                args.Add(arg);
             }
         }
         public byte[] write()
