@@ -73,21 +73,21 @@ namespace garneLix.mod
         {
             // A new Random is created on each call. Calls made close together can share a
             // time-based seed and return the same string.
-            Random ran = new Random();
-            string code = "QWERTYUIOPASDFGHJKLZXCVBNMqwertyuiopasdfghjklzxcvbnm1234567890%*+-_.";
+            Random random = new Random();
+            string chars = "QWERTYUIOPASDFGHJKLZXCVBNMqwertyuiopasdfghjklzxcvbnm1234567890%*+-_.";
             string ret = "";
             for (int i = 0; i < num; i++)
             {
-                int j = ran.Next(0, code.Length - 2);
-                ret = ret + code.Substring(j, 1);
+                int j = random.Next(0, chars.Length - 2);
+                ret = ret + chars.Substring(j, 1);
             }
             return ret;
         }
         /// <summary>
-        /// rP true adds the trailing overrideUI flag, used for standalone project files. Packages
+        /// withOverrideUI true adds the trailing overrideUI flag, used for standalone project files. Packages
         /// pass false and store that flag in their own header.
         /// </summary>
-        public byte[] write(bool rP)
+        public byte[] write(bool withOverrideUI)
         {
             WriteData writeData = new WriteData();
             writeData.aMString("iFmp5");
@@ -133,7 +133,7 @@ namespace garneLix.mod
             writeData.aByte(js.write());
             writeData.aByte(res.write());
             writeData.aByte(uis.write());
-            if (rP)
+            if (withOverrideUI)
             {
                 writeData.aBool(overrideUI);
             }
@@ -165,13 +165,13 @@ namespace garneLix.mod
         {
             // 5 bytes are read; the 6-character marker "iFmpv3" reads its last character after them. An
             // unknown marker returns with the defaults left in place.
-            string chk = rd.ReadMs(5);
-            if (chk == "iFmp5")
+            string marker = rd.ReadMs(5);
+            if (marker == "iFmp5")
             {
                 code = rd.ReadInt();
                 codeNow = code;
             }
-            else if (chk == "iFmpv" && rd.ReadMs(1) == "3")
+            else if (marker == "iFmpv" && rd.ReadMs(1) == "3")
             {
                 code = 100;
                 codeNow = code;
