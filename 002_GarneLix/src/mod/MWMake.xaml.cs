@@ -65,15 +65,15 @@ namespace garneLix.mod
             List<DModTrigger> list = new List<DModTrigger>();
             foreach (string line in triggers.Text.Split('\n'))
             {
-                string[] s = line.Trim('\r').Split('|');
-                if (s.Length < 5 || s[0] == "")
+                string[] parts = line.Trim('\r').Split('|');
+                if (parts.Length < 5 || parts[0] == "")
                 {
                     continue;
                 }
-                DModTrigger t = new DModTrigger() { key = s[0], name = s[1], text = s[2] };
+                DModTrigger t = new DModTrigger() { key = parts[0], name = parts[1], text = parts[2] };
                 int n;
-                t.color = s[3].Split(',').Select(c => int.TryParse(c, out n) ? n : 0).Concat(new int[3]).Take(3).ToList();
-                t.args = s[4].Split(',').Where(c => int.TryParse(c, out n)).Select(c => new DModTrigger.DModTriggerArg() { type = int.Parse(c) }).ToList();
+                t.color = parts[3].Split(',').Select(c => int.TryParse(c, out n) ? n : 0).Concat(new int[3]).Take(3).ToList();
+                t.args = parts[4].Split(',').Where(c => int.TryParse(c, out n)).Select(c => new DModTrigger.DModTriggerArg() { type = int.Parse(c) }).ToList();
                 list.Add(t);
             }
             project.triggers = list;
