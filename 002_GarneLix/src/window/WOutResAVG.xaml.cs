@@ -24,12 +24,12 @@ namespace GarneLix.window
 
         private void okBtn_Click(object sender, RoutedEventArgs e)
         {
-            DOutRes r = new DOutRes();
-            r.picDir = new DTreeBase(RF.T("默认目录"));
+            DOutRes outRes = new DOutRes();
+            outRes.picDir = new DTreeBase(RF.T("默认目录"));
             List<string> files = new List<string>();
             foreach (TTreeData d in r1.getTreeData())
             {
-                each(d, r.picDir, files);
+                each(d, outRes.picDir, files);
             }
             if (files.Count == 0)
             {
@@ -41,8 +41,8 @@ namespace GarneLix.window
             {
                 return;
             }
-            r.packFiles(files);
-            WriteData.writeFile(r.write(), sfd.FileName);
+            outRes.packFiles(files);
+            WriteData.writeFile(outRes.write(), sfd.FileName);
             DialogResult = true;
         }
 
@@ -53,9 +53,9 @@ namespace GarneLix.window
         {
             if (data.tag == null && data.IsCheckSelect)
             {
-                DTreeBase d1 = new DTreeBase(data.Name.Replace(RV.WorkPath, ""));
-                dir.children.Add(d1);
-                dir = d1;
+                DTreeBase subDir = new DTreeBase(data.Name.Replace(RV.WorkPath, ""));
+                dir.children.Add(subDir);
+                dir = subDir;
             }
             else if (data.tag != null && data.IsCheckSelect)
             {
