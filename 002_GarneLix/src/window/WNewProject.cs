@@ -172,9 +172,9 @@ namespace GarneLix.window
             GarneLix.Root.RV.WorkPath = pathMain + @"\";
             GarneLix.Root.RV.NowProject.owner = GarneLix.Root.RV.TUser.uid.ToString() ?? "" ;
             GarneLix.Root.RF.CreateDir(pathMain);
-            var dt = getSelectPix();
-            GarneLix.Root.RV.NowProject.gameWidth = dt.Item1;
-            GarneLix.Root.RV.NowProject.gameHeight = dt.Item2;
+            var size = getSelectPix();
+            GarneLix.Root.RV.NowProject.gameWidth = size.Item1;
+            GarneLix.Root.RV.NowProject.gameHeight = size.Item2;
             Task.Factory.StartNew(Work);
         }
 
@@ -200,13 +200,13 @@ namespace GarneLix.window
                 // which selects the folder "MainAVG1280x720".
                 copyAVG(GarneLix.Root.RV.NowProject.gameWidth.ToString() + "x" + GarneLix.Root.RV.NowProject.gameHeight.ToString());
             }
-            GarneLix.Data.DTools.pjmin p1 = new GarneLix.Data.DTools.pjmin();
-            p1.Name = nameMain;
-            p1.setTime();
-            p1.projectKey = GarneLix.Root.RV.NowProject.key;
-            p1.workPath = pathMain;
+            GarneLix.Data.DTools.pjmin recent = new GarneLix.Data.DTools.pjmin();
+            recent.Name = nameMain;
+            recent.setTime();
+            recent.projectKey = GarneLix.Root.RV.NowProject.key;
+            recent.workPath = pathMain;
             // Insert at index 0 so the newest project comes first in the recent list.
-            GarneLix.Root.RV.TInfo.oldpj.Insert(0, p1);
+            GarneLix.Root.RV.TInfo.oldpj.Insert(0, recent);
             GarneLix.Root.RV.TInfo.save();
             GarneLix.Root.RV.NowProject.write();
             // RP.openProject reads the scripts from Data.ifVad, as RP.saveProject writes them.
@@ -242,10 +242,10 @@ namespace GarneLix.window
             GarneLix.Root.RV.NowScript = new DScript(GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
         }
 
-        private void copyAVG(string fbl)
+        private void copyAVG(string resolution)
         {
             GarneLix.Root.RP.DirCop(bp + @"\ThxGal\Template\Test", GarneLix.Root.RV.WorkPath + @"Test\", true, null);
-            GarneLix.Root.RP.DirCop(bp + @"\ThxGal\Template\MainAVG" + fbl, GarneLix.Root.RV.WorkPath + @"Script", true, null);
+            GarneLix.Root.RP.DirCop(bp + @"\ThxGal\Template\MainAVG" + resolution, GarneLix.Root.RV.WorkPath + @"Script", true, null);
             // With isRes and isUI false, only Story_1.json is copied here. The UI and SET files
             // come from the resolution folders below.
             copyRes(@"\ThxGal\Template\MainAVG",false,false);
@@ -256,19 +256,19 @@ namespace GarneLix.window
             
             // Language 1 adds "En", e.g. "\UI1280x720En". Every other language uses the folder
             // without a suffix.
-            var bb = @"\UI" + fbl;
+            var folder = @"\UI" + resolution;
             if (GarneLix.Root.RV.TInfo.language == 1)
             {
-                bb += "En";
+                folder += "En";
             }
-            GarneLix.Root.RP.FileCopy(bp + @"\ThxGal\Template\MainAVG" + bb + @"\GameSystem.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem.pdat");
+            GarneLix.Root.RP.FileCopy(bp + @"\ThxGal\Template\MainAVG" + folder + @"\GameSystem.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem.pdat");
 
-            bb = @"\Main" + fbl;
+            folder = @"\Main" + resolution;
             if (GarneLix.Root.RV.TInfo.language == 1)
             {
-                bb += "En";
+                folder += "En";
             }
-            GarneLix.Root.RP.FileCopy(bp + @"\ThxGal\Template\MainAVG" + bb + @"\GameSystem_SET.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
+            GarneLix.Root.RP.FileCopy(bp + @"\ThxGal\Template\MainAVG" + folder + @"\GameSystem_SET.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
             GarneLix.Root.RV.NowSettingAVG = new DSetAVG(GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
             DSet.code = 18;
             // The background file is optional. The project is created without it if the template
@@ -283,28 +283,28 @@ namespace GarneLix.window
         /// Language 1 and any value other than 2 both use the "En" files. Only language 2 uses the
         /// "Jap" files. The story file always goes to Script\Story_1.json.
         /// </summary>
-        private void copyRes(string b,bool isRes = true, bool isUI = true)
+        private void copyRes(string templateDir,bool isRes = true, bool isUI = true)
         {
             if (GarneLix.Root.RV.TInfo.language == 1)
             {
-                if (isRes) GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_RESEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_RES.pdat");
-                GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystemEn.pdat", GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
-                if(isUI)GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_SETEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
-                if(isUI) GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_UIEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem.pdat");
+                if (isRes) GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_RESEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_RES.pdat");
+                GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystemEn.pdat", GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
+                if(isUI)GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_SETEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
+                if(isUI) GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_UIEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem.pdat");
             }
             else if (GarneLix.Root.RV.TInfo.language == 2)
             {
-                if (isRes) GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_RESJap.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_RES.pdat");
-                GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystemJap.pdat", GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
-                if (isUI) GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_SETJap.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
-                if (isUI) GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_UIJap.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem.pdat");
+                if (isRes) GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_RESJap.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_RES.pdat");
+                GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystemJap.pdat", GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
+                if (isUI) GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_SETJap.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
+                if (isUI) GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_UIJap.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem.pdat");
             }
             else
             {
-                if (isRes) GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_RESEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_RES.pdat");
-                GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystemEn.pdat", GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
-                if (isUI) GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_SETEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
-                if (isUI) GarneLix.Root.RP.FileCopy(bp + b + @"\GameSystem_UIEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem.pdat");
+                if (isRes) GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_RESEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_RES.pdat");
+                GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystemEn.pdat", GarneLix.Root.RV.WorkPath + @"Script\Story_1.json");
+                if (isUI) GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_SETEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem_SET.pdat");
+                if (isUI) GarneLix.Root.RP.FileCopy(bp + templateDir + @"\GameSystem_UIEn.pdat", GarneLix.Root.RV.WorkPath + @"GameSystem.pdat");
             }
         }
 
@@ -324,10 +324,10 @@ namespace GarneLix.window
         
         private void Work()
         {
-            Task t = new Task(creatProject);
-            t.Start();
-            t.Wait();
-            // creatProject has finished by this point because of t.Wait above. end changes the
+            Task task = new Task(creatProject);
+            task.Start();
+            task.Wait();
+            // creatProject has finished by this point because of task.Wait above. end changes the
             // main window and closes this dialog, so it is marshalled back to the UI thread.
             this.Dispatcher.BeginInvoke(new Action(end));
         }
@@ -350,14 +350,14 @@ namespace GarneLix.window
             "Q", "R", "S", "T", "U", "V", "W", "X", "Y", "Z",
             };
 
-            Random rd = new Random();
+            Random random = new Random();
             // The start point is converted to local time, so the millisecond count depends on the
             // machine's time zone.
             DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(
                 new System.DateTime(1970, 1, 1));
-            long timeS = (long)(DateTime.Now - startTime).TotalMilliseconds;
-            return "project" + timeS.ToString() + "_" + word[rd.Next(word.Length)] + word[rd.Next(word.Length)] 
-                + word[rd.Next(word.Length)] + word[rd.Next(word.Length)] ;
+            long millis = (long)(DateTime.Now - startTime).TotalMilliseconds;
+            return "project" + millis.ToString() + "_" + word[random.Next(word.Length)] + word[random.Next(word.Length)] 
+                + word[random.Next(word.Length)] + word[random.Next(word.Length)] ;
         }
         /// <summary>
         /// 获取选择分辨率的分辨率
