@@ -26,7 +26,7 @@ namespace GarneLix
             // Brace matching never fails outright, because unmatched braces are skipped, so no
             // error offset is reported.
             firstErrorOffset = -1;
-            return CreateNewFoldings((ITextSource)document);
+            return CreateNewFoldings(document);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
