@@ -31,10 +31,10 @@ namespace GarneLix
             // 初始化异常捕获
             TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
             // 参数处理
-            string[] @args = e.Args;
+            string[] args = e.Args;
             // Without a first argument there is no working folder, so the tool shows a message and
             // quits. Is1001 picks the traditional or simplified Chinese wording.
-            if (@args.Length == 0 || e.Args[0] == "")
+            if (args.Length == 0 || e.Args[0] == "")
             {
                 if (Root.RV.Is1001)
                 {
@@ -49,27 +49,27 @@ namespace GarneLix
                 return;
             }
             // The launcher puts "garneLixLaunch" before the arguments it was started with.
-            if (@args[0] == "garneLixLaunch" && @args.Length > 1 && @args[1] == "-pwd")
+            if (args[0] == "garneLixLaunch" && args.Length > 1 && args[1] == "-pwd")
             {
-                @args = @args.Skip(1).ToArray();
+                args = args.Skip(1).ToArray();
             }
-            if (@args[0] == "-pwd")
+            if (args[0] == "-pwd")
             {
                 // A path with spaces arrives split over several arguments and is rejoined with
                 // single spaces: -pwd C:\My Game gives "C:\My Game".
-                if (@args.Length > 2)
+                if (args.Length > 2)
                 {
                     Root.RV.startPath = "";
-                    for (int i = 1; i < @args.Length; i++)
+                    for (int i = 1; i < args.Length; i++)
                     {
-                        Root.RV.startPath += @args[i] + " ";
+                        Root.RV.startPath += args[i] + " ";
                     }
                     // Drops the space added after the last part.
                     Root.RV.startPath = Root.RV.startPath.Substring(0,Root.RV.startPath.Length-1);
                 }
-                else if (@args.Length == 2)
+                else if (args.Length == 2)
                 {
-                    Root.RV.startPath = @args[1];
+                    Root.RV.startPath = args[1];
                 }
                 else
                 {
@@ -126,20 +126,20 @@ namespace GarneLix
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
-            string EM = "捕获到异常：";
-            EM += e.Exception.Message+"\n";
-            EM += e.Exception.StackTrace;
-            garneLix.window.WError eWin = new garneLix.window.WError(EM);
+            string message = "捕获到异常：";
+            message += e.Exception.Message+"\n";
+            message += e.Exception.StackTrace;
+            garneLix.window.WError eWin = new garneLix.window.WError(message);
             eWin.ShowDialog();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            string EM = "捕获到异常：";
-            EM += e.Exception.Message + "\n";
-            EM += e.Exception.StackTrace;
-            garneLix.window.WError eWin = new garneLix.window.WError(EM);
+            string message = "捕获到异常：";
+            message += e.Exception.Message + "\n";
+            message += e.Exception.StackTrace;
+            garneLix.window.WError eWin = new garneLix.window.WError(message);
             eWin.ShowDialog();
             // Marking the exception handled keeps the tool running after the dialog closes.
             // Without it, WPF would end the process.
