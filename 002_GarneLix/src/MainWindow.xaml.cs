@@ -366,30 +366,30 @@ namespace GarneLix
                     // Recent-projects list upkeep: a project not yet listed is added at the front;
                     // one already listed is moved to the front. With several entries sharing a
                     // key, the loop keeps the last match, and only that one moves.
-                    int oldI = -1;
+                    int listedIndex = -1;
                     for (int i = 0; i < RV.TInfo.oldpj.Count; i++)
                     {
                         DTools.pjmin pj = RV.TInfo.oldpj[i];
                         if (pj.projectKey == RV.NowProject.key)
                         {
-                            oldI = i;
+                            listedIndex = i;
                         }
                     }
-                    if (oldI == -1)
+                    if (listedIndex == -1)
                     {//没有打开过
-                        DTools.pjmin mi = new DTools.pjmin();
-                        mi.Name = RV.NowProject.name;
-                        mi.setTime();
-                        mi.projectKey = RV.NowProject.key;
-                        mi.workPath = RV.WorkPath;
-                        RV.TInfo.oldpj.Insert(0, mi);
+                        DTools.pjmin recent = new DTools.pjmin();
+                        recent.Name = RV.NowProject.name;
+                        recent.setTime();
+                        recent.projectKey = RV.NowProject.key;
+                        recent.workPath = RV.WorkPath;
+                        RV.TInfo.oldpj.Insert(0, recent);
                         RV.TInfo.save();
                     }
                     else
                     {//打开过了
-                        DTools.pjmin mi = RV.TInfo.oldpj[oldI];
-                        RV.TInfo.oldpj.RemoveAt(oldI);
-                        RV.TInfo.oldpj.Insert(0, mi);
+                        DTools.pjmin recent = RV.TInfo.oldpj[listedIndex];
+                        RV.TInfo.oldpj.RemoveAt(listedIndex);
+                        RV.TInfo.oldpj.Insert(0, recent);
                         RV.TInfo.save();
                     }
                     //关闭原来的编辑页面
@@ -785,9 +785,9 @@ namespace GarneLix
             rcnormal = new Rect(this.Left, this.Top, this.Width, this.Height);
             this.Left = -1;
             this.Top = -1;
-            var v = SystemParameters.WorkArea;
-            this.Width = v.Width + 2;
-            this.Height = v.Height + 2;
+            var workArea = SystemParameters.WorkArea;
+            this.Width = workArea.Width + 2;
+            this.Height = workArea.Height + 2;
             RV.TInfo.isMaxWin = true;
             RV.TInfo.save();
         }
@@ -857,30 +857,30 @@ namespace GarneLix
             if (RP.openProject(null))
             {
                 VisibleMainPlane(false);
-                int oldI = -1;
+                int listedIndex = -1;
                 for (int i = 0; i < RV.TInfo.oldpj.Count; i++)
                 {
                     DTools.pjmin pj = RV.TInfo.oldpj[i];
                     if (pj.projectKey == RV.NowProject.key)
                     {
-                        oldI = i;
+                        listedIndex = i;
                     }
                 }
-                if (oldI == -1)
+                if (listedIndex == -1)
                 {//没有打开过
-                    DTools.pjmin mi = new DTools.pjmin();
-                    mi.Name = RV.NowProject.name;
-                    mi.setTime();
-                    mi.projectKey = RV.NowProject.key;
-                    mi.workPath = RV.WorkPath;
-                    RV.TInfo.oldpj.Insert(0, mi);
+                    DTools.pjmin recent = new DTools.pjmin();
+                    recent.Name = RV.NowProject.name;
+                    recent.setTime();
+                    recent.projectKey = RV.NowProject.key;
+                    recent.workPath = RV.WorkPath;
+                    RV.TInfo.oldpj.Insert(0, recent);
                     RV.TInfo.save();
                 }
                 else
                 {//打开过了
-                    DTools.pjmin mi = RV.TInfo.oldpj[oldI];
-                    RV.TInfo.oldpj.RemoveAt(oldI);
-                    RV.TInfo.oldpj.Insert(0, mi);
+                    DTools.pjmin recent = RV.TInfo.oldpj[listedIndex];
+                    RV.TInfo.oldpj.RemoveAt(listedIndex);
+                    RV.TInfo.oldpj.Insert(0, recent);
                     RV.TInfo.save();
                 }
                 //关闭原来的编辑页面
@@ -902,23 +902,23 @@ namespace GarneLix
             // example 3 -> 1.0 and 7 -> 2.0. The table has the same eight entries as ToolZc, so
             // indexes 0 to 7 are valid.
             if (mainPlane == null && mainPlaneARPG == null) return;
-            double[] ss = new double[] { 0.25, 0.5, 0.75, 1, 1.25, 1.5, 1.75, 2 };
-            if (mainPlane != null) mainPlane.mapPlane.setZoom(ss[index]);
-            if (mainPlaneARPG != null) mainPlaneARPG.mapPlane.setZoom(ss[index]);
+            double[] zooms = new double[] { 0.25, 0.5, 0.75, 1, 1.25, 1.5, 1.75, 2 };
+            if (mainPlane != null) mainPlane.mapPlane.setZoom(zooms[index]);
+            if (mainPlaneARPG != null) mainPlaneARPG.mapPlane.setZoom(zooms[index]);
         }
 
         /// <summary>
         /// 主页的关闭工程方法
         /// </summary>
         /// <returns></returns>
-        private bool closeProject(bool need)
+        private bool closeProject(bool hidePlanes)
         {
             if ((mainPlane == null && mainPlaneARPG == null && mainPlaneAVG == null) || RV.NowProject == null) return true;
             //先将项目保存一遍
             RV.PInfo.Save();
             if (RV.isSave)
             {
-                if (need)
+                if (hidePlanes)
                 {
                     VisibleMainPlane(false);
                 }
@@ -926,7 +926,7 @@ namespace GarneLix
             }
             if (MessageBox.Show(this, RF.T("dlogCloseTips"), RF.T("dlogCloseTi"), MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
-                if (need)
+                if (hidePlanes)
                 {
                     VisibleMainPlane(false);
                 }
@@ -1368,8 +1368,8 @@ namespace GarneLix
         {
             // Exited is raised on a thread-pool thread, so closing the test window is marshalled
             // to the UI thread.
-            doThis db = new doThis(closeTest);
-            this.Dispatcher.Invoke(db, null);
+            doThis closeHandler = new doThis(closeTest);
+            this.Dispatcher.Invoke(closeHandler, null);
         }
         private delegate void doThis();
 
@@ -1777,11 +1777,11 @@ namespace GarneLix
         private void MenuItem_Click_8(object sender, RoutedEventArgs e)
         {
             // The old language index is kept so a cancelled dialog can put it back.
-            WLanguage wl = new WLanguage();
-            wl.Owner = this;
-            int to = RV.TInfo.language;
-            var wll = wl.ShowDialog();
-            if (wll == true)
+            WLanguage dialog = new WLanguage();
+            dialog.Owner = this;
+            int oldLanguage = RV.TInfo.language;
+            var result = dialog.ShowDialog();
+            if (result == true)
             {
                 //关了
                 if (MessageBox.Show("修改语言后需要手动重开软件，是否现在就重开？", "确认", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
@@ -1792,12 +1792,12 @@ namespace GarneLix
                 }
                 else
                 {
-                    to = RV.TInfo.language;
+                    oldLanguage = RV.TInfo.language;
                 }
             }
             else
             {
-                RV.TInfo.language = to;
+                RV.TInfo.language = oldLanguage;
             }
         }
 
@@ -1883,13 +1883,13 @@ namespace GarneLix
             {
                 RV.WPlayer?.Stop();//停止播放
                 RV.MPlayer.Stop();//停止播放
-                string bpath = AppDomain.CurrentDomain.BaseDirectory;
-                Process pro1 = new Process();
-                pro1.StartInfo.FileName = bpath + @"AndPack\ff.exe";
-                pro1.StartInfo.Arguments = "\"" + RV.WorkPath.Replace("\\", "/") + "\" " + RV.NowProject.gameWidth + " " + RV.NowProject.gameHeight + " " + RV.TInfo.language;
-                pro1.EnableRaisingEvents = true;//允许进程终止
-                pro1.Exited += Proc_Exited;//子进程结束时
-                pro1.Start();
+                string basePath = AppDomain.CurrentDomain.BaseDirectory;
+                Process player = new Process();
+                player.StartInfo.FileName = basePath + @"AndPack\ff.exe";
+                player.StartInfo.Arguments = "\"" + RV.WorkPath.Replace("\\", "/") + "\" " + RV.NowProject.gameWidth + " " + RV.NowProject.gameHeight + " " + RV.TInfo.language;
+                player.EnableRaisingEvents = true;//允许进程终止
+                player.Exited += Proc_Exited;//子进程结束时
+                player.Start();
                 wtest = new WTest();
                 wtest.Owner = this;
                 wtest.ShowDialog();
@@ -2054,12 +2054,12 @@ namespace GarneLix
             if (mainPlaneAVG != null && mainPlaneAVG.nowMap != null)
             {
                 //以当前场景作为起点进行测试
-                int old = RV.NowProject.startId;
+                int oldStartId = RV.NowProject.startId;
                 RV.NowProject.startId = mainPlaneAVG.nowMap.id;
                 // MenuItem_Click_9 saves with the temporary start id, and its modal test window
                 // blocks until the run ends; only after that is the old id restored.
                 MenuItem_Click_9(null,null);
-                RV.NowProject.startId = old;
+                RV.NowProject.startId = oldStartId;
                 RP.saveProject(false);
             }
         }
@@ -2086,17 +2086,17 @@ namespace GarneLix
                 //剧集部分获取
                 for (int i = 0; i < RV.NowProject.storys.Count; i++)
                 {
-                    var mt = RV.NowProject.storys[i];
-                    List<DEvent> mevents = null;
-                    if (mt.isHard)
+                    var story = RV.NowProject.storys[i];
+                    List<DEvent> events = null;
+                    if (story.isHard)
                     {
-                        mevents = mt.events;
+                        events = story.events;
                     }
                     else
                     {
-                        mevents = DRegion.regionsToEvents(mt.regions);
+                        events = DRegion.regionsToEvents(story.regions);
                     }
-                    all += getTextNumberForEvents(mevents);
+                    all += getTextNumberForEvents(events);
                 }
                 try
                 {
@@ -2115,37 +2115,37 @@ namespace GarneLix
         /// <returns></returns>
         public int getTextNumberForEvents(List<DEvent> events)
         {
-            int num = 0;
+            int count = 0;
             for (int j = 0; j < events.Count; j++)
             {
                 var devent = events[j];
                 if (devent.code == 110)
                 {//台词
-                    num += devent.args[0].Length + devent.args[1].Length;
+                    count += devent.args[0].Length + devent.args[1].Length;
                 }
                 if (devent.code == 103)
                 {//文字板
-                    num += string.Join("", devent.args).Length;
+                    count += string.Join("", devent.args).Length;
                 }
                 if (devent.code == 104)
                 {//文字块
-                    num += devent.args[0].Length;
+                    count += devent.args[0].Length;
                 }
                 if (devent.code == 105)
                 {//浮动文字
-                    num += devent.args[0].Length;
+                    count += devent.args[0].Length;
                 }
                 if (devent.code == 113)
                 {//备忘录
-                    num += string.Join("", devent.args).Length;
+                    count += string.Join("", devent.args).Length;
                 }
                 // Any non-null child list is walked, including an empty one, which adds 0.
                 if (devent.events != null && devent.events.Count >= 0)
                 {
-                    num += getTextNumberForEvents(devent.events);
+                    count += getTextNumberForEvents(devent.events);
                 }
             }
-            return num;
+            return count;
         }
 
         /// <summary>
