@@ -333,7 +333,7 @@ namespace GarneLix.Root
             {
                 string s = Clipboard.GetData(typeof(T).FullName) as string;
                 if (s == null) return default(T);
-                return RP.Desrialize<T>(s);
+                return RP.Deserialize<T>(s);
             }
             catch (Exception e)
             {

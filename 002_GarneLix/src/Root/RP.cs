@@ -388,7 +388,7 @@ namespace GarneLix.Root
         }
 
         ///反序列化对象
-        public static T Desrialize<T>(string str)
+        public static T Deserialize<T>(string str)
         {
             try
             {
