@@ -24,10 +24,10 @@ namespace GarneLix.Root
         /// <summary>
         /// 打开项目
         /// </summary>
-        public static bool openProject(string fl)
+        public static bool openProject(string projectFile)
         {
             string file = "";
-            if (fl == null)
+            if (projectFile == null)
             {
                 OpenFileDialog openFileDialog = new OpenFileDialog();
                 openFileDialog.Filter = "所有支持的游戏目录文件|Game.ifproj;wwebadv.ifproj|" + RF.T("garneLix游戏文件") + "|Game.ifproj|" +
@@ -43,11 +43,11 @@ namespace GarneLix.Root
             }
             else
             {
-                file = fl;
+                file = projectFile;
             }
             try
             {
-                string bs = System.AppDomain.CurrentDomain.BaseDirectory;
+                string appDir = System.AppDomain.CurrentDomain.BaseDirectory;
                 // Forward slashes are turned into backslashes first, so the LastIndexOf below
                 // finds the folder split for paths given in either form.
                 file = file.Replace("/", @"\");
@@ -69,9 +69,9 @@ namespace GarneLix.Root
                 // short version of 0 at the start of that file marks an old AVG project.
                 if (!RV.Is1001 && File.Exists(RV.WorkPath + "Config.tmp"))
                 {
-                    ReadData Rd        = new ReadData(RV.WorkPath + "Config.tmp");
-                    int      Version0  = Rd.ReadShort();
-                    isNeedAvgSetUpdate = Version0 == 0;
+                    ReadData rd        = new ReadData(RV.WorkPath + "Config.tmp");
+                    int      version   = rd.ReadShort();
+                    isNeedAvgSetUpdate = version == 0;
                 }
                 if (isNeedAvgSetUpdate)
                 {
@@ -82,39 +82,39 @@ namespace GarneLix.Root
                     {
                         RV.NowSettingAVG = new DSetAVG(RV.WorkPath + "Config.tmp");
                         ///播放器配置
-                        string                 path1 = "Format\\AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString();
-                        if (RV.TInfo.language == 1) { path1 += "_EN"; }
-                        DSetAVG set1  = new DSetAVG(bs + path1 + "/Config.tmp");
+                        string                 configDir = "Format\\AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString();
+                        if (RV.TInfo.language == 1) { configDir += "_EN"; }
+                        DSetAVG template  = new DSetAVG(appDir + configDir + "/Config.tmp");
                         // Only setMessage is taken from the bundled template; the other settings
                         // already read from the project's Config.tmp are kept before saving.
-                        RV.NowSettingAVG.setMessage = set1.setMessage;
+                        RV.NowSettingAVG.setMessage = template.setMessage;
                         RV.NowSettingAVG.save();
                         ///字体
-                        string path2 = "Format/AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString();
-                        if (RV.TInfo.language == 1) { path2 += "_EN"; }
-                        FileCopy(bs + path2 + "/Font.bin", RV.WorkPath + "Font.bin");
+                        string fontDir = "Format/AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString();
+                        if (RV.TInfo.language == 1) { fontDir += "_EN"; }
+                        FileCopy(appDir + fontDir + "/Font.bin", RV.WorkPath + "Font.bin");
                         ///UI控制
                         RV.UIs     = new DUI(new ReadData(RV.WorkPath + "Font.bin"));
                         RV.UIs.key = RV.NowProject.key;
                         RV.UIs.save();
                         ///导出内容
-                        string path3 = "Format\\AVGSets_EN";
-                        if (RV.TInfo.language == 1) { path3 += "_EN"; }
-                        FileCopy(bs + path3 + "/Data.ifVad", RV.WorkPath + "Data.ifVad");
-                        DirCop(bs + "Format/AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString() + "/video", RV.WorkPath + "video");
+                        string dataDir = "Format\\AVGSets_EN";
+                        if (RV.TInfo.language == 1) { dataDir += "_EN"; }
+                        FileCopy(appDir + dataDir + "/Data.ifVad", RV.WorkPath + "Data.ifVad");
+                        DirCop(appDir + "Format/AVGSets" + RV.NowProject.gameWidth.ToString() + "_" + RV.NowProject.gameHeight.ToString() + "/video", RV.WorkPath + "video");
 
                         // The script is loaded only after Data.ifVad has been copied in, so it
                         // reads the new export content.
                         RV.NowScript = new DScript(RV.WorkPath + "Data.ifVad");
                         DSet.code    = 18;
                         ///模板更新
-                        if (File.Exists(bs + "Format/AVGSets_EN_2_1/RCommon.ifMux"))
+                        if (File.Exists(appDir + "Format/AVGSets_EN_2_1/RCommon.ifMux"))
                         {
-                            FileCopy(bs + "Format/AVGSets_EN_2_1/RCommon.ifMux", RV.WorkPath + "Script/RCommon.ifMux");
+                            FileCopy(appDir + "Format/AVGSets_EN_2_1/RCommon.ifMux", RV.WorkPath + "Script/RCommon.ifMux");
                         }
-                        if (File.Exists(bs + "Format/AVGSets_EN_2_1/RLer.ifMux"))
+                        if (File.Exists(appDir + "Format/AVGSets_EN_2_1/RLer.ifMux"))
                         {
-                            FileCopy(bs + "Format/AVGSets_EN_2_1/RLer.ifMux", RV.WorkPath + "Script/RLer.ifMux");
+                            FileCopy(appDir + "Format/AVGSets_EN_2_1/RLer.ifMux", RV.WorkPath + "Script/RLer.ifMux");
                         }
                         System.Windows.MessageBox.Show(RV.MainWindow, RF.T("已更新为最新AVG架构。"), RF.T("提示"));
                     }
@@ -233,29 +233,29 @@ namespace GarneLix.Root
             RV.MainWindow.updateTextNumber();
             // Each save makes a new Backup\yyyyMMdd_HHmmss folder, for example
             // Backup\20240105_143000; two saves in the same second share and overwrite one folder.
-            string Path = RV.WorkPath + "Backup";
-            if (!System.IO.Directory.Exists(Path))
+            string backupDir = RV.WorkPath + "Backup";
+            if (!System.IO.Directory.Exists(backupDir))
             {
-                System.IO.Directory.CreateDirectory(Path);
+                System.IO.Directory.CreateDirectory(backupDir);
             }
-            Path += @"\" + System.DateTime.Now.ToString("yyyyMMdd_HHmmss");
-            if (!System.IO.Directory.Exists(Path))
+            backupDir += @"\" + System.DateTime.Now.ToString("yyyyMMdd_HHmmss");
+            if (!System.IO.Directory.Exists(backupDir))
             {
-                System.IO.Directory.CreateDirectory(Path); 
+                System.IO.Directory.CreateDirectory(backupDir); 
             }
             
             //备份
             // Nothing writes Info.xml or Resources.xml; an absent one is not backed up.
             if (File.Exists(RV.WorkPath + "Info.xml"))
-                File.Copy(RV.WorkPath + "Info.xml", Path + "/Info.xml",true);
+                File.Copy(RV.WorkPath + "Info.xml", backupDir + "/Info.xml",true);
             if (File.Exists(RV.WorkPath + "Resources.xml"))
-                File.Copy(RV.WorkPath + "Resources.xml", Path + "/Resources.xml",true);
-            File.Copy(RV.WorkPath + "Data.ifVad", Path + "/Data.ifVad",true);
+                File.Copy(RV.WorkPath + "Resources.xml", backupDir + "/Resources.xml",true);
+            File.Copy(RV.WorkPath + "Data.ifVad", backupDir + "/Data.ifVad",true);
             // Config.tmp is stored in the backup under the name UISettng.rmsf.
-            File.Copy(RV.WorkPath + "Config.tmp", Path + "/UISettng.rmsf", true);
-            File.Copy(RV.WorkPath + "Font.bin", Path + "/Font.bin", true);
+            File.Copy(RV.WorkPath + "Config.tmp", backupDir + "/UISettng.rmsf", true);
+            File.Copy(RV.WorkPath + "Font.bin", backupDir + "/Font.bin", true);
             if (File.Exists(RV.WorkPath + RV.ProMods))
-                File.Copy(RV.WorkPath + RV.ProMods, Path + "/" + RV.ProMods, true);
+                File.Copy(RV.WorkPath + RV.ProMods, backupDir + "/" + RV.ProMods, true);
             
         }
 
@@ -264,17 +264,16 @@ namespace GarneLix.Root
         /// </summary>
         public static void infoLoad()
         {
-            string bs = System.AppDomain.CurrentDomain.BaseDirectory;
-            string b  = "";
+            string appDir = System.AppDomain.CurrentDomain.BaseDirectory;
             RV.ShowBase = new Dictionary<string, DShow>();
             // Each key is both a folder under Format/show/images and the dictionary key, so a
             // duplicate key would throw on Add.
             string[] keys = new string[] { "Eyes", "EyesShadow", "Face", "FaceS", "Hair", "HairS", "Clothes", "Trousers", "Shoes", "Accessories", "Arms" };
             for (int i = 0; i < keys.Length; i++)
             {
-                DShow da = new DShow();
-                da.read(bs + "Format/show/images/" + keys[i] + "/Config.xml", bs + "Format/show/images/");
-                RV.ShowBase.Add(keys[i], da);
+                DShow show = new DShow();
+                show.read(appDir + "Format/show/images/" + keys[i] + "/Config.xml", appDir + "Format/show/images/");
+                RV.ShowBase.Add(keys[i], show);
             }
             ///步骤2：读取方便型立绘配置数据
             RV.HairInfo       = new List<DShowElement>[2];
@@ -286,15 +285,15 @@ namespace GarneLix.Root
             RV.ArmsInfo = new List<DShowElement>[2];
             RV.AtkInfo        = new List<DShowElement>();
             RV.ShootInfo      = new List<DShowElement>();
-            readShow(RV.HairInfo, bs, "RShow", "Hair", true);
-            readShow(RV.FaceInfo, bs, "RShow", "Face");
-            readShow(RV.ClothesInfo, bs, "RShow", "Clothes");
-            readShow(RV.TrousersInfo, bs, "RShow", "Trousers");
-            readShow(RV.ShoesInfo, bs, "RShow", "Shoes");
-            readShow(RV.AccessoriesInfo, bs, "RShow", "Accessories");
-            readShow(RV.ArmsInfo, bs, "RShow", "Arms");
-            readShow2(RV.AtkInfo, bs, "RShow/Atk.csv", "Atk");
-            readShow2(RV.ShootInfo, bs, "RShow/Shoot.csv", "Shoot");
+            readShow(RV.HairInfo, appDir, "RShow", "Hair", true);
+            readShow(RV.FaceInfo, appDir, "RShow", "Face");
+            readShow(RV.ClothesInfo, appDir, "RShow", "Clothes");
+            readShow(RV.TrousersInfo, appDir, "RShow", "Trousers");
+            readShow(RV.ShoesInfo, appDir, "RShow", "Shoes");
+            readShow(RV.AccessoriesInfo, appDir, "RShow", "Accessories");
+            readShow(RV.ArmsInfo, appDir, "RShow", "Arms");
+            readShow2(RV.AtkInfo, appDir, "RShow/Atk.csv", "Atk");
+            readShow2(RV.ShootInfo, appDir, "RShow/Shoot.csv", "Shoot");
         }
 
         /// <summary>
@@ -302,7 +301,7 @@ namespace GarneLix.Root
         /// Format/show/&lt;index&gt;\&lt;part&gt;\; the array length decides how many files are
         /// read.
         /// </summary>
-        private static void readShow(List<DShowElement>[] info, string bp, string csv, string part, bool isS = false)
+        private static void readShow(List<DShowElement>[] info, string appDir, string csv, string part, bool isS = false)
         {
             for (int i = 0; i < info.Length; i++)
             {
@@ -312,20 +311,20 @@ namespace GarneLix.Root
                 // it comes from the embedded resource with the same name and no extension.
                 if (RV.DEBUG)
                 {
-                    csvData = System.IO.File.ReadAllText(bp + csv + "_" + i + ".csv", System.Text.Encoding.Default);
+                    csvData = System.IO.File.ReadAllText(appDir + csv + "_" + i + ".csv", System.Text.Encoding.Default);
                 }
                 else
                 {
-                    Assembly      mya = Assembly.GetEntryAssembly();
-                    ResourceManager res = new System.Resources.ResourceManager("garneLix.Properties.Resources", mya);
+                    Assembly      entryAssembly = Assembly.GetEntryAssembly();
+                    ResourceManager res = new System.Resources.ResourceManager("garneLix.Properties.Resources", entryAssembly);
                     ///路径修改设置
                     csvData = res.GetString(csv + "_" + i);
                 }
 
-                List<List<string>> bpd = LoadCSV(csvData);
-                for (int j = 0; j < bpd.Count; j++)
+                List<List<string>> rows = LoadCSV(csvData);
+                for (int j = 0; j < rows.Count; j++)
                 {
-                    info[i].Add(new DShowElement(bpd[j], bp + "Format/show/" + i + @"\" + part + @"\", isS));
+                    info[i].Add(new DShowElement(rows[j], appDir + "Format/show/" + i + @"\" + part + @"\", isS));
                 }
             }
         }
@@ -333,34 +332,34 @@ namespace GarneLix.Root
         /// <summary>
         /// Single-list variant: one CSV named by csv, with images from Format/show/&lt;part&gt;\.
         /// </summary>
-        private static void readShow2(List<DShowElement> info, string bp, string csv, string part)
+        private static void readShow2(List<DShowElement> info, string appDir, string csv, string part)
         {
             string csvData = "";
             if (RV.DEBUG)
             {
-                csvData = System.IO.File.ReadAllText(bp + csv, System.Text.Encoding.Default);
+                csvData = System.IO.File.ReadAllText(appDir + csv, System.Text.Encoding.Default);
             }
             else
             {
-                Assembly      mya = Assembly.GetEntryAssembly();
-                ResourceManager res = new System.Resources.ResourceManager("garneLix.Properties.Resources", mya);
+                Assembly      entryAssembly = Assembly.GetEntryAssembly();
+                ResourceManager res = new System.Resources.ResourceManager("garneLix.Properties.Resources", entryAssembly);
                 csvData = res.GetString(csv);
             }
 
-            List<List<string>> bpd = LoadCSV(csvData);
-            for (int j = 0; j < bpd.Count; j++)
+            List<List<string>> rows = LoadCSV(csvData);
+            for (int j = 0; j < rows.Count; j++)
             {
-                info.Add(new DShowElement(bpd[j], bp + "Format/show/" + part + @"\", false));
+                info.Add(new DShowElement(rows[j], appDir + "Format/show/" + part + @"\", false));
             }
         }
 
         ///深度拷贝组件
-        public static T Copy<T>(T RealObject)
+        public static T Copy<T>(T source)
         {
             using (Stream objectStream = new MemoryStream())
             {
                 IFormatter formatter = new BinaryFormatter();
-                formatter.Serialize(objectStream, RealObject);
+                formatter.Serialize(objectStream, source);
                 objectStream.Seek(0, SeekOrigin.Begin);
                 return (T)formatter.Deserialize(objectStream);
             }
@@ -423,18 +422,18 @@ namespace GarneLix.Root
                 }
                 if (csvArray[i] == "") { continue; }
                 ///只取以逗号分割的行
-                string[] bData = csvArray[i].Split(',');
+                string[] fields = csvArray[i].Split(',');
                 // Lines with no comma give one field and are dropped, so single-column rows never
                 // appear in the result.
-                if (bData.Length > 1)
+                if (fields.Length > 1)
                 {
-                    List<string> wData = new List<string>();
-                    for (int j = 0; j < bData.Length; j++)
+                    List<string> row = new List<string>();
+                    for (int j = 0; j < fields.Length; j++)
                     {
-                        wData.Add(bData[j]);
+                        row.Add(fields[j]);
                     }
 
-                    data.Add(wData);
+                    data.Add(row);
                 }
             }
 
@@ -477,8 +476,8 @@ namespace GarneLix.Root
                 {
                     if (item is DirectoryInfo)
                     {
-                        DirectoryInfo p = new DirectoryInfo(item.FullName);
-                        p.Delete(true);
+                        DirectoryInfo subDir = new DirectoryInfo(item.FullName);
+                        subDir.Delete(true);
                     }
                     else
                     {
