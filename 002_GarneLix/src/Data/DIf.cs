@@ -20,8 +20,6 @@ namespace GarneLix.Data
         {
             type = 0;
             haveElse = true;
-            type = 0;
-            haveElse = true;
             items = new List<DIfItem>();
         }
 
@@ -31,13 +29,11 @@ namespace GarneLix.Data
         /// </summary>
         public DIf(ReadData rd)
         {
-            type = 0;
-            haveElse = true;
             items = new List<DIfItem>();
             type = rd.ReadInt();
             haveElse = rd.ReadBool();
-            int l = rd.ReadInt();
-            for (int a = 0; a < l; a++)
+            int count = rd.ReadInt();
+            for (int a = 0; a < count; a++)
             {
                 items.Add(new DIfItem(rd));
             }
