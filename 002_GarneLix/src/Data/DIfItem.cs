@@ -42,28 +42,28 @@ namespace GarneLix.Data
         {
             // Expects at least six fields split on 'Φ'; fewer fields throw, and a non-number in an
             // int field makes int.Parse throw.
-            string[] b = dif.Split(new Char[] { 'Φ' });
-            DIfItem ci = new DIfItem();
-            ci.type = int.Parse(b[0]);
-            ci.num1Index = int.Parse(b[1]);
-            ci.fuc = int.Parse(b[2]);
-            ci.type2 = int.Parse(b[3]);
+            string[] fields = dif.Split(new Char[] { 'Φ' });
+            DIfItem item = new DIfItem();
+            item.type = int.Parse(fields[0]);
+            item.num1Index = int.Parse(fields[1]);
+            item.fuc = int.Parse(fields[2]);
+            item.type2 = int.Parse(fields[3]);
             // num2 is kept as raw text, so if it contains the separator character the fields after
             // it shift.
-            ci.num2 = b[4];
-            ci.num2Index = int.Parse(b[5]);
-            return ci;
+            item.num2 = fields[4];
+            item.num2Index = int.Parse(fields[5]);
+            return item;
         }
 
         /// <summary>
         /// 转点式字符串
         /// </summary>
-        /// <param name="difi"></param>
+        /// <param name="item"></param>
         /// <returns></returns>
-        public static string if2s(DIfItem difi)
+        public static string if2s(DIfItem item)
         {
             // Produces the six fields in the same order that s2DifItem reads them.
-            return difi.type.ToString() + CONST_STRING.STR_DOT2 + difi.num1Index.ToString() + CONST_STRING.STR_DOT2 + difi.fuc.ToString() + CONST_STRING.STR_DOT2 + difi.type2.ToString() + CONST_STRING.STR_DOT2 + difi.num2 + CONST_STRING.STR_DOT2 + difi.num2Index.ToString();
+            return item.type.ToString() + CONST_STRING.STR_DOT2 + item.num1Index.ToString() + CONST_STRING.STR_DOT2 + item.fuc.ToString() + CONST_STRING.STR_DOT2 + item.type2.ToString() + CONST_STRING.STR_DOT2 + item.num2 + CONST_STRING.STR_DOT2 + item.num2Index.ToString();
         }
 
         /// <summary>
@@ -71,12 +71,6 @@ namespace GarneLix.Data
         /// </summary>
         public DIfItem(ReadData rd)
         {
-            type = 0;
-            num1Index = 0;
-            fuc = 0;
-            type2 = 0;
-            num2 = "";
-            num2Index = 0;
             type = rd.ReadInt();
             num1Index = rd.ReadInt();
             fuc = rd.ReadInt();
@@ -201,10 +195,10 @@ namespace GarneLix.Data
                 {
                     // The id is cast to short, so values outside the short range wrap before the
                     // lookup.
-                    DSetSkill skp = RV.NowSetting.FindSkillId((short)num1Index);
-                    if (skp != null)
+                    DSetSkill skill = RV.NowSetting.FindSkillId((short)num1Index);
+                    if (skill != null)
                     {
-                        text += RF.T("技能为") + CONST_STRING.VERTICAL_LINE + (skp.name) + CONST_STRING.SPACE + RF.T("的角色(从左到右检查)");
+                        text += RF.T("技能为") + CONST_STRING.VERTICAL_LINE + skill.name + CONST_STRING.SPACE + RF.T("的角色(从左到右检查)");
                     }
                     else
                     {
@@ -213,10 +207,10 @@ namespace GarneLix.Data
                 }
                 else if (fuc == 3)
                 {
-                    DSetArms skp = RV.NowSetting.FindArmsId((short)num1Index);
-                    if (skp != null)
+                    DSetArms arms = RV.NowSetting.FindArmsId((short)num1Index);
+                    if (arms != null)
                     {
-                        text += RF.T("拥有武器") + CONST_STRING.VERTICAL_LINE + (skp.name) + RF.T("(从左到右检查)");
+                        text += RF.T("拥有武器") + CONST_STRING.VERTICAL_LINE + arms.name + RF.T("(从左到右检查)");
                     }
                     else
                     {
@@ -225,10 +219,10 @@ namespace GarneLix.Data
                 }
                 else if (fuc == 4)
                 {
-                    DSetArmor skp = RV.NowSetting.FindArmorId((short)num1Index);
-                    if (skp != null)
+                    DSetArmor armor = RV.NowSetting.FindArmorId((short)num1Index);
+                    if (armor != null)
                     {
-                        text += RF.T("拥有军装") + CONST_STRING.VERTICAL_LINE + (skp.name) + RF.T("(从左到右检查)");
+                        text += RF.T("拥有军装") + CONST_STRING.VERTICAL_LINE + armor.name + RF.T("(从左到右检查)");
                     }
                     else
                     {
@@ -263,10 +257,10 @@ namespace GarneLix.Data
                 }
                 else if (fuc == 1)
                 {
-                    DSetItem skp = RV.NowSetting.FindItemId((short)num1Index);
-                    if (skp != null)
+                    DSetItem item = RV.NowSetting.FindItemId((short)num1Index);
+                    if (item != null)
                     {
-                        text += RF.T("指定物品") + CONST_STRING.VERTICAL_LINE + (skp.name) + RF.T("(从左到右检查)");
+                        text += RF.T("指定物品") + CONST_STRING.VERTICAL_LINE + item.name + RF.T("(从左到右检查)");
                     }
                     else
                     {
@@ -275,10 +269,10 @@ namespace GarneLix.Data
                 }
                 else if (fuc == 2)
                 {
-                    DSetArms skp = RV.NowSetting.FindArmsId((short)num1Index);
-                    if (skp != null)
+                    DSetArms arms = RV.NowSetting.FindArmsId((short)num1Index);
+                    if (arms != null)
                     {
-                        text += RF.T("指定武器") + CONST_STRING.VERTICAL_LINE + (skp.name) + RF.T("(从左到右检查)");
+                        text += RF.T("指定武器") + CONST_STRING.VERTICAL_LINE + arms.name + RF.T("(从左到右检查)");
                     }
                     else
                     {
@@ -287,10 +281,10 @@ namespace GarneLix.Data
                 }
                 else if (fuc == 3)
                 {
-                    DSetArmor skp = RV.NowSetting.FindArmorId((short)num1Index);
-                    if (skp != null)
+                    DSetArmor armor = RV.NowSetting.FindArmorId((short)num1Index);
+                    if (armor != null)
                     {
-                        text += RF.T("指定军装") + CONST_STRING.VERTICAL_LINE + (skp.name) + RF.T("(从左到右检查)");
+                        text += RF.T("指定军装") + CONST_STRING.VERTICAL_LINE + armor.name + RF.T("(从左到右检查)");
                     }
                     else
                     {
@@ -358,21 +352,21 @@ namespace GarneLix.Data
                 else if (fuc == 1)
                 {
                     text += "AVG全局条件";
-                    OneDShop skill = RV.NowSettingAVG.oneSet.findShop(num1Index);
-                    if (skill == null)
+                    OneDShop shop = RV.NowSettingAVG.oneSet.findShop(num1Index);
+                    if (shop == null)
                     {
                         text += "(已删除)";
                     }
                     else
                     {
-                        text += CONST_STRING.VERTICAL_LINE + skill.name + "(是否开启类型)";
+                        text += CONST_STRING.VERTICAL_LINE + shop.name + "(是否开启类型)";
                     }
                 }
                 else if (fuc == 2)
                 {
                     text += "AVG全局条件";
-                    OneDShop sp = RV.NowSettingAVG.oneSet.findShop(num1Index);
-                    if (sp == null)
+                    OneDShop shop = RV.NowSettingAVG.oneSet.findShop(num1Index);
+                    if (shop == null)
                     {
                         text += "(已删除)";
                     }
@@ -380,7 +374,7 @@ namespace GarneLix.Data
                     {
                         // Here type2 is used as the comparison operator, instead of fuc as in the
                         // other types.
-                        text += CONST_STRING.VERTICAL_LINE + sp.name + "(数字类型)" + fucText[type2] + CONST_STRING.SPACE + num2Index.ToString();
+                        text += CONST_STRING.VERTICAL_LINE + shop.name + "(数字类型)" + fucText[type2] + CONST_STRING.SPACE + num2Index.ToString();
                     }
                 }
             }
