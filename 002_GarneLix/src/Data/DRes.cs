@@ -30,12 +30,12 @@ namespace GarneLix.Data
             if (File.Exists(file))
             {
                 ReadData rd = new ReadData(file);
-                int l = rd.ReadInt();
-                for (int i = 0; i < l; i++) actors.Add(new DResActor(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) actorsARPG.Add(new DResActorARPG(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++)
+                int count = rd.ReadInt();
+                for (int i = 0; i < count; i++) actors.Add(new DResActor(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) actorsARPG.Add(new DResActorARPG(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++)
                 {
                     short type = rd.ReadShort();
                     if (type == -3310)
@@ -47,8 +47,8 @@ namespace GarneLix.Data
                         anims.Add(new DResAnimParticle(rd));
                     }
                 }
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) blocks.Add(new DResBaseBlock(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) blocks.Add(new DResBaseBlock(rd));
             }
         }
 

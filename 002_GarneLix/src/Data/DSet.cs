@@ -30,8 +30,8 @@ namespace GarneLix.Data
                 id = rd.ReadInt();
                 name = rd.ReadString();
                 events = new List<DEvent>();
-                int l = rd.ReadInt();
-                for (int i = 0; i < l; i++)
+                int count = rd.ReadInt();
+                for (int i = 0; i < count; i++)
                 {
                     DEvent e = new DEvent();
                     e.read(rd);
@@ -87,24 +87,24 @@ namespace GarneLix.Data
             {
                 ReadData rd = new ReadData(file);
                 code = rd.ReadInt();
-                int l = rd.ReadInt();
-                for (int i = 0; i < l; i++) actors.Add(new DSActor(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) items.Add(new DSetItem(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) arms.Add(new DSetArms(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) armors.Add(new DSetArmor(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) skills.Add(new DSetSkill(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) states.Add(new DSetState(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) enemys.Add(new DSEnemy(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) bullets.Add(new DSetBullet(rd));
-                l = rd.ReadInt();
-                for (int i = 0; i < l; i++) events.Add(new DSetEvent(rd));
+                int count = rd.ReadInt();
+                for (int i = 0; i < count; i++) actors.Add(new DSActor(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) items.Add(new DSetItem(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) arms.Add(new DSetArms(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) armors.Add(new DSetArmor(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) skills.Add(new DSetSkill(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) states.Add(new DSetState(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) enemys.Add(new DSEnemy(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) bullets.Add(new DSetBullet(rd));
+                count = rd.ReadInt();
+                for (int i = 0; i < count; i++) events.Add(new DSetEvent(rd));
             }
         }
 
