@@ -56,14 +56,14 @@ namespace garneLix.Data
         /// <summary>
         /// 读取 MOD 表：个数，然后逐个 MOD。
         /// </summary>
-        public void load(string file, bool flag)
+        public void load(string file, bool readoverrideUI)
         {
             ReadData rd = new ReadData(file);
             mods = new List<Mod>();
-            int l = rd.ReadInt();
-            for (int i = 0; i < l; i++)
+            int count = rd.ReadInt();
+            for (int i = 0; i < count; i++)
             {
-                mods.Add(new Mod(rd, flag));
+                mods.Add(new Mod(rd, readoverrideUI));
             }
         }
         /// <summary>
