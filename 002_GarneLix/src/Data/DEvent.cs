@@ -1335,20 +1335,20 @@ namespace GarneLix.Data
             // then an int child count. The order must match save() exactly or every later event in
             // the stream is misread.
             code = rd.ReadShort();
-            int l = rd.ReadInt();
-            args = new string[l];
+            int argCount = rd.ReadInt();
+            args = new string[argCount];
             for (int i = 0; i < args.Length; i++)
             {
                 args[i] = rd.ReadString();
             }
-            int c = rd.ReadInt();
+            int childCount = rd.ReadInt();
             // A negative child count means the event has no child list, so events stays null.
             // save() writes -3398 for that case. A count of zero gives an empty but non-null list,
             // which is a different state that also survives a round trip.
-            if (c >= 0)
+            if (childCount >= 0)
             {
                 events = new List<DEvent>();
-                for (int i = 0; i < c; i++)
+                for (int i = 0; i < childCount; i++)
                 {
                     // The child is built without autoAdd and added below. Passing autoAdd would
                     // add it twice, and events would fail on a fresh child whose parent list is
