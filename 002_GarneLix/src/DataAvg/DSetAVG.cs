@@ -76,19 +76,19 @@ namespace garneLix.DataAvg
             // always emits 1, whatever was read here.
             code = rd.ReadShort();
             setAll = new DSetAll(rd);
-            int i = rd.ReadInt();
-            for (int j = 0; j < i; j++)
+            int count = rd.ReadInt();
+            for (int i = 0; i < count; i++)
             {
 
                 setCG.Add(new DSetCG(rd));
             }
-            i = rd.ReadInt();
-            for (int j = 0; j < i; j++)
+            count = rd.ReadInt();
+            for (int i = 0; i < count; i++)
             {
                 setBGM.Add(new DSetBGM(rd));
             }
-            i = rd.ReadInt();
-            for (int j = 0; j < i; j++)
+            count = rd.ReadInt();
+            for (int i = 0; i < count; i++)
             {
                 short type = rd.ReadShort();
                 // The short read just before each animation selects its concrete type. These tag
@@ -102,8 +102,8 @@ namespace garneLix.DataAvg
                     setAnim.Add(new DResAnimParticle(rd));
                 }
             }
-            i = rd.ReadInt();
-            for (int j = 0; j < i; j++)
+            count = rd.ReadInt();
+            for (int i = 0; i < count; i++)
             {
                 setEvent.Add(new DSetEvent(rd));
             }
@@ -294,12 +294,12 @@ namespace garneLix.DataAvg
             {
                 ComboBoxItem cbi = cb.Items[i] as ComboBoxItem;
                 // The value -1 stands for "no usable tag", so an id of -1 would match such items.
-                short dd = -1;
+                short tagId = -1;
                 if (cbi.Tag is short)
-                    dd = (short)cbi.Tag;
+                    tagId = (short)cbi.Tag;
                 else if (cbi.Tag is int)
-                    dd = (short)((int)cbi.Tag);
-                if (dd == id)
+                    tagId = (short)((int)cbi.Tag);
+                if (tagId == id)
                 {
                     cbi.IsSelected = true;
                 }
