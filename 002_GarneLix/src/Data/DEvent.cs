@@ -187,10 +187,10 @@ namespace GarneLix.Data
             {
                 value = Root.RF.T("等待") + ": ";
                 // args[0] selects from nine entries (0..8) and args[1] from Off or On (0..1).
-                string[] ss = { "一帧", "两帧", "三帧", "四帧", "五帧", "六帧", "七帧", "八帧", "归零圈" };
-                value += " " + ss[int.Parse(args[0])];
-                string[] sss = { "Off", "On" };
-                value += " " + Root.RF.T("是一个数值") + " " + sss[int.Parse(args[1])];
+                string[] names = { "一帧", "两帧", "三帧", "四帧", "五帧", "六帧", "七帧", "八帧", "归零圈" };
+                value += " " + names[int.Parse(args[0])];
+                string[] onOff = { "Off", "On" };
+                value += " " + Root.RF.T("是一个数值") + " " + onOff[int.Parse(args[1])];
             }
             else if (code == 220)
             {
@@ -205,12 +205,12 @@ namespace GarneLix.Data
             else if (code == 221)
             {
                 DSetBGM bgm = Root.RV.NowSettingAVG.FindBGMId(int.Parse(args[0]));
-                string cgName = Root.RF.T("未知");
+                string bgmName = Root.RF.T("未知");
                 if (bgm != null)
                 {
-                    cgName = bgm.name;
+                    bgmName = bgm.name;
                 }
-                value = Root.RF.T("载入BGM编号") + ": " + cgName;
+                value = Root.RF.T("载入BGM编号") + ": " + bgmName;
             }
             else if (code == 222)
             {
@@ -255,9 +255,9 @@ namespace GarneLix.Data
             }
             else if (code == 305)
             {
-                string[] ss = { Root.RF.T("无"), Root.RF.T("暂停"), Root.RF.T("唤醒"), Root.RF.T("删除"), Root.RF.T("击落") };
+                string[] names = { Root.RF.T("无"), Root.RF.T("暂停"), Root.RF.T("唤醒"), Root.RF.T("删除"), Root.RF.T("击落") };
                 // args[0] must be 0..4.
-                value = Root.RF.T("条件选项") + ": " + ss[int.Parse(args[0])];
+                value = Root.RF.T("条件选项") + ": " + names[int.Parse(args[0])];
             }
             else if (code == 306)
             {
@@ -388,9 +388,9 @@ namespace GarneLix.Data
             else if (code == 4101)
             {
                 value = Root.RF.T("初始化行动值") + ": ";
-                string[] ss = { Root.RF.T("睡眠值"), Root.RF.T("睡眠倒计时"), Root.RF.T("饥饿值"), Root.RF.T("饥饿倒计时"), Root.RF.T("饱食值"), Root.RF.T("饱食倒计时"), Root.RF.T("饮料值"), Root.RF.T("饮料倒计时") };
+                string[] names = { Root.RF.T("睡眠值"), Root.RF.T("睡眠倒计时"), Root.RF.T("饥饿值"), Root.RF.T("饥饿倒计时"), Root.RF.T("饱食值"), Root.RF.T("饱食倒计时"), Root.RF.T("饮料值"), Root.RF.T("饮料倒计时") };
                 // args[0] must be 0..7.
-                value += ss[int.Parse(args[0])] + "[" + args[1] + ": " + (args[2] == "=" ? Root.RF.T("否") : Root.RF.T("是"));
+                value += names[int.Parse(args[0])] + "[" + args[1] + ": " + (args[2] == "=" ? Root.RF.T("否") : Root.RF.T("是"));
             }
             else if (code == 4102)
             {
@@ -403,10 +403,10 @@ namespace GarneLix.Data
                 // Only gameType 0 and 1 add a name. Any other game type shows the label alone.
                 if (Root.RV.NowProject.gameType == 0)
                 {
-                    DResActor ra = Root.RV.NowRes.FindResActor(short.Parse(args[0]));
-                    if (ra != null)
+                    DResActor actor = Root.RV.NowRes.FindResActor(short.Parse(args[0]));
+                    if (actor != null)
                     {
-                        value += ra.name;
+                        value += actor.name;
                     }
                     else
                     {
@@ -415,10 +415,10 @@ namespace GarneLix.Data
                 }
                 else if (Root.RV.NowProject.gameType == 1)
                 {
-                    DResActorARPG ra = Root.RV.NowRes.FindResActorARPG(short.Parse(args[0]));
-                    if (ra != null)
+                    DResActorARPG actor = Root.RV.NowRes.FindResActorARPG(short.Parse(args[0]));
+                    if (actor != null)
                     {
-                        value += ra.name;
+                        value += actor.name;
                     }
                     else
                     {
@@ -429,22 +429,22 @@ namespace GarneLix.Data
             else if (code == 4107)
             {
                 value = Root.RF.T("状态") + ": ";
-                List<string> pcName = new List<string>();
+                List<string> names = new List<string>();
                 // The direction names for the project type come first, then the four fixed
                 // entries. args[0] indexes the combined list, so its valid range depends on
                 // gameType.
                 if (Root.RV.NowProject.gameType == 0)
                 {
-                    pcName.AddRange(Root.RI.GAME_DIR_ACT);
+                    names.AddRange(Root.RI.GAME_DIR_ACT);
                 } else if (Root.RV.NowProject.gameType == 1)
                 {
-                    pcName.AddRange(Root.RI.GAME_DIR_RPG);
+                    names.AddRange(Root.RI.GAME_DIR_RPG);
                 }
-                pcName.Add(Root.RF.T("不存檔"));
-                pcName.Add(Root.RF.T("缓存空間A"));
-                pcName.Add(Root.RF.T("缓存空間B"));
-                pcName.Add(Root.RF.T("缓存空間C"));
-                value += pcName[int.Parse(args[0])];
+                names.Add(Root.RF.T("不存檔"));
+                names.Add(Root.RF.T("缓存空間A"));
+                names.Add(Root.RF.T("缓存空間B"));
+                names.Add(Root.RF.T("缓存空間C"));
+                value += names[int.Parse(args[0])];
             }
             else if (code == 4111)
             {
@@ -472,10 +472,10 @@ namespace GarneLix.Data
             else if (code == 4118)
             {
                 value = Root.RF.T("初始化碰撞判定面板") + ": ";
-                DResBaseBlock rbb = Root.RV.NowRes.FindResBlock(short.Parse(args[0]));
-                if (rbb != null)
+                DResBaseBlock block = Root.RV.NowRes.FindResBlock(short.Parse(args[0]));
+                if (block != null)
                 {
-                    value += rbb.name;
+                    value += block.name;
                 }
                 else
                 {
@@ -484,9 +484,9 @@ namespace GarneLix.Data
             }
             else if (code == 402)
             {
-                string[] ss = { Root.RF.T("选择路线"), "大师", Root.RF.T("步数"), Root.RF.T("开始的时间"), Root.RF.T("杀死的数量"), Root.RF.T("最后一次杀死的怪物"), Root.RF.T("获友推荐的道具"), Root.RF.T("使用过的道具"), Root.RF.T("窗口设定为"), Root.RF.T("存储点馆") };
+                string[] names = { Root.RF.T("选择路线"), "大师", Root.RF.T("步数"), Root.RF.T("开始的时间"), Root.RF.T("杀死的数量"), Root.RF.T("最后一次杀死的怪物"), Root.RF.T("获友推荐的道具"), Root.RF.T("使用过的道具"), Root.RF.T("窗口设定为"), Root.RF.T("存储点馆") };
                 // args[0] must be 0..9.
-                value = Root.RF.T("发动家") + ": " + ss[int.Parse(args[0])] + "[" + args[1] + "]";
+                value = Root.RF.T("发动家") + ": " + names[int.Parse(args[0])] + "[" + args[1] + "]";
             }
             else if (code == 403)
             {
@@ -541,10 +541,10 @@ namespace GarneLix.Data
             else if (code == 406)
             {
                 value = Root.RF.T("设置战场图块") + ": ";
-                DSActor sa = Root.RV.NowSetting.FindActorId(short.Parse(args[0]));
-                if (sa != null)
+                DSActor actor = Root.RV.NowSetting.FindActorId(short.Parse(args[0]));
+                if (actor != null)
                 {
-                    value += "[" + sa.name + ": " + (args[1] == "false" ? Root.RF.T("自动定位") : "");
+                    value += "[" + actor.name + ": " + (args[1] == "false" ? Root.RF.T("自动定位") : "");
                 } else
                 {
                     value += Root.RF.T("角色不存在") + "[" + args[0] + "]";
@@ -556,10 +556,10 @@ namespace GarneLix.Data
 
                 if (args[0] == "=")
                 {
-                    DSetArms da = Root.RV.NowSetting.FindArmsId(short.Parse(args[1]));
-                    if (da != null)
+                    DSetArms arms = Root.RV.NowSetting.FindArmsId(short.Parse(args[1]));
+                    if (arms != null)
                     {
-                        value += "[" + da.name + "]";
+                        value += "[" + arms.name + "]";
                     }
                     else
                     {
@@ -568,10 +568,10 @@ namespace GarneLix.Data
                 }
                 else
                 {
-                    DSetArmor da = Root.RV.NowSetting.FindArmorId(short.Parse(args[1]));
-                    if (da != null)
+                    DSetArmor armor = Root.RV.NowSetting.FindArmorId(short.Parse(args[1]));
+                    if (armor != null)
                     {
-                        value += "[" + da.name + "]";
+                        value += "[" + armor.name + "]";
                     }
                     else
                     {
@@ -636,10 +636,10 @@ namespace GarneLix.Data
                     string[] s = args[i].Split('|');
                     if (s[0] == "=")
                     {
-                        DSetItem ite = Root.RV.NowSetting.FindItemId(short.Parse(s[1]));
-                        if (ite != null)
+                        DSetItem item = Root.RV.NowSetting.FindItemId(short.Parse(s[1]));
+                        if (item != null)
                         {
-                            value += ite.name + ": ";
+                            value += item.name + ": ";
                         }
                         else
                         {
@@ -648,10 +648,10 @@ namespace GarneLix.Data
                     }
                     else if (s[0] == "false")
                     {
-                        DSetArms ite = Root.RV.NowSetting.FindArmsId(short.Parse(s[1]));
-                        if (ite != null)
+                        DSetArms arms = Root.RV.NowSetting.FindArmsId(short.Parse(s[1]));
+                        if (arms != null)
                         {
-                            value += ite.name + ": ";
+                            value += arms.name + ": ";
                         }
                         else
                         {
@@ -660,10 +660,10 @@ namespace GarneLix.Data
                     }
                     else if (s[0] == "&")
                     {
-                        DSetArmor ite = Root.RV.NowSetting.FindArmorId(short.Parse(s[1]));
-                        if (ite != null)
+                        DSetArmor armor = Root.RV.NowSetting.FindArmorId(short.Parse(s[1]));
+                        if (armor != null)
                         {
-                            value += ite.name + ": ";
+                            value += armor.name + ": ";
                         }
                         else
                         {
@@ -674,19 +674,19 @@ namespace GarneLix.Data
             }
             else if (code == 602)
             {
-                string[] ss = { Root.RF.T("战斗"), Root.RF.T("BOSS战斗"), Root.RF.T("归类战斗"), Root.RF.T("枯木死战") };
+                string[] names = { Root.RF.T("战斗"), Root.RF.T("BOSS战斗"), Root.RF.T("归类战斗"), Root.RF.T("枯木死战") };
                 // args[0] must be 0..3.
-                value = Root.RF.T("战斗") + ": " + ss[int.Parse(args[0])];
+                value = Root.RF.T("战斗") + ": " + names[int.Parse(args[0])];
             }
             else if (code == 607)
             {
                 value = Root.RF.T("战斗失败并获得物资") + ": ";
                 if (args[0] == "=")
                 {
-                    DSetItem ite = Root.RV.NowSetting.FindItemId(short.Parse(args[1]));
-                    if (ite != null)
+                    DSetItem item = Root.RV.NowSetting.FindItemId(short.Parse(args[1]));
+                    if (item != null)
                     {
-                        value += ite.name + ": ";
+                        value += item.name + ": ";
                     }
                     else
                     {
@@ -695,10 +695,10 @@ namespace GarneLix.Data
                 }
                 else if (args[0] == "false")
                 {
-                    DSetArms ite = Root.RV.NowSetting.FindArmsId(short.Parse(args[1]));
-                    if (ite != null)
+                    DSetArms arms = Root.RV.NowSetting.FindArmsId(short.Parse(args[1]));
+                    if (arms != null)
                     {
-                        value += ite.name + ": ";
+                        value += arms.name + ": ";
                     }
                     else
                     {
@@ -707,10 +707,10 @@ namespace GarneLix.Data
                 }
                 else if (args[0] == "&")
                 {
-                    DSetArmor ite = Root.RV.NowSetting.FindArmorId(short.Parse(args[1]));
-                    if (ite != null)
+                    DSetArmor armor = Root.RV.NowSetting.FindArmorId(short.Parse(args[1]));
+                    if (armor != null)
                     {
-                        value += ite.name + ": ";
+                        value += armor.name + ": ";
                     }
                     else
                     {
@@ -722,26 +722,26 @@ namespace GarneLix.Data
             else if (code == 608)
             {
                 value = Root.RF.T("战斗准备好了知识物资吗") + ": ";
-                string[] ss = { Root.RF.T("睡眠"), Root.RF.T("睡眠"), Root.RF.T("睡眠"), Root.RF.T("睡眠"), Root.RF.T("动画"), Root.RF.T("防盗"), Root.RF.T("医药品"), Root.RF.T("饮料"), Root.RF.T("医药品") };
-                int len = 0;
+                string[] names = { Root.RF.T("睡眠"), Root.RF.T("睡眠"), Root.RF.T("睡眠"), Root.RF.T("睡眠"), Root.RF.T("动画"), Root.RF.T("防盗"), Root.RF.T("医药品"), Root.RF.T("饮料"), Root.RF.T("医药品") };
+                int pickedCount = 0;
                 string picked = "";
-                // Each argument is a flag matched by position to ss. More than nine arguments
+                // Each argument is a flag matched by position to names. More than nine arguments
                 // would index past the table.
                 for (int i = 0; i < args.Length; i++)
                 {
                     if (args[i] == "=")
                     {
-                        picked += ss[i] + ", ";
-                        len += 1;
+                        picked += names[i] + ", ";
+                        pickedCount += 1;
                     }
                 }
                 // No flag set and all flags set each show a single summary phrase instead of a
                 // list.
-                if (len == 0)
+                if (pickedCount == 0)
                 {
                     value += Root.RF.T("添加有医药品也要做点");
                 }
-                else if (len >= args.Length)
+                else if (pickedCount >= args.Length)
                 {
                     value += Root.RF.T("已确定准备好了一切");
                 }
@@ -752,14 +752,14 @@ namespace GarneLix.Data
             }
             else if (code == 609)
             {
-                string n = Root.RF.T("已确定");
+                string uiName = Root.RF.T("已确定");
                 // No break, so the last match wins. Module UIs are checked after the project's
                 // own, so a module match takes precedence.
                 for (int i = 0; i < Root.RV.UIs.uis.Count; i++)
                 {
                     if (args[0] == Root.RV.UIs.uis[i].id.ToString() + "")
                     {
-                        n = Root.RV.UIs.uis[i].name;
+                        uiName = Root.RV.UIs.uis[i].name;
                     }
                 }
                 for (int i = 0; i < Root.RV.Mods.mods.Count; i++)
@@ -770,11 +770,11 @@ namespace GarneLix.Data
                         // Module UI keys are written as "modKey_id".
                         if (args[0] == Root.RV.Mods.mods[i].key + "_" + uis.uis[j].id)
                         {
-                            n = uis.uis[j].name + " [" + Root.RV.Mods.mods[i].project.name + "]";
+                            uiName = uis.uis[j].name + " [" + Root.RV.Mods.mods[i].project.name + "]";
                         }
                     }
                 }
-                value = string.Format(Root.RF.T("设置战斗UI编号: {0} 为展示的UI"), n);
+                value = string.Format(Root.RF.T("设置战斗UI编号: {0} 为展示的UI"), uiName);
             }
             else if (code == 701)
             {
@@ -927,18 +927,18 @@ namespace GarneLix.Data
             }
             else if (type == 6)// 方向
             {
-                List<string> pcName = new List<string>();
+                List<string> dirNames = new List<string>();
                 if (Root.RV.NowProject.gameType == 0)
                 {
-                    pcName.AddRange(Root.RI.GAME_DIR_ACT);
+                    dirNames.AddRange(Root.RI.GAME_DIR_ACT);
                 }
                 else if (Root.RV.NowProject.gameType == 1)
                 {
-                    pcName.AddRange(Root.RI.GAME_DIR_RPG);
+                    dirNames.AddRange(Root.RI.GAME_DIR_RPG);
                 }
                 // The value is an index into the direction names for the project type. Types other
                 // than 0 and 1 give an empty list, so any index throws.
-                return pcName[int.Parse(value)];
+                return dirNames[int.Parse(value)];
             }
             else if (type == 7)
             {
@@ -946,20 +946,20 @@ namespace GarneLix.Data
             }
             else if (type == 8)
             {
-                string rt = "";
+                string text = "";
                 if (value == "z")
                 {
-                    rt = Root.RF.T("我") + ": ";
+                    text = Root.RF.T("我") + ": ";
                 }
                 else if (value == "y")
                 {
-                    rt = Root.RF.T("敌人") + ": ";
+                    text = Root.RF.T("敌人") + ": ";
                 }
                 else
                 {
-                    rt = Root.RF.T("角色") + Root.RF.T("编号") + "[" + value + ": ";
+                    text = Root.RF.T("角色") + Root.RF.T("编号") + "[" + value + ": ";
                 }
-                return rt;
+                return text;
             }
             else if (type == 9)// 游戏动作
             {
@@ -979,38 +979,38 @@ namespace GarneLix.Data
             }
             else if (type == 13)// 角色资源
             {
-                DResActor ne = Root.RV.NowRes.FindResActor(short.Parse(value));
-                if (ne == null)
+                DResActor actor = Root.RV.NowRes.FindResActor(short.Parse(value));
+                if (actor == null)
                 {
                     return Root.RF.T("未知角色");
                 }
                 else
                 {
-                    return ne.name;
+                    return actor.name;
                 }
             }
             else if (type == 14)// 图块资源
             {
-                DResBaseBlock ne = Root.RV.NowRes.FindResBlock(short.Parse(value));
-                if (ne == null)
+                DResBaseBlock block = Root.RV.NowRes.FindResBlock(short.Parse(value));
+                if (block == null)
                 {
                     return Root.RF.T("未设置碰撞判定面板");
                 }
                 else
                 {
-                    return ne.name;
+                    return block.name;
                 }
             }
             else if (type == 15)// 动画资源
             {
-                DResAnimBase ne = Root.RV.NowRes.FindResAnim(short.Parse(value));
-                if (ne == null)
+                DResAnimBase anim = Root.RV.NowRes.FindResAnim(short.Parse(value));
+                if (anim == null)
                 {
                     return Root.RF.T("未设置动画");
                 }
                 else
                 {
-                    return ne.name;
+                    return anim.name;
                 }
             }
             else if (type == 16)
@@ -1019,158 +1019,158 @@ namespace GarneLix.Data
             }
             else if (type == 17)
             {
-                DValue ne = Root.RF.FindValue(int.Parse(value));
-                if (ne == null)
+                DValue variable = Root.RF.FindValue(int.Parse(value));
+                if (variable == null)
                 {
                     return Root.RF.T("未知接受值");
                 }
                 else
                 {
-                    return ne.name;
+                    return variable.name;
                 }
             }
             else if (type == 18)
             {
-                DValue ne = Root.RF.FindValue(int.Parse(value));
-                if (ne == null)
+                DValue variable = Root.RF.FindValue(int.Parse(value));
+                if (variable == null)
                 {
                     return Root.RF.T("未知接受值");
                 }
                 else
                 {
-                    return ne.name;
+                    return variable.name;
                 }
             }
             else if (type == 19)
             {
-                DValue ne = Root.RF.FindValue(int.Parse(value));
-                if (ne == null)
+                DValue variable = Root.RF.FindValue(int.Parse(value));
+                if (variable == null)
                 {
                     return Root.RF.T("未知接受值");
                 }
                 else
                 {
-                    return ne.name;
+                    return variable.name;
                 }
             }
             else if (type == 20)
             {
-                DValue ne = Root.RF.FindValue(int.Parse(value));
-                if (ne == null)
+                DValue variable = Root.RF.FindValue(int.Parse(value));
+                if (variable == null)
                 {
                     return Root.RF.T("未知接受值");
                 }
                 else
                 {
-                    return ne.name;
+                    return variable.name;
                 }
             }
             else if (type == 21)// 角色
             {
-                DSActor ne = Root.RV.NowSetting.FindActorId(short.Parse(value));
-                if (ne == null)
+                DSActor actor = Root.RV.NowSetting.FindActorId(short.Parse(value));
+                if (actor == null)
                 {
                     return Root.RF.T("未知角色");
                 }
                 else
                 {
-                    return ne.name;
+                    return actor.name;
                 }
             }
             else if (type == 22)// 道具
             {
-                DSetItem ne = Root.RV.NowSetting.FindItemId(short.Parse(value));
-                if (ne == null)
+                DSetItem item = Root.RV.NowSetting.FindItemId(short.Parse(value));
+                if (item == null)
                 {
                     return Root.RF.T("未设置道具");
                 }
                 else
                 {
-                    return ne.name;
+                    return item.name;
                 }
             }
             else if (type == 23)// 武器
             {
-                DSetArms ne = Root.RV.NowSetting.FindArmsId(short.Parse(value));
-                if (ne == null)
+                DSetArms arms = Root.RV.NowSetting.FindArmsId(short.Parse(value));
+                if (arms == null)
                 {
                     return Root.RF.T("未知武器");
                 }
                 else
                 {
-                    return ne.name;
+                    return arms.name;
                 }
             }
             else if (type == 24)// 防盗
             {
-                DSetArmor ne = Root.RV.NowSetting.FindArmorId(short.Parse(value));
-                if (ne == null)
+                DSetArmor armor = Root.RV.NowSetting.FindArmorId(short.Parse(value));
+                if (armor == null)
                 {
                     return Root.RF.T("未知防盗");
                 }
                 else
                 {
-                    return ne.name;
+                    return armor.name;
                 }
             }
             else if (type == 25)// 怪物
             {
-                DSEnemy ne = Root.RV.NowSetting.FindEnemy(short.Parse(value));
-                if (ne == null)
+                DSEnemy enemy = Root.RV.NowSetting.FindEnemy(short.Parse(value));
+                if (enemy == null)
                 {
                     return Root.RF.T("未知怪物");
                 }
                 else
                 {
-                    return ne.name;
+                    return enemy.name;
                 }
             }
             else if (type == 26)// 状态
             {
-                DSetState ne = Root.RV.NowSetting.FindStateId(short.Parse(value));
-                if (ne == null)
+                DSetState state = Root.RV.NowSetting.FindStateId(short.Parse(value));
+                if (state == null)
                 {
                     return Root.RF.T("未知状态");
                 }
                 else
                 {
-                    return ne.name;
+                    return state.name;
                 }
             }
             else if (type == 27)// 技能
             {
-                DSetSkill ne = Root.RV.NowSetting.FindSkillId(short.Parse(value));
-                if (ne == null)
+                DSetSkill skill = Root.RV.NowSetting.FindSkillId(short.Parse(value));
+                if (skill == null)
                 {
                     return Root.RF.T("未设置技能");
                 }
                 else
                 {
-                    return ne.name;
+                    return skill.name;
                 }
             }
             else if (type == 28)// 子弹
             {
-                DSetBullet ne = Root.RV.NowSetting.FindBulletId(short.Parse(value));
-                if (ne == null)
+                DSetBullet bullet = Root.RV.NowSetting.FindBulletId(short.Parse(value));
+                if (bullet == null)
                 {
                     return Root.RF.T("未知子弹设定");
                 }
                 else
                 {
-                    return ne.name;
+                    return bullet.name;
                 }
             }
             else if (type == 29)// 事件
             {
-                DSet.DSetEvent ne = Root.RV.NowSetting.FindEventId(short.Parse(value));
-                if (ne == null)
+                DSet.DSetEvent setEvent = Root.RV.NowSetting.FindEventId(short.Parse(value));
+                if (setEvent == null)
                 {
                     return Root.RF.T("未设置事件");
                 }
                 else
                 {
-                    return ne.name;
+                    return setEvent.name;
                 }
             }
             return "";
@@ -1181,10 +1181,10 @@ namespace GarneLix.Data
             string text = "";
             if (type == 0)
             {
-                DSetItem ne = Root.RV.NowSetting.FindItemId(s1);
-                if (ne != null)
+                DSetItem item = Root.RV.NowSetting.FindItemId(s1);
+                if (item != null)
                 {
-                    return ne.name + " " + Root.RF.T("是否拥有");
+                    return item.name + " " + Root.RF.T("是否拥有");
                 }
                 else
                 {
@@ -1193,10 +1193,10 @@ namespace GarneLix.Data
             }
             else if (type == 1)
             {
-                DSetArms ne = Root.RV.NowSetting.FindArmsId(s1);
-                if (ne != null)
+                DSetArms arms = Root.RV.NowSetting.FindArmsId(s1);
+                if (arms != null)
                 {
-                    return ne.name + " " + Root.RF.T("是否拥有");
+                    return arms.name + " " + Root.RF.T("是否拥有");
                 }
                 else
                 {
@@ -1205,10 +1205,10 @@ namespace GarneLix.Data
             }
             else if (type == 2)
             {
-                DSetArmor ne = Root.RV.NowSetting.FindArmorId(s1);
-                if (ne != null)
+                DSetArmor armor = Root.RV.NowSetting.FindArmorId(s1);
+                if (armor != null)
                 {
-                    return ne.name + " " + Root.RF.T("是否拥有");
+                    return armor.name + " " + Root.RF.T("是否拥有");
                 }
                 else
                 {
