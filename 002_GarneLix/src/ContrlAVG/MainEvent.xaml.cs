@@ -27,7 +27,7 @@ namespace garneLix.ContrlAVG
         /// Last event-list item handled by eventList_onSelect, so re-raised selection of the same
         /// item does not refresh the view again.
         /// </summary>
-        ListBoxItem lbi = null;
+        ListBoxItem lastSelected = null;
         public MainEvent()
         {
             InitializeComponent();
@@ -114,10 +114,10 @@ namespace garneLix.ContrlAVG
 
                 //硬规则开始
                 List<DEvent> events = data.events;
-                // preEvent is the innermost open title (code 103) and preEvent2 the innermost open
+                // titleEvent is the innermost open title (code 103) and branchEvent the innermost open
                 // branch (code 1031) that new items attach to.
-                DEvent preEvent = null;
-                DEvent preEvent2 = null;
+                DEvent titleEvent = null;
+                DEvent branchEvent = null;
                 if (data.isHard)
                 {
                     for (int i = 0; i < list.Count; i++)
@@ -127,12 +127,12 @@ namespace garneLix.ContrlAVG
                         {
                             // Code 100 rows become a code 110 event whose first two arguments are
                             // the two row cells and the rest fixed values.
-                            DEvent dpCG = new DEvent(preEvent2, false);
-                            dpCG.code = 110;
-                            dpCG.args = new string[]{
+                            DEvent dialogue = new DEvent(branchEvent, false);
+                            dialogue.code = 110;
+                            dialogue.args = new string[]{
                             item.s1,item.s2,"0","0","0","0","0_0","0_0","","600","600","0","0","0","0"
                             };
-                            events.Add(dpCG);
+                            events.Add(dialogue);
                         }
                         else if (item.code == 110)
                         {
@@ -142,115 +142,115 @@ namespace garneLix.ContrlAVG
                             // option list.
                             eventTitle.args = item.s2.Split(new char[] { RF.intToCharToASCII(60009).ToCharArray()[0] });
                             eventTitle.events = new List<DEvent>();
-                            eventTitle.parent = preEvent2;
-                            preEvent = eventTitle;
+                            eventTitle.parent = branchEvent;
+                            titleEvent = eventTitle;
                             events.Add(eventTitle);
                             // Later rows go inside this title until a 111 row selects a branch.
                             events = eventTitle.events;
                         }
                         else if (item.code == 111)
                         {
-                            DEvent eventComment = new DEvent(preEvent, true);
-                            eventComment.code = 1031;
+                            DEvent eventBranch = new DEvent(titleEvent, true);
+                            eventBranch.code = 1031;
                             // Strips a leading star or a star-number-star marker so only the
                             // number remains; for "*3*2" the result is "2". int.Parse throws if
                             // anything else is left.
-                            string s = System.Text.RegularExpressions.Regex.Replace(item.s1, "\\*(\\d+\\*)?", "");
-                            int n = int.Parse(s);
+                            string optionText = System.Text.RegularExpressions.Regex.Replace(item.s1, "\\*(\\d+\\*)?", "");
+                            int option = int.Parse(optionText);
                             // The branch number is 1-based, so 2 picks the title's second option.
                             // A 111 row before any 110 row, or a number beyond the options,
                             // throws.
-                            eventComment.args = new string[] { preEvent.args[n - 1]};
-                            eventComment.events = new List<DEvent>();
-                            events = eventComment.events;
-                            preEvent2 = eventComment;
+                            eventBranch.args = new string[] { titleEvent.args[option - 1]};
+                            eventBranch.events = new List<DEvent>();
+                            events = eventBranch.events;
+                            branchEvent = eventBranch;
                         }
                         else if (item.code == 112)
                         {
                             // Closing a title returns to the enclosing branch when the title
                             // itself sits inside one, otherwise back to the story's top-level
                             // list.
-                            if (preEvent.parent != null && preEvent.parent.code == 1031)
+                            if (titleEvent.parent != null && titleEvent.parent.code == 1031)
                             {
-                                preEvent2 = preEvent.parent;
+                                branchEvent = titleEvent.parent;
                                 // Steps from the branch to its own title, so a following 111 row
                                 // picks an option of the outer title.
-                                preEvent = preEvent.parent.parent;
-                                events = preEvent2.events;
+                                titleEvent = titleEvent.parent.parent;
+                                events = branchEvent.events;
                             }else
                             {
                                 events = data.events;
-                                preEvent2 = null;
-                                preEvent = null;
+                                branchEvent = null;
+                                titleEvent = null;
                             }
                         }
                     }
-                    updateLisgBig(data);
+                    updateListBig(data);
                 }
                 else
                 {
                     // Same nesting rules as the hard branch, but built from regions: type 0 holds
                     // a dialogue event, type 1 is a title, type 1000 a branch.
                     List<DRegion> regions = data.regions;
-                    DRegion preRegion = null;
-                    DRegion preRegion2 = null;
+                    DRegion titleRegion = null;
+                    DRegion branchRegion = null;
                     for (int i = 0; i < list.Count; i++)
                     {
                         WTextInExcel.iFExcelData item = list[i];
                         if (item.code == 100)
                         {
-                            DRegion dpCG = new DRegion(preRegion2, false);
-                            dpCG.type = 0;
-                            DEvent id = new DEvent(null, false);
-                            id.code = 110;
-                            id.args = new string[]{
+                            DRegion dialogue = new DRegion(branchRegion, false);
+                            dialogue.type = 0;
+                            DEvent dialogueEvent = new DEvent(null, false);
+                            dialogueEvent.code = 110;
+                            dialogueEvent.args = new string[]{
                             item.s1,item.s2,"0","0","0","0","0_0","0_0","","600","600","0","0","0","0"
                             };
-                            dpCG.events.Add(id);
-                            regions.Add(dpCG);
+                            dialogue.events.Add(dialogueEvent);
+                            regions.Add(dialogue);
                         }
                         else if (item.code == 110)
                         {
-                            DRegion Title = new DRegion((DRegion)null, false);
-                            Title.type = 1;
-                            Title.code = 103;
-                            Title.args = item.s2.Split(new char[] { RF.intToCharToASCII(60009).ToCharArray()[0] });
-                            Title.regions = new List<DRegion>();
-                            Title.parent = preRegion2;
-                            preRegion = Title;
-                            regions.Add(Title);
-                            regions = Title.regions;
+                            DRegion title = new DRegion(null, false);
+                            title.type = 1;
+                            title.code = 103;
+                            title.args = item.s2.Split(new char[] { RF.intToCharToASCII(60009).ToCharArray()[0] });
+                            title.regions = new List<DRegion>();
+                            title.parent = branchRegion;
+                            titleRegion = title;
+                            regions.Add(title);
+                            regions = title.regions;
                         }
                         else if (item.code == 111)
                         {
-                            DRegion Comment = new DRegion(preRegion, true);
-                            Comment.type = 1000;
-                            Comment.code = 1031;
+                            DRegion branch = new DRegion(titleRegion, true);
+                            branch.type = 1000;
+                            branch.code = 1031;
                             // Same marker stripping and 1-based option lookup as for events.
-                            string s = System.Text.RegularExpressions.Regex.Replace(item.s1, "\\*(\\d+\\*)?", "");
-                            int n = int.Parse(s);
-                            Comment.args = new string[] { preRegion.args[n - 1] };
-                            Comment.regions = new List<DRegion>();
-                            regions = Comment.regions;
-                            preRegion2 = Comment;
+                            string optionText = System.Text.RegularExpressions.Regex.Replace(item.s1, "\\*(\\d+\\*)?", "");
+                            int option = int.Parse(optionText);
+                            branch.args = new string[] { titleRegion.args[option - 1] };
+                            branch.regions = new List<DRegion>();
+                            regions = branch.regions;
+                            branchRegion = branch;
                         }
                         else if (item.code == 112)
                         {
-                            if (preRegion.parent != null && preRegion.parent.code == 1031)
+                            if (titleRegion.parent != null && titleRegion.parent.code == 1031)
                             {
-                                preRegion2 = preRegion.parent;
-                                preRegion = preRegion.parent.parent;
-                                regions = preRegion2.regions;
+                                branchRegion = titleRegion.parent;
+                                titleRegion = titleRegion.parent.parent;
+                                regions = branchRegion.regions;
                             }
                             else
                             {
                                 regions = data.regions;
-                                preRegion2 = null;
-                                preRegion = null;
+                                branchRegion = null;
+                                titleRegion = null;
                             }
                         }
                     }
-                    updateLisgBig(data);
+                    updateListBig(data);
                 }
             }
 
@@ -262,43 +262,43 @@ namespace garneLix.ContrlAVG
         /// </summary>
         private void TextInEasy()
         {
-            WTextIN WTextIN = new WTextIN();
-            WTextIN.Owner = Window.GetWindow(this);
-            if (WTextIN.ShowDialog() == true)
+            WTextIN w = new WTextIN();
+            w.Owner = Window.GetWindow(this);
+            if (w.ShowDialog() == true)
             {
                 RV.MainWindow.mainPlaneAVG.RevokeSave();
-                if (WTextIN.list.Count > 0)
+                if (w.list.Count > 0)
                 {
                     if (data.isHard)
                     {
-                        for (int i = 0; i < WTextIN.list.Count; i++)
+                        for (int i = 0; i < w.list.Count; i++)
                         {
-                            DEvent eid = new DEvent(null, false);
-                            eid.code = 110;
-                            eid.args = new string[]{
-                            WTextIN.list[i][0],WTextIN.list[i][1],"0","0","0","0","0_0","60","","600","600","0","0","0","0"
+                            DEvent dialogue = new DEvent(null, false);
+                            dialogue.code = 110;
+                            dialogue.args = new string[]{
+                            w.list[i][0],w.list[i][1],"0","0","0","0","0_0","60","","600","600","0","0","0","0"
                             };
-                            data.events.Add(eid);
+                            data.events.Add(dialogue);
                         }
                     }
                     else
                     {
-                        for (int i = 0; i < WTextIN.list.Count; i++)
+                        for (int i = 0; i < w.list.Count; i++)
                         {
-                            DRegion dpCG = new DRegion((DRegion)null, false);
-                            dpCG.type = 0;
-                            DEvent id = new DEvent(null, false);
-                            id.code = 110;
-                            id.args = new string[]{
-                            WTextIN.list[i][0],WTextIN.list[i][1],"0","0","0","0","0_0","0_0","","600","600","0","0","0","0"
+                            DRegion dialogue = new DRegion(null, false);
+                            dialogue.type = 0;
+                            DEvent dialogueEvent = new DEvent(null, false);
+                            dialogueEvent.code = 110;
+                            dialogueEvent.args = new string[]{
+                            w.list[i][0],w.list[i][1],"0","0","0","0","0_0","0_0","","600","600","0","0","0","0"
                             };
-                            dpCG.events.Add(id);
+                            dialogue.events.Add(dialogueEvent);
                             // Regions are added to mainList.map.regions rather than data.regions
                             // directly.
-                            mainList.map.regions.Add(dpCG);
+                            mainList.map.regions.Add(dialogue);
                         }
                     }
-                    updateLisgBig(data);
+                    updateListBig(data);
                 }
             }
         }
@@ -307,7 +307,7 @@ namespace garneLix.ContrlAVG
         /// <summary>
         /// Rebuilds the visible list from the story while keeping the previous selection index.
         /// </summary>
-        public void updateLisgBig(DStory story)
+        public void updateListBig(DStory story)
         {
             if (data.isHard)
             {
@@ -336,7 +336,7 @@ namespace garneLix.ContrlAVG
             }
             else
             {
-                // isUpdate is cleared before changing the index, as in updateLisgBig.
+                // isUpdate is cleared before changing the index, as in updateListBig.
                 if (mainList.SelectedIndex > 0)
                 {
                     mainList.isUpdate = false;
@@ -439,10 +439,10 @@ namespace garneLix.ContrlAVG
         private void eventList_onSelect()
         {
             // Skips the refresh when the selected item has not changed.
-            if (lbi != eventList.SelectedItem)
+            if (lastSelected != eventList.SelectedItem)
             {
-                lbi = eventList.SelectedItem as ListBoxItem;
-                eventList.makeShowNow(lbi.Content as DEvent, true);
+                lastSelected = eventList.SelectedItem as ListBoxItem;
+                eventList.makeShowNow(lastSelected.Content as DEvent, true);
             }
         }
     }

@@ -57,7 +57,7 @@ namespace garneLix.ContrlAVG
             if (data != null)
             {
                 nowMap.Revoke(data);
-                eventList.updateLisgBig(nowMap);
+                eventList.updateListBig(nowMap);
             }
             RevokeStoryIng = false;
         }
