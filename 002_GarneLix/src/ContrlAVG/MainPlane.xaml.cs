@@ -45,15 +45,15 @@ namespace garneLix.ContrlAVG
         {
             if (nowMap == null) return;
             RevokeStoryIng = true;
-            ReadData d = RF.RevokeLoad(nowMap);
-            if (d == null)
+            ReadData snapshot = RF.RevokeLoad(nowMap);
+            if (snapshot == null)
             {
                 // The flag must be cleared on every exit, or later edits would stop saving undo
                 // state.
                 RevokeStoryIng = false;
                 return;
             }
-            DStory data = new DStory(d);
+            DStory data = new DStory(snapshot);
             if (data != null)
             {
                 nowMap.Revoke(data);
@@ -141,29 +141,29 @@ namespace garneLix.ContrlAVG
         {
             // Before layout both sizes are zero, and no scale is computed.
             if (scroll.ActualWidth <= 0 && scroll.ActualHeight <= 0) return;
-            double aw = scroll.ActualWidth;
-            double ah = scroll.ActualHeight;
-            double s = 1;
-            double s1 = aw / RV.NowProject.gameWidth;
-            double s2 = ah / RV.NowProject.gameHeight;
-            // Side margin if fitted to height. With a 1000 by 500 view and a 1280 by 720 game, s2
+            double viewWidth = scroll.ActualWidth;
+            double viewHeight = scroll.ActualHeight;
+            double scale = 1;
+            double widthScale = viewWidth / RV.NowProject.gameWidth;
+            double heightScale = viewHeight / RV.NowProject.gameHeight;
+            // Side margin if fitted to height. With a 1000 by 500 view and a 1280 by 720 game, heightScale
             // is about 0.694, the fitted width about 889, the margin about 55, so height decides;
             // a negative margin means width must decide instead.
-            double width = (aw - RV.NowProject.gameWidth * 1d * s2) / 2;
-            if (width < 0)
+            double margin = (viewWidth - RV.NowProject.gameWidth * 1d * heightScale) / 2;
+            if (margin < 0)
             {
-                s = s1;
+                scale = widthScale;
             }
             else
             {
-                s = s2;
+                scale = heightScale;
             }
             // Keeps the scale positive when one side of the view has no size.
-            if (s <= 0) s = 0.01;
+            if (scale <= 0) scale = 0.01;
 
-            canvas.Scale = s;
-            zoomGrid.Width = RV.NowProject.gameWidth * s;
-            zoomGrid.Height = RV.NowProject.gameHeight * s;
+            canvas.Scale = scale;
+            zoomGrid.Width = RV.NowProject.gameWidth * scale;
+            zoomGrid.Height = RV.NowProject.gameHeight * scale;
         }
 
         private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
