@@ -39,13 +39,3 @@ namespace System.Windows.Controls
         }
     }
 }
-
-namespace ZoomableCanvasLib
-{
-    /// <summary>
-    /// The editor imports this namespace (MainPlane.xaml.cs and its XAML) without using a type from it.
-    /// </summary>
-    public static class NamespaceMarker
-    {
-    }
-}

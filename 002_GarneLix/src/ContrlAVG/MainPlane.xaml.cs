@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using garneLix.DataAvg;
-using ZoomableCanvasLib;
 using GarneLix.Root;
 using GarneLix.Data;
 
