@@ -29,7 +29,6 @@ namespace garneLix.ContrlAVG
         public event iFDelegate onChange = null;
 
         Thread updateImageThread = null;
-        Thread initThread = null;
         public DStory map = null;
 
         public double tempOff = 0;
@@ -55,11 +54,6 @@ namespace garneLix.ContrlAVG
                 updateImageThread.Start();
             }
         }
-        private void ImageTime_Tick(object sender, EventArgs e)
-        {
-            
-        }
-
         public void init(DStory map, List<DRegion> list, bool isSelect0)
         {
             this.map = map;
@@ -103,7 +97,6 @@ namespace garneLix.ContrlAVG
         /// </summary>
         private void addInit(List<DRegion> evts, DRegion parent, bool needAdd = true)
         {
-            List<ListBoxItem> rulistb = new List<ListBoxItem>();
             for (int i = 0; i < evts.Count; i++)
             {
                 // addItemAt receives the whole list plus an index. The row is built later on the
@@ -121,11 +114,11 @@ namespace garneLix.ContrlAVG
 
                 Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(delegate
                 {
-                    ListBoxItem lbi2 = new ListBoxItem();
-                    lbi2.Style = FindResource("Log_Style_Right") as Style;
-                    lbi2.PreviewMouseDoubleClick += Ll_PreviewMouseDoubleClick;
-                    lbi2.Content = line;
-                    Items.Add(lbi2);
+                    ListBoxItem endRow = new ListBoxItem();
+                    endRow.Style = FindResource("Log_Style_Right") as Style;
+                    endRow.PreviewMouseDoubleClick += Ll_PreviewMouseDoubleClick;
+                    endRow.Content = line;
+                    Items.Add(endRow);
                 }));
             }
         }
@@ -168,10 +161,10 @@ namespace garneLix.ContrlAVG
                         for (int i = 0; i < Items.Count; i++)
                         {
                             ListBoxItem lbi = Items[i] as ListBoxItem;
-                            Vector lVc = VisualTreeHelper.GetOffset(lbi);
-                            if (lVc.Y >= -30 && startIndex == -1)
+                            Vector offset = VisualTreeHelper.GetOffset(lbi);
+                            if (offset.Y >= -30 && startIndex == -1)
                                 startIndex = i;
-                            if (lVc.Y >= ActualHeight + 30)
+                            if (offset.Y >= ActualHeight + 30)
                             {
                                 endStartIndex = i;
                                 break;
@@ -236,16 +229,15 @@ namespace garneLix.ContrlAVG
         {
             if (lastItem != null)
             {
-                DRegion et = lastItem.Content as DRegion;
-                Button rBtn1 = (Button)lastItem.Template.FindName("editor", lastItem);
-                if (rBtn1 != null) rBtn1.Visibility = Visibility.Collapsed;
-                TextBlock rBtn2 = (TextBlock)lastItem.Template.FindName("editor2", lastItem);
-                if (rBtn2 != null)
+                Button lastEdit = (Button)lastItem.Template.FindName("editor", lastItem);
+                if (lastEdit != null) lastEdit.Visibility = Visibility.Collapsed;
+                TextBlock lastHint = (TextBlock)lastItem.Template.FindName("editor2", lastItem);
+                if (lastHint != null)
                 {
-                    rBtn2.Visibility = Visibility.Collapsed;
+                    lastHint.Visibility = Visibility.Collapsed;
                     // Passing null removes the running margin animation from the row that is no
                     // longer selected.
-                    rBtn2.BeginAnimation(FrameworkElement.MarginProperty, null);
+                    lastHint.BeginAnimation(FrameworkElement.MarginProperty, null);
                 }
             }
             if (SelectedItem == null)
@@ -255,25 +247,25 @@ namespace garneLix.ContrlAVG
             }
 
             ListBoxItem lbi = SelectedItem as ListBoxItem;
-            DRegion et1 = lbi.Content as DRegion;
-            Button rBtn11 = (Button)lbi.Template.FindName("editor", lbi);
-            if (rBtn11 != null)
+            DRegion region = lbi.Content as DRegion;
+            Button editButton = (Button)lbi.Template.FindName("editor", lbi);
+            if (editButton != null)
             {
                 // The "..." button is shown only for codes 0 to 999, which excludes end rows (-77)
                 // and branch headers.
-                rBtn11.Visibility = (et1.code >= 0 && et1.code < 1000) ? Visibility.Visible : Visibility.Collapsed;
+                editButton.Visibility = (region.code >= 0 && region.code < 1000) ? Visibility.Visible : Visibility.Collapsed;
 
-                TextBlock rBtn2 = (TextBlock)lbi.Template.FindName("editor2", lbi);
-                if (rBtn2 != null)
+                TextBlock hint = (TextBlock)lbi.Template.FindName("editor2", lbi);
+                if (hint != null)
                 {
                     // The hint is shown only for code-0 blocks while fewer than 2 entries exist.
                     // Its margin keeps moving between 75 and 55 and back every 1.6 s until it is
                     // cleared.
-                    if (et1.code == 0 && RV.PInfo.blocks.Count < 2)
-                        rBtn2.Visibility = Visibility.Visible;
+                    if (region.code == 0 && RV.PInfo.blocks.Count < 2)
+                        hint.Visibility = Visibility.Visible;
                     if(RV.PInfo.blocks.Count==1)
                     {
-                        rBtn2.Text = RF.T("添加事件区块");
+                        hint.Text = RF.T("添加事件区块");
                     }
 
                     ThicknessAnimationUsingKeyFrames thicknessAnimation = new ThicknessAnimationUsingKeyFrames();
@@ -281,7 +273,7 @@ namespace garneLix.ContrlAVG
                     thicknessAnimation.KeyFrames.Add(new LinearThicknessKeyFrame(new Thickness(0, 5, 55, 0), KeyTime.FromTimeSpan(TimeSpan.FromSeconds(0.8))));
                     thicknessAnimation.KeyFrames.Add(new LinearThicknessKeyFrame(new Thickness(0, 5, 75, 0), KeyTime.FromTimeSpan(TimeSpan.FromSeconds(1.6))));
                     thicknessAnimation.RepeatBehavior = RepeatBehavior.Forever;
-                    rBtn2.BeginAnimation(FrameworkElement.MarginProperty, thicknessAnimation);
+                    hint.BeginAnimation(FrameworkElement.MarginProperty, thicknessAnimation);
                 }
             }
             lastItem = lbi;
@@ -293,8 +285,8 @@ namespace garneLix.ContrlAVG
             ListBoxItem lbi = SelectedItem as ListBoxItem;
             DRegion et = lbi.Content as DRegion;
 
-            Window rwin = Window.GetWindow(this);
-            editorEvent(et, rwin);
+            Window owner = Window.GetWindow(this);
+            editorEvent(et, owner);
 
             // Setting Content to null and back makes the item template render the edited region
             // again.
@@ -304,17 +296,17 @@ namespace garneLix.ContrlAVG
             // Only type-0 blocks open the popup, and it is anchored to the edited row.
             if (et.type == 0)
             {
-                Popup pop1 = Resources["main_user"] as Popup;
-                if (pop1.IsOpen)
-                    pop1.IsOpen = false;
-                pop1.PlacementTarget = lbi;
-                EventPlane ep = pop1.Child as EventPlane;
+                Popup pop = Resources["main_user"] as Popup;
+                if (pop.IsOpen)
+                    pop.IsOpen = false;
+                pop.PlacementTarget = lbi;
+                EventPlane ep = pop.Child as EventPlane;
                 if (ep != null)
                 {
-                    ep.pop = pop1;
-                    pop1.Tag = et;
-                    pop1.StaysOpen = false;
-                    pop1.IsOpen = true;
+                    ep.pop = pop;
+                    pop.Tag = et;
+                    pop.StaysOpen = false;
+                    pop.IsOpen = true;
                     // RV.PInfo.blocks grows only while it holds fewer than 2 entries. This same
                     // count decides whether the hint text is shown in updateVisibleE.
                     if (RV.PInfo.blocks.Count < 2)
@@ -341,9 +333,9 @@ namespace garneLix.ContrlAVG
             {
                 if (SelectedItems[i] != SelectedItem)
                 {
-                    ListBoxItem lbi1 = SelectedItems[i] as ListBoxItem;
-                    DRegion et1 = lbi1.Content as DRegion;
-                    selectEvent(et1, lbi1);
+                    ListBoxItem other = SelectedItems[i] as ListBoxItem;
+                    DRegion otherRegion = other.Content as DRegion;
+                    selectEvent(otherRegion, other);
                 }
             }
             selectEvent(et, lbi);
@@ -365,22 +357,22 @@ namespace garneLix.ContrlAVG
         {
             if (evt == null) return null;
             List<DRegion> top = new List<DRegion>();
-            List<DRegion> un = new List<DRegion>();
+            List<DRegion> before = new List<DRegion>();
             List<DEvent> all = new List<DEvent>();
             findTop(top, evt);
 
             if (top.Count > 0)
             {
-                DRegion tEts = top[0];
+                DRegion topRegion = top[0];
 
                 for (int i = 0; i < evets.Count; i++)
                 {
-                    if (evets[i] == tEts)
+                    if (evets[i] == topRegion)
                         break;
-                    un.Add(evets[i]);
+                    before.Add(evets[i]);
                 }
 
-                all.AddRange(DRegion.regionsToEvents(un, true));
+                all.AddRange(DRegion.regionsToEvents(before, true));
                 all.AddRange(DRegion.regionsToEventsSp(top));
 
                 DShowData dsd = new DShowData(all);
@@ -429,7 +421,7 @@ namespace garneLix.ContrlAVG
         /// </summary>
         private List<ListBoxItem> addEvent(List<DRegion> evts, DRegion parent, bool needAdd = true)
         {
-            List<ListBoxItem> rulistb = new List<ListBoxItem>();
+            List<ListBoxItem> rows = new List<ListBoxItem>();
             for (int i = 0; i < evts.Count; i++)
             {
                 ListBoxItem lbi = new ListBoxItem();
@@ -440,9 +432,9 @@ namespace garneLix.ContrlAVG
                 if (evts[i].type >= 1000) lbi.Style = FindResource("Log_Style_Right") as Style;
                 else if (evts[i].type != 0) lbi.Style = FindResource("Log_Style_Bottom") as Style;
                 else lbi.Style = FindResource("Log_Style") as Style;
-                rulistb.Add(lbi);
+                rows.Add(lbi);
                 if (evts[i].regions != null)
-                    rulistb.AddRange(addEvent(evts[i].regions, evts[i], isAddItem(evts[i])));
+                    rows.AddRange(addEvent(evts[i].regions, evts[i], isAddItem(evts[i])));
             }
             if (needAdd)
             {
@@ -453,15 +445,15 @@ namespace garneLix.ContrlAVG
                 line.code = -77;
                 line.parent = parent;
 
-                ListBoxItem lbi2 = new ListBoxItem();
-                lbi2.Style = FindResource("Log_Style_Right") as Style;
-                lbi2.PreviewMouseDoubleClick += Ll_PreviewMouseDoubleClick;
-                lbi2.Content = line;
+                ListBoxItem endRow = new ListBoxItem();
+                endRow.Style = FindResource("Log_Style_Right") as Style;
+                endRow.PreviewMouseDoubleClick += Ll_PreviewMouseDoubleClick;
+                endRow.Content = line;
 
-                rulistb.Add(lbi2);
+                rows.Add(endRow);
             }
                 
-            return rulistb;
+            return rows;
         }
 
         private void addLine(ListBoxItem item, int deep)
@@ -482,14 +474,14 @@ namespace garneLix.ContrlAVG
         private void ListBox_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (SelectedItem == null) return;
-            ListBoxItem lx = SelectedItem as ListBoxItem;
+            ListBoxItem selected = SelectedItem as ListBoxItem;
             // A double-click on a row has already run that row's PreviewMouseDoubleClick.
             if (ContainerFromElement(e.OriginalSource as DependencyObject) != null) return;
             // A double-click elsewhere in the list is forwarded to the selected row's
             // PreviewMouseDoubleClick, so it acts as insert.
-            MouseButtonEventArgs temp = new MouseButtonEventArgs(Mouse.PrimaryDevice, 0, MouseButton.Left);
-            temp.RoutedEvent = ListBoxItem.PreviewMouseDoubleClickEvent;
-            lx.RaiseEvent(temp);
+            MouseButtonEventArgs doubleClick = new MouseButtonEventArgs(Mouse.PrimaryDevice, 0, MouseButton.Left);
+            doubleClick.RoutedEvent = ListBoxItem.PreviewMouseDoubleClickEvent;
+            selected.RaiseEvent(doubleClick);
         }
 
         /// <summary>
@@ -520,41 +512,41 @@ namespace garneLix.ContrlAVG
             DRegion et = lbi.Content as DRegion;
             // Branch headers (code 1000 and above) take no insert.
             if (et.code >= 1000) return;
-            List<DRegion> temp = null;
+            List<DRegion> siblings = null;
             if (et.parent == null)
             {
-                temp = evets;
+                siblings = evets;
             }
             else
-                temp = et.parent.regions;
+                siblings = et.parent.regions;
 
-            int index = temp.IndexOf(et);
-            int ts = Items.IndexOf(lbi);
-            Window rwin = Window.GetWindow(this);
+            int index = siblings.IndexOf(et);
+            int row = Items.IndexOf(lbi);
+            Window owner = Window.GetWindow(this);
             WEventCreat ec = new WEventCreat();
-            ec.Owner = rwin;
+            ec.Owner = owner;
             if (ec.ShowDialog() == true)
             {
                 // RevokeSave runs only after the dialog is accepted, so a cancelled dialog leaves
                 // no undo step.
                 RV.MainWindow.mainPlaneAVG.RevokeSave(map);
-                DRegion er = ec.RData;
-                er.parent = et.parent;
-                if (er.parent == null)
+                DRegion created = ec.RData;
+                created.parent = et.parent;
+                if (created.parent == null)
                 {
                     if (index == -1)
-                        evets.Add(er);
+                        evets.Add(created);
                     else
-                        evets.Insert(index, er);
+                        evets.Insert(index, created);
                 }
                 else
-                    er.addParent(index);
+                    created.addParent(index);
 
                 isUpdate = false;
 
                 // Only the new row is added, without an end row, because needAdd is false. The
                 // block's children are still flattened under it.
-                InsterEvent(ts, addEvent(new List<DRegion>() { er }, er.parent, false));
+                InsterEvent(row, addEvent(new List<DRegion>() { created }, created.parent, false));
                 oldIndex = SelectedIndex - 1;
                 reSelection();
 
@@ -574,41 +566,41 @@ namespace garneLix.ContrlAVG
             DRegion et = lbi.Content as DRegion;
             if (et.code >= 1000) return;
             RV.MainWindow.mainPlaneAVG.RevokeSave(map);
-            List<DRegion> temp = null;
+            List<DRegion> siblings = null;
             if (et.parent == null)
             {
-                temp = evets;
+                siblings = evets;
             }
             else
-                temp = et.parent.regions;
+                siblings = et.parent.regions;
 
-            int index = temp.IndexOf(et);
+            int index = siblings.IndexOf(et);
             // The new row goes after the selected row and the rows under it; on an end row
             // (index -1) it goes before that row, as the end of its list.
-            int ts = Items.IndexOf(lbi) + (index == -1 ? 0 : 1 + getEvent(et, isAddItem(et)).Count());
-            DRegion er = new DRegion(null, false);
-            er.type = 0;
+            int row = Items.IndexOf(lbi) + (index == -1 ? 0 : 1 + getEvent(et, isAddItem(et)).Count());
+            DRegion region = new DRegion(null, false);
+            region.type = 0;
             // Overwrites args[1] of the passed event before wrapping it. This assumes args has at
             // least two entries.
             e.args[1] = "";
-            er.events.Add(e);
-            er.parent = et.parent;
-            if (er.parent == null)
+            region.events.Add(e);
+            region.parent = et.parent;
+            if (region.parent == null)
             {
                 if (index == -1)
-                    evets.Add(er);
+                    evets.Add(region);
                 else
-                    evets.Insert(index + 1, er);
+                    evets.Insert(index + 1, region);
             }
             else
-                er.addParent(index == -1 ? -1 : index + 1);
+                region.addParent(index == -1 ? -1 : index + 1);
 
             isUpdate = false;
 
-            // ts matches index + 1 in the model (or the end of the list), so the new row sits
+            // row matches index + 1 in the model (or the end of the list), so the new row sits
             // directly after the selected region.
-            InsterEvent(ts, addEvent(new List<DRegion>() { er }, er.parent, false));
-            SelectedIndex = ts;
+            InsterEvent(row, addEvent(new List<DRegion>() { region }, region.parent, false));
+            SelectedIndex = row;
 
             updateImage(0);
             if (onChange != null)
@@ -633,15 +625,15 @@ namespace garneLix.ContrlAVG
             if (evt.regions != null)
             {
                 int index = Items.IndexOf(lbi) + 1;
-                int ad = index;
+                int last = index;
                 foreach (DRegion et in getEvent(evt, isAddItem(evt)))
                 {
-                    ad++;
+                    last++;
                 }
-                // ad starts at the first child row and counts one past the last, so it is stepped
+                // last starts at the first child row and counts one past the last, so it is stepped
                 // back to the last child row.
-                ad--;
-                for (int i = index; i <= ad; i++)
+                last--;
+                for (int i = index; i <= last; i++)
                 {
                     // Adding to SelectedItems raises SelectionChanged again. isUpdate keeps that
                     // re-entry from repeating the preview and button update.
@@ -665,9 +657,9 @@ namespace garneLix.ContrlAVG
                 for (int i = 0; i < et.regions.Count; i++)
                 {
                     yield return et.regions[i];
-                    foreach (DRegion et1 in getEvent(et.regions[i], isAddItem(et.regions[i])))
+                    foreach (DRegion child in getEvent(et.regions[i], isAddItem(et.regions[i])))
                     {
-                        yield return et1;
+                        yield return child;
                     }
                 }
                 if (isAdd)
@@ -691,17 +683,17 @@ namespace garneLix.ContrlAVG
             int minIndex = 999999999, minDeep = 999999999;
             for (int i = 0; i < SelectedItems.Count; i++)
             {
-                int temp = Items.IndexOf(SelectedItems[i]);
-                if (temp < minIndex)
-                    minIndex = temp;
+                int index = Items.IndexOf(SelectedItems[i]);
+                if (index < minIndex)
+                    minIndex = index;
                 DRegion et = (SelectedItems[i] as ListBoxItem).Content as DRegion;
                 if (et.Deep < minDeep)
                     minDeep = et.Deep;
             }
-            DRegion etx = (Items[minIndex] as ListBoxItem).Content as DRegion;
+            DRegion top = (Items[minIndex] as ListBoxItem).Content as DRegion;
             // Returns null when the topmost selected row is a branch header or an end row. Callers
             // treat null as "nothing to do".
-            if (etx.code >= 1000 || etx.code == -77)
+            if (top.code >= 1000 || top.code == -77)
                 return null;
             for (int i = minIndex; i < Items.Count; i++)
             {
@@ -782,36 +774,36 @@ namespace garneLix.ContrlAVG
 
         private void sCopy_Click(object sender, RoutedEventArgs e)
         {
-            List<DRegion> ls = getCtrlList();
-            if (ls != null)
+            List<DRegion> picked = getCtrlList();
+            if (picked != null)
             {
-                List<byte[]> bts = new List<byte[]>();
-                for (int i = 0; i < ls.Count; i++)
+                List<byte[]> bytes = new List<byte[]>();
+                for (int i = 0; i < picked.Count; i++)
                 {
-                    bts.Add(ls[i].write());
+                    bytes.Add(picked[i].write());
                 }
-                RF.SaveToClipboard(bts);
+                RF.SaveToClipboard(bytes);
             }
         }
 
         private void sCut_Click(object sender, RoutedEventArgs e)
         {
-            List<DRegion> ls = getCtrlList();
-            if (ls != null)
+            List<DRegion> picked = getCtrlList();
+            if (picked != null)
             {
-                List<byte[]> bts = new List<byte[]>();
-                for (int i = 0; i < ls.Count; i++)
+                List<byte[]> bytes = new List<byte[]>();
+                for (int i = 0; i < picked.Count; i++)
                 {
-                    bts.Add(ls[i].write());
+                    bytes.Add(picked[i].write());
                 }
-                RF.SaveToClipboard(bts);
+                RF.SaveToClipboard(bytes);
                 RV.MainWindow.mainPlaneAVG.RevokeSave(map);
-                for (int i = 0; i < ls.Count; i++)
+                for (int i = 0; i < picked.Count; i++)
                 {
-                    if (ls[i].parent == null)
-                        evets.Remove(ls[i]);
+                    if (picked[i].parent == null)
+                        evets.Remove(picked[i]);
                     else
-                        ls[i].parent.regions.Remove(ls[i]);
+                        picked[i].parent.regions.Remove(picked[i]);
                 }
                 isUpdate = false;
                 // Cut and paste save the selected index, rebuild every row from evets, then
@@ -895,16 +887,16 @@ namespace garneLix.ContrlAVG
 
         private void sDel_Click(object sender, RoutedEventArgs e)
         {
-            List<DRegion> ls = getCtrlList();
-            if (ls != null)
+            List<DRegion> picked = getCtrlList();
+            if (picked != null)
             {
                 RV.MainWindow.mainPlaneAVG.RevokeSave(map);
-                for (int i = 0; i < ls.Count; i++)
+                for (int i = 0; i < picked.Count; i++)
                 {
-                    if (ls[i].parent == null)
-                        evets.Remove(ls[i]);
+                    if (picked[i].parent == null)
+                        evets.Remove(picked[i]);
                     else
-                        ls[i].parent.regions.Remove(ls[i]);
+                        picked[i].parent.regions.Remove(picked[i]);
                 }
                 // isUpdate is cleared so the restored selection refreshes the preview again.
                 isUpdate = false;
@@ -997,16 +989,16 @@ namespace garneLix.ContrlAVG
             return et.code != 106 && et.code != 107;
         }
 
-        private void editorEvent(DRegion evt, Window rwin)
+        private void editorEvent(DRegion evt, Window owner)
         {
             if (evt.type == 1)//for
             {
-                DEvent tem = new DEvent(null, false);
-                tem.code = evt.code;
-                tem.args = evt.args;
-                tem.events = new List<DEvent>();
-                TMDif tm = new TMDif(map, tem);
-                tm.Owner = rwin;
+                DEvent head = new DEvent(null, false);
+                head.code = evt.code;
+                head.args = evt.args;
+                head.events = new List<DEvent>();
+                TMDif tm = new TMDif(map, head);
+                tm.Owner = owner;
                 if (tm.ShowDialog() == true)
                 {
                     // Branch rows past the dialog's new argument count are removed from the end.
@@ -1021,12 +1013,12 @@ namespace garneLix.ContrlAVG
                         // their children and only get new args.
                         if (evt.regions.Count - 1 < i)
                         {
-                            DRegion ter = new DRegion(evt, false);
-                            ter.type = 1000;
-                            ter.code = tm.data.events[i].code;
-                            ter.args = tm.data.events[i].args;
-                            ter.regions = new List<DRegion>();
-                            evt.regions.Add(ter);
+                            DRegion branch = new DRegion(evt, false);
+                            branch.type = 1000;
+                            branch.code = tm.data.events[i].code;
+                            branch.args = tm.data.events[i].args;
+                            branch.regions = new List<DRegion>();
+                            evt.regions.Add(branch);
                         }
                         else
                             evt.regions[i].args = new string[] { tm.data.args[i] };
@@ -1038,16 +1030,16 @@ namespace garneLix.ContrlAVG
             }
             else if (evt.type == 2)//if
             {
-                DEvent tem = new DEvent(null, false);
-                tem.code = evt.code;
-                tem.args = evt.args;
-                tem.events = new List<DEvent>();
-                TIf ti = new TIf(tem, null);
-                ti.Owner = rwin;
+                DEvent head = new DEvent(null, false);
+                head.code = evt.code;
+                head.args = evt.args;
+                head.events = new List<DEvent>();
+                TIf ti = new TIf(head, null);
+                ti.Owner = owner;
                 if (ti.ShowDialog() == true)
                 {
-                    DEvent er = TIf.DIf2DEvent(ti.data, tem);
-                    evt.args = er.args;
+                    DEvent edited = TIf.DIf2DEvent(ti.data, head);
+                    evt.args = edited.args;
                     // The else branch is the second region, code 2032. It is removed or added only
                     // when haveElse disagrees with the current count of 1 or 2.
                     if (!ti.data.haveElse && evt.regions.Count == 2)
@@ -1058,11 +1050,11 @@ namespace garneLix.ContrlAVG
                     }
                     else if (ti.data.haveElse && evt.regions.Count == 1)
                     {
-                        DRegion ter = new DRegion(evt, false);
-                        ter.type = 1000;
-                        ter.code = 2032;
-                        ter.regions = new List<DRegion>();
-                        evt.regions.Add(ter);
+                        DRegion branch = new DRegion(evt, false);
+                        branch.type = 1000;
+                        branch.code = 2032;
+                        branch.regions = new List<DRegion>();
+                        evt.regions.Add(branch);
 
                         Items.Clear();
                         InsterEvent(-1, addEvent(evets, null));
@@ -1071,12 +1063,12 @@ namespace garneLix.ContrlAVG
             }
             else if (evt.type == 4)//box
             {
-                DEvent tem = new DEvent(null, false);
-                tem.code = evt.code;
-                tem.args = evt.args;
-                tem.events = new List<DEvent>();
-                TMBox tm = new TMBox(null, tem);
-                tm.Owner = rwin;
+                DEvent head = new DEvent(null, false);
+                head.code = evt.code;
+                head.args = evt.args;
+                head.events = new List<DEvent>();
+                TMBox tm = new TMBox(null, head);
+                tm.Owner = owner;
                 if (tm.ShowDialog() == true)
                 {
                     if (tm.data.events.Count < evt.regions.Count)
@@ -1088,12 +1080,12 @@ namespace garneLix.ContrlAVG
                     {
                         if (evt.regions.Count - 1 < i)
                         {
-                            DRegion ter = new DRegion(evt, false);
-                            ter.type = 1000;
-                            ter.code = tm.data.events[i].code;
-                            ter.args = tm.data.events[i].args;
-                            ter.regions = new List<DRegion>();
-                            evt.regions.Add(ter);
+                            DRegion branch = new DRegion(evt, false);
+                            branch.type = 1000;
+                            branch.code = tm.data.events[i].code;
+                            branch.args = tm.data.events[i].args;
+                            branch.regions = new List<DRegion>();
+                            evt.regions.Add(branch);
                         }
                         else
                             evt.regions[i].args = tm.data.events[i].args;
@@ -1105,28 +1097,28 @@ namespace garneLix.ContrlAVG
             }
             else if (evt.type == 5)//dif
             {
-                DEvent tem = new DEvent(null, false);
-                tem.code = evt.code;
-                tem.args = evt.args;
-                tem.events = new List<DEvent>();
+                DEvent head = new DEvent(null, false);
+                head.code = evt.code;
+                head.args = evt.args;
+                head.events = new List<DEvent>();
 
                 for (int i = 0; i < evt.regions.Count; i++)
                 {
-                    DEvent temx = new DEvent(null, false);
-                    temx.code = evt.regions[i].code;
-                    temx.args = evt.regions[i].args;
-                    temx.events = new List<DEvent>();
+                    DEvent branchEvent = new DEvent(null, false);
+                    branchEvent.code = evt.regions[i].code;
+                    branchEvent.args = evt.regions[i].args;
+                    branchEvent.events = new List<DEvent>();
 
-                    tem.events.Add(temx);
+                    head.events.Add(branchEvent);
                 }
 
-                TADif td = new TADif(map, tem);
-                td.Owner = rwin;
+                TADif td = new TADif(map, head);
+                td.Owner = owner;
                 if (td.ShowDialog() == true)
                 {
                     // The dialog was seeded with one event per existing branch, so a shorter
                     // result means branches were deleted.
-                    if (td.data.events.Count < tem.events.Count)
+                    if (td.data.events.Count < head.events.Count)
                         for (int i = evt.regions.Count - 1; i >= td.data.events.Count; i--)
                             evt.regions.RemoveAt(i);
 
@@ -1135,12 +1127,12 @@ namespace garneLix.ContrlAVG
                     {
                         if (evt.regions.Count - 1 < i)
                         {
-                            DRegion ter = new DRegion(evt, false);
-                            ter.type = 1000;
-                            ter.code = td.data.events[i].code;
-                            ter.args = td.data.events[i].args;
-                            ter.regions = new List<DRegion>();
-                            evt.regions.Add(ter);
+                            DRegion branch = new DRegion(evt, false);
+                            branch.type = 1000;
+                            branch.code = td.data.events[i].code;
+                            branch.args = td.data.events[i].args;
+                            branch.regions = new List<DRegion>();
+                            evt.regions.Add(branch);
                         }
                         else
                             evt.regions[i].args = RP.Copy(td.data.events[i].args);
@@ -1224,9 +1216,9 @@ namespace garneLix.ContrlAVG
             for (int i = 0; i < Items.Count; i++)
             {
                 ListBoxItem lbi = Items[i] as ListBoxItem;
-                DRegion er = lbi.Content as DRegion;
+                DRegion region = lbi.Content as DRegion;
                 // Regions are matched by reference, not by value.
-                if (er == timer.Tag)
+                if (region == timer.Tag)
                 {
                     SelectedItem = lbi;
                     ScrollIntoView(lbi);
