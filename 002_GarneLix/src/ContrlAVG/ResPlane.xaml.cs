@@ -34,72 +34,72 @@ namespace garneLix.ContrlAVG
             }
         }
         /// <summary>
-        /// Rebuilds the breadcrumb from the path relative to root b, with bname as the first crumb.
-        /// For example, with b "D:\\P\\Background/" and path "D:\\P\\Background/a\\c\\", the text
+        /// Rebuilds the breadcrumb from the path relative to root, with rootName as the first crumb.
+        /// For example, with root "D:\\P\\Background/" and path "D:\\P\\Background/a\\c\\", the text
         /// "背景\\a\\c\\" splits into 背景, a, c. Empty pieces from doubled or trailing slashes are
         /// dropped.
         /// </summary>
-        private void updateDir(string path, string b, string bname, int type)
+        private void updateDir(string path, string root, string rootName, int type)
         {
             dir.Children.Clear();
-            string exA = bname+"\\"+path.Replace('/', '\\').Replace(b.Replace('/', '\\'), "");
-            string[] exS = exA.Split('\\');
-            List<string> ex = new List<string>();
-            for (int i = 0; i < exS.Length; i++)
+            string relative = rootName+"\\"+path.Replace('/', '\\').Replace(root.Replace('/', '\\'), "");
+            string[] parts = relative.Split('\\');
+            List<string> crumbs = new List<string>();
+            for (int i = 0; i < parts.Length; i++)
             {
-                if(exS[i].Length>0)
-                ex.Add(exS[i]);
+                if(parts[i].Length>0)
+                crumbs.Add(parts[i]);
             }
-            for (int i = 0; i < ex.Count; i++)
+            for (int i = 0; i < crumbs.Count; i++)
             {
-                var a = new System.Windows.Controls.TextBlock();
-                a.Text = ex[i];
+                var crumb = new System.Windows.Controls.TextBlock();
+                crumb.Text = crumbs[i];
                 // The last crumb is the current folder, so it stays plain text with no click
                 // handler.
-                if (i == ex.Count - 1)
+                if (i == crumbs.Count - 1)
                 {
 
                 }
                 else
                 {
-                    a.Foreground=Brushes.Blue;
-                    a.Cursor = System.Windows.Input.Cursors.Hand;
-                    a.MouseDown+=Tb_MouseDown;
+                    crumb.Foreground=Brushes.Blue;
+                    crumb.Cursor = System.Windows.Input.Cursors.Hand;
+                    crumb.MouseDown+=Tb_MouseDown;
                     // Tag carries the tile type and the full path up to this crumb, which
                     // Tb_MouseDown reads back.
-                    a.Tag = new object[] { type, makePath(b, ex, i, bname) };
+                    crumb.Tag = new object[] { type, makePath(root, crumbs, i, rootName) };
                 }
 
-                dir.Children.Add(a);
-                var s = new TextBlock();
-                s.Text = "\\";
-                s.Margin = new Thickness(3, 0, 3, 0);
-                dir.Children.Add(s);
+                dir.Children.Add(crumb);
+                var separator = new TextBlock();
+                separator.Text = "\\";
+                separator.Margin = new Thickness(3, 0, 3, 0);
+                dir.Children.Add(separator);
             }
         }
         /// <summary>
-        /// Joins root baseP and crumbs 0..max, skipping the bname crumb, each followed by a
+        /// Joins root baseP and crumbs 0..max, skipping the rootName crumb, each followed by a
         /// backslash. For crumbs 背景, a, c with max 1, this gives baseP + "a\\".
         /// </summary>
-        private string makePath(string baseP, List<string> path, int max, string bname)
+        private string makePath(string baseP, List<string> path, int max, string rootName)
         {
-            string ex = "";
-            ex += baseP;
+            string result = "";
+            result += baseP;
             for (int i = 0; i <= max; i++)
             {
-                if (path[i] != bname)
+                if (path[i] != rootName)
                 {
-                    ex += path[i] + "\\";
+                    result += path[i] + "\\";
                 }
             }
-            return ex;
+            return result;
         }
         private void Tb_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            var a = sender as TextBlock;
-            var d = a.Tag as object[];
-            int type = (int)d[0];
-            string path = (string)d[1];
+            var crumb = sender as TextBlock;
+            var tag = crumb.Tag as object[];
+            int type = (int)tag[0];
+            string path = (string)tag[1];
             resMain.Children.Clear();
             if (type == 0)
             {
@@ -124,8 +124,8 @@ namespace garneLix.ContrlAVG
         private void res1_Checked(object sender, RoutedEventArgs e)
         {
             resMain.Children.Clear();
-            var rd = sender as RadioButton;
-            nowRadio = rd;
+            var radio = sender as RadioButton;
+            nowRadio = radio;
             // While something is playing (the stop button is visible), the player bar stays
             // visible even on non-music tabs.
             if (musicStop.Visibility != Visibility.Visible)
@@ -133,34 +133,34 @@ namespace garneLix.ContrlAVG
                 musicPlay.Visibility = Visibility.Hidden;
             }
 
-            if (rd == res1)
+            if (radio == res1)
             {
                 initBackGround(RV.WorkPath + basePath[0]);
             }
-            else if (rd == res2)
+            else if (radio == res2)
             {
                 initHalf(RV.WorkPath + basePath[1]);
             }
-            else if (rd == res3)
+            else if (radio == res3)
             {
                 initAnim();
             }
-            else if (rd == res4)
+            else if (radio == res4)
             {
                 initMusic(RV.WorkPath + basePath[3],3);
                 musicPlay.Visibility = Visibility.Visible;
             }
-            else if (rd == res5)
+            else if (radio == res5)
             {
                 initMusic(RV.WorkPath + basePath[4],4);
                 musicPlay.Visibility = Visibility.Visible;
             }
-            else if (rd == res6)
+            else if (radio == res6)
             {
                 initMusic(RV.WorkPath + basePath[5],5);
                 musicPlay.Visibility = Visibility.Visible;
             }
-            else if (rd == res7)
+            else if (radio == res7)
             {
                 initMusic1001();
                 musicPlay.Visibility = Visibility.Visible;
@@ -175,24 +175,24 @@ namespace garneLix.ContrlAVG
             reLoad();
             for (int i = 0; i < RV.NowSettingAVG.setAnim.Count; i++)
             {
-                DResAnimBase d = RV.NowSettingAVG.setAnim[i];
-                if (d is DResAnimParticle)
+                DResAnimBase anim = RV.NowSettingAVG.setAnim[i];
+                if (anim is DResAnimParticle)
                 {
-                    DResAnimParticle p = d as DResAnimParticle;
+                    DResAnimParticle p = anim as DResAnimParticle;
                     if (p.files.Count > 0)
                     {
                         var path = RV.WorkPath + basePath[2] + p.files[0];
                         if (System.IO.File.Exists(path))
                         {
                             BitmapImage bi = RF.CacheGet(path,false);
-                            makeAnim(bi, d, d.name, new Rect(0, 0, bi.Width, bi.Height));
+                            makeAnim(bi, anim, anim.name, new Rect(0, 0, bi.Width, bi.Height));
                         }
                     }
                 }
                 else
-                if (d is DResAnimFrame)
+                if (anim is DResAnimFrame)
                 {
-                    DResAnimFrame f = d as DResAnimFrame;
+                    DResAnimFrame f = anim as DResAnimFrame;
                     var path = RV.WorkPath + basePath[2] + f.file;
                     if (System.IO.File.Exists(path))
                     {
@@ -214,21 +214,21 @@ namespace garneLix.ContrlAVG
         private void initBackGround(string path)
         {
             reLoad();
-            var a = new System.IO.DirectoryInfo(path);
-            var flies = a.GetFileSystemInfos();
-            foreach (var item in flies)
+            var folder = new System.IO.DirectoryInfo(path);
+            var files = folder.GetFileSystemInfos();
+            foreach (var item in files)
             {
                 if (item is System.IO.DirectoryInfo)
                 {
                     var bitmap = RF.loadBitmapFormApp("Picture/Button/ButtonFlies.png");
-                    string obj;
+                    string tag;
                     bool isDir = false;
-                    obj = item.FullName;
+                    tag = item.FullName;
                     isDir = true;
-                    makeButton(bitmap, obj, 133, 80, isDir, item.Name, 0);
+                    makeButton(bitmap, tag, 133, 80, isDir, item.Name, 0);
                 }
             }
-            foreach (var item in flies)
+            foreach (var item in files)
             {
                 if (item is System.IO.DirectoryInfo)
                 {
@@ -252,21 +252,21 @@ namespace garneLix.ContrlAVG
         private void initHalf(string path)
         {
             reLoad();
-            var a = new System.IO.DirectoryInfo(path);
-            var flies = a.GetFileSystemInfos();
-            foreach (var item in flies)
+            var folder = new System.IO.DirectoryInfo(path);
+            var files = folder.GetFileSystemInfos();
+            foreach (var item in files)
             {
                 if (item is System.IO.DirectoryInfo)
                 {
                     var bitmap = RF.CacheLoadApp("Picture/Button/ButtonFlies.png");
-                    string obj;
+                    string tag;
                     bool isDir = false;
-                    obj = item.FullName;
+                    tag = item.FullName;
                     isDir = true;
-                    makeButton(bitmap, obj, 80, 80, isDir, item.Name, 1);
+                    makeButton(bitmap, tag, 80, 80, isDir, item.Name, 1);
                 }
             }
-            foreach (var item in flies)
+            foreach (var item in files)
             {
                 if (item is System.IO.DirectoryInfo)
                 {
@@ -290,18 +290,17 @@ namespace garneLix.ContrlAVG
         /// The ratio here is not applied: animation tiles always use a fixed 75x75 size, and rect
         /// picks the shown frame area.
         /// </summary>
-        private void makeAnim(BitmapImage bitmap, DResAnimBase obj, string name, Rect rect)
+        private void makeAnim(BitmapImage bitmap, DResAnimBase tag, string name, Rect rect)
         {
             var b = new iFImageRadio();
             b.Image = bitmap;
-            var bstyle = this.FindResource("RadioBImage") as Style;
-            b.Style = bstyle;
+            b.Style = this.FindResource("RadioBImage") as Style;
             double ratio = 1;
             ratio = 75 / bitmap.Height;
             b.Msg = name;
             b.Width = 75;
             b.Height = 75;
-            b.Tag = obj;
+            b.Tag = tag;
             b.type = 2;
             resMain.Children.Add(b);
             b.Units = BrushMappingMode.Absolute;
@@ -389,25 +388,25 @@ namespace garneLix.ContrlAVG
         private void initMusic(string path, int index)
         {
             reLoad();
-            var a = new System.IO.DirectoryInfo(path);
-            var flies = a.GetFileSystemInfos();
-            foreach (var item in flies)
+            var folder = new System.IO.DirectoryInfo(path);
+            var files = folder.GetFileSystemInfos();
+            foreach (var item in files)
             {
                 BitmapImage bitmap = null;
-                string obj;
+                string tag;
                 bool isDir = false;
                 if (item is System.IO.DirectoryInfo)
                 {
                     bitmap = RF.CacheLoadApp("Picture/Button/ButtonFlies.png");
-                    obj = item.FullName;
+                    tag = item.FullName;
                     isDir = true;
-                    makeMusic(bitmap, obj, isDir, item.Name, index);
+                    makeMusic(bitmap, tag, isDir, item.Name, index);
                 }
             }
-            foreach (var item in flies)
+            foreach (var item in files)
             {
                 BitmapImage bitmap = null;
-                string obj;
+                string tag;
                 bool isDir = false;
                 if (item is System.IO.DirectoryInfo)
                 {
@@ -430,8 +429,8 @@ namespace garneLix.ContrlAVG
                         {
                             bitmap = RF.loadBitmapFormApp("Picture/Button/ButtonSound.png");
                         }
-                        obj = item.FullName;
-                        makeMusic(bitmap, obj, isDir, item.Name, index);
+                        tag = item.FullName;
+                        makeMusic(bitmap, tag, isDir, item.Name, index);
                     }
                 }
             }
@@ -444,19 +443,17 @@ namespace garneLix.ContrlAVG
         /// bitmap with maxH 80 gives ratio 0.4 and a 160x80 tile. A null bitmap returns null and
         /// adds nothing.
         /// </summary>
-        private iFImageRadio makeButton(BitmapImage bitmap, object obj, double maxW, double maxH, bool isDir, string name, int type)
+        private iFImageRadio makeButton(BitmapImage bitmap, object tag, double maxW, double maxH, bool isDir, string name, int type)
         {
             if (bitmap == null) return null;
             var b = new iFImageRadio();
             b.Image = bitmap;
-            var bstyle = this.FindResource("RadioBImage") as Style;
-            b.Style = bstyle;
-            double ratio = 1;
-            ratio = maxH / bitmap.Height;
+            b.Style = this.FindResource("RadioBImage") as Style;
+            double ratio = maxH / bitmap.Height;
             b.Msg = name;
             b.Width = bitmap.Width * ratio;
             b.Height = bitmap.Height * ratio;
-            b.Tag = obj;
+            b.Tag = tag;
             b.type = type;
             resMain.Children.Add(b);
             b.Units = BrushMappingMode.Absolute;
@@ -516,18 +513,16 @@ namespace garneLix.ContrlAVG
         /// the main panel they start a drag, and otherwise checking one reports its Tag to onChange
         /// subscribers.
         /// </summary>
-        private void makeMusic(BitmapImage bitmap, object obj, bool isDir, string name, int type)
+        private void makeMusic(BitmapImage bitmap, object tag, bool isDir, string name, int type)
         {
             var b = new iFImageRadio();
             b.Image = bitmap;
-            var bstyle = this.FindResource("RadioBImage") as Style;
-            b.Style = bstyle;
-            double ratio = 1;
-            ratio = 80 / bitmap.Height;
+            b.Style = this.FindResource("RadioBImage") as Style;
+            double ratio = 80 / bitmap.Height;
             b.Msg = name;
             b.Width = bitmap.Width * ratio;
             b.Height = bitmap.Height * ratio;
-            b.Tag = obj;
+            b.Tag = tag;
             b.type = type;
             resMain.Children.Add(b);
             b.Units = BrushMappingMode.Absolute;
@@ -631,10 +626,10 @@ namespace garneLix.ContrlAVG
 
         private void Iim_MouseLeave(object sender, MouseEventArgs e)
         {
-            var op = this.Resources["iFPopup"] as Popup;
-            if (op.IsOpen)
+            var popup = this.Resources["iFPopup"] as Popup;
+            if (popup.IsOpen)
             {
-                op.IsOpen = false;
+                popup.IsOpen = false;
             }
         }
 
@@ -644,29 +639,29 @@ namespace garneLix.ContrlAVG
         /// </summary>
         private void Iim_MouseEnter(object sender, MouseEventArgs e)
         {
-            var o = sender as iFImageRadio;
-            var op = this.Resources["iFPopup"] as Popup;
-            op.Tag = o;
-            if (op.IsOpen)
+            var tile = sender as iFImageRadio;
+            var popup = this.Resources["iFPopup"] as Popup;
+            popup.Tag = tile;
+            if (popup.IsOpen)
             {
-                op.IsOpen = false;
+                popup.IsOpen = false;
             }
 
             // The placement target is the panel rather than the tile.
-            op.PlacementTarget = this;
-            var p = op.Child as PreviewPic;
-            if (p != null)
+            popup.PlacementTarget = this;
+            var preview = popup.Child as PreviewPic;
+            if (preview != null)
             {
-                p.pop = op;
-                if (o.type == 2)
+                preview.pop = popup;
+                if (tile.type == 2)
                 {
-                    p.setAnim(o.Tag as DResAnimBase);
+                    preview.setAnim(tile.Tag as DResAnimBase);
                 }
                 else
                 {
-                    p.setImage(o.Image);
+                    preview.setImage(tile.Image);
                 }
-                op.IsOpen = true;
+                popup.IsOpen = true;
             }
         }
 
@@ -712,7 +707,7 @@ namespace garneLix.ContrlAVG
         private void in_Click(object sender, RoutedEventArgs e)
         {
             if (nowRadio == null) return;
-            var rb = nowRadio as RadioButton;
+            var rb = nowRadio;
             if (rb == res1)
             {
                 System.Diagnostics.Process.Start(RV.WorkPath + basePath[0]);
@@ -818,7 +813,6 @@ namespace garneLix.ContrlAVG
                 {
                     foreach (var item in loadImage)
                     {
-                        double mi = 0.2;
                         // Thumbnails are cached in RV.CB under the file path plus "_max". An
                         // existing entry is refreshed when checkFile reports the file, and a
                         // missing one is created and stored.
