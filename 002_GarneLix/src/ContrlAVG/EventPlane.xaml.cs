@@ -1063,20 +1063,20 @@ namespace garneLix.ContrlAVG
                         found = true;
                         DMods.Mod mod = Root.RV.Mods.mods[x];
 
-                        MenuItem item = new MenuItem();
-                        item.Header = mod.project.name;
+                        MenuItem modItem = new MenuItem();
+                        modItem.Header = mod.project.name;
 
                         for (int d = 0; d < mod.project.triggers.Count; d++)
                         {
-                            MenuItem item2 = new MenuItem();
-                            item2.Header = mod.project.triggers[d].name;
-                            item2.Click += Mi2_Click;
+                            MenuItem triggerItem = new MenuItem();
+                            triggerItem.Header = mod.project.triggers[d].name;
+                            triggerItem.Click += Mi2_Click;
                             // The Tag stores the trigger and its mod key for Mi2_Click. Element
                             // order matters: [0] is the trigger and [1] is the key.
-                            item2.Tag = new object[] { mod.project.triggers[d], mod.key };
-                            item.Items.Add(item2);
+                            triggerItem.Tag = new object[] { mod.project.triggers[d], mod.key };
+                            modItem.Items.Add(triggerItem);
                         }
-                        mod_menu.Items.Add(item);
+                        mod_menu.Items.Add(modItem);
                     }
                 }
             }
@@ -1107,10 +1107,10 @@ namespace garneLix.ContrlAVG
         {
             pop.StaysOpen = true;
 
-            MenuItem item2 = sender as MenuItem;
-            object[] itemTag = item2.Tag as object[];
-            DModTrigger trigger = itemTag[0] as DModTrigger;
-            string modKey = itemTag[1] as string;//Tag
+            MenuItem triggerItem = sender as MenuItem;
+            object[] tag = triggerItem.Tag as object[];
+            DModTrigger trigger = tag[0] as DModTrigger;
+            string modKey = tag[1] as string;//Tag
             if (trigger.args.Count > 0)
             {
                 TWMod build = new TWMod(modKey, trigger, null);
@@ -1124,13 +1124,13 @@ namespace garneLix.ContrlAVG
             }
             else
             {
-                DEvent ev2 = new DEvent(null, false);
-                ev2.code = -32286;
+                DEvent triggerEvent = new DEvent(null, false);
+                triggerEvent.code = -32286;
                 // The Φ separator must match the Split in sEdit_Click, which reads keys[0] as the
                 // mod key and keys[1] as the trigger key.
-                ev2.args = new string[] { modKey + "Φ" + trigger.key };
+                triggerEvent.args = new string[] { modKey + "Φ" + trigger.key };
 
-                addItems(ev2);
+                addItems(triggerEvent);
             }
             pop.StaysOpen = false;
         }
