@@ -27,9 +27,9 @@ namespace garneLix.Game
 
         public double Height;
 
-        public virtual event iFDelegate onClick { add { si += value; } remove { si -= value; } }
+        public virtual event iFDelegate onClick { add { click += value; } remove { click -= value; } }
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-        private iFDelegate si;
+        private iFDelegate click;
         public delegate void iFDelegate();
         
         private DColor color;
@@ -48,7 +48,7 @@ namespace garneLix.Game
         public double spacingH = 1;
         public double spacingV = 1.2;
         
-        private bool setB = true;
+        private bool boxVisible = true;
 
         private string oldName;
         private string oldMsg;
@@ -134,10 +134,10 @@ namespace garneLix.Game
                 pos.dispose();
                 pos = null;
             }
-            Bitmap gb = RF.LoadBitmap(RV.WorkPath + @"/picture/" + data.cursorPath);
-            if(gb!=null)
+            Bitmap bitmap = RF.LoadBitmap(RV.WorkPath + @"/picture/" + data.cursorPath);
+            if(bitmap!=null)
             {
-                pos = new USprite(canvas, gb, new Rect());
+                pos = new USprite(canvas, bitmap, new Rect());
                 pos.Z = 8010;
             }
         }
@@ -216,10 +216,10 @@ namespace garneLix.Game
             // by height from path2, using the x1/x2/y1/y2 edges.
             if (block.type == 0)
             {
-                Bitmap gb = RF.LoadBitmap(RV.WorkPath + @"/picture/" + block.path1);
-                if (gb == null)
+                Bitmap bitmap = RF.LoadBitmap(RV.WorkPath + @"/picture/" + block.path1);
+                if (bitmap == null)
                     return null;
-                USprite sp = new USprite(canvas,gb, new Rect());
+                USprite sp = new USprite(canvas,bitmap, new Rect());
                 sp.X = block.dx;
                 sp.Y = block.dy;
                 sp.Z = z;
@@ -227,11 +227,11 @@ namespace garneLix.Game
             }
             else
             {
-                Bitmap gb = RF.LoadBitmap(RV.WorkPath + @"/picture/" + block.path2);
-                if (gb == null)
+                Bitmap bitmap = RF.LoadBitmap(RV.WorkPath + @"/picture/" + block.path2);
+                if (bitmap == null)
                     return null;
-                var ib = USprite.getAutoPic(gb, block.width, block.height, block.x1, block.x2, block.y1, block.y2);
-                USprite sp = new USprite(canvas, ib, new Rect());
+                var stretched = USprite.getAutoPic(bitmap, block.width, block.height, block.x1, block.x2, block.y1, block.y2);
+                USprite sp = new USprite(canvas, stretched, new Rect());
                 
                 sp.X = block.dx;
                 sp.Y = block.dy;
@@ -245,10 +245,10 @@ namespace garneLix.Game
         /// </summary>
         public USprite LoadButton(DSetMessage.DSetMsgButton button, int z)
         {
-            Bitmap gb = RF.LoadBitmap(RV.WorkPath + @"/picture/" + button.path1);
-            if (gb == null)
+            Bitmap bitmap = RF.LoadBitmap(RV.WorkPath + @"/picture/" + button.path1);
+            if (bitmap == null)
                 return null;
-            USprite sp = new USprite(canvas, gb, new Rect());
+            USprite sp = new USprite(canvas, bitmap, new Rect());
             // The caption uses the same inline format as names: "size=" plus the size, "e", then
             // the colour and the text.
             sp.drawText("size="+ button.textSize.ToString()+ "e"
@@ -289,7 +289,7 @@ namespace garneLix.Game
         }
         public void drawName(string name)
         {
-            // An empty name hides the plate. The name box follows setB when a name is shown, so a
+            // An empty name hides the plate. The name box follows boxVisible when a name is shown, so a
             // box hidden by setThis stays hidden.
             if (name.Length <= 0)
             {
@@ -301,20 +301,20 @@ namespace garneLix.Game
             {
                 nameDraw.Visible = true;
                 if (nameBack != null)
-                    nameBack.Visible = setB;
+                    nameBack.Visible = boxVisible;
             }
 
-            string str = "size="+data.nameText.textSize.ToString()+ "e"
+            string markup = "size="+data.nameText.textSize.ToString()+ "e"
                 +data.nameText.textColor.TColor() + name;
             
-            System.Windows.Size s = USprite.drawSize(str, false);
+            System.Windows.Size size = USprite.drawSize(markup, false);
 
             // The name bitmap is replaced to fit the measured text, so a long name is not clipped
             // by the previous size.
             nameDraw.disposeBitmap();
-            nameDraw.setBitmap(new Bitmap((int)s.Width, (int)s.Height));
+            nameDraw.setBitmap(new Bitmap((int)size.Width, (int)size.Height));
             
-            nameDraw.drawText(str,0,0, data.nameText.effect, data.nameText.effectColor, false);
+            nameDraw.drawText(markup,0,0, data.nameText.effect, data.nameText.effectColor, false);
             
             if (nameBack != null)
             {
@@ -340,8 +340,8 @@ namespace garneLix.Game
             {
                 // Without a name box, position comes from the config offsets plus the last point
                 // given to setPoint.
-                nameDraw.X = data.nameBlock.dx + data.nameText.dx + rX;
-                nameDraw.Y = data.nameBlock.dy + data.nameText.dy + rY;
+                nameDraw.X = data.nameBlock.dx + data.nameText.dx + lastX;
+                nameDraw.Y = data.nameBlock.dy + data.nameText.dy + lastY;
             }
         }
         
@@ -350,8 +350,8 @@ namespace garneLix.Game
         /// </summary>
         private void drawMsg()
         {
-            double wx = dx;
-            double wy = dy;
+            double penX = dx;
+            double penY = dy;
             
             while (true)
             {
@@ -371,12 +371,12 @@ namespace garneLix.Game
                     // groups are not split across lines. This only applies while the box image is
                     // shown. Without it the text area is the full game screen and text never
                     // wraps.
-                    if (talkBack!=null && talkBack.Visible && wx + dw >= data.msgText.width - this.dw)
+                    if (talkBack!=null && talkBack.Visible && penX + dw >= data.msgText.width - this.dw)
                     {
                         // ch is still "" here, so the line height is measured for an empty string
                         // at the current font size.
-                        wy += IFont.getHeight(ch, this.fontSize) * spacingV;
-                        wx = dx;
+                        penY += IFont.getHeight(ch, this.fontSize) * spacingV;
+                        penX = dx;
                     }
                 }
 
@@ -392,8 +392,8 @@ namespace garneLix.Game
                 // A line-break marker moves down one line, measured at the current font size.
                 if (c == 0xea60)//换行
                 {
-                    wy += IFont.getHeight(ch, this.fontSize) * spacingV;
-                    wx = dx;
+                    penY += IFont.getHeight(ch, this.fontSize) * spacingV;
+                    penX = dx;
                     continue;
                 }
                 else if (c == 0xea61)//颜色修改
@@ -454,8 +454,8 @@ namespace garneLix.Game
                     // The number picks a variable. If no variable has that number, the reference
                     // is dropped. Otherwise its string value is placed in front of the rest and
                     // drawn, but any markup inside that value is not expanded.
-                    int did = int.Parse(strs[0]);
-                    DValue val = RF.FindValue(did);
+                    int valueId = int.Parse(strs[0]);
+                    DValue val = RF.FindValue(valueId);
                     if (val != null)
                     {
                         this.drawText = val.getStringValue() + strs[1];
@@ -470,33 +470,33 @@ namespace garneLix.Game
                 //描边
                 if (data.msgText.effect == 1)
                 {
-                    talkDraw.drawTextQ(ch, (int)(wx) + 1, (int)(wy) + 1, data.msgText.effectColor,this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX) + 1, (int)(penY) + 1, data.msgText.effectColor,this.fontSize);
                 }
                 else if (data.msgText.effect == 2)
                 {
-                    talkDraw.drawTextQ(ch, (int)(wx) + 1, (int)(wy), data.msgText.effectColor, this.fontSize);
-                    talkDraw.drawTextQ(ch, (int)(wx) + 1, (int)(wy) + 1, data.msgText.effectColor, this.fontSize);
-                    talkDraw.drawTextQ(ch, (int)(wx), (int)(wy) + 1, data.msgText.effectColor, this.fontSize);
-                    talkDraw.drawTextQ(ch, (int)(wx) - 1, (int)(wy) + 1, data.msgText.effectColor, this.fontSize);
-                    talkDraw.drawTextQ(ch, (int)(wx) - 1, (int)(wy), data.msgText.effectColor, this.fontSize);
-                    talkDraw.drawTextQ(ch, (int)(wx) - 1, (int)(wy) - 1, data.msgText.effectColor, this.fontSize);
-                    talkDraw.drawTextQ(ch, (int)(wx), (int)(wy) - 1, data.msgText.effectColor, this.fontSize);
-                    talkDraw.drawTextQ(ch, (int)(wx) + 1, (int)(wy) - 1, data.msgText.effectColor, this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX) + 1, (int)(penY), data.msgText.effectColor, this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX) + 1, (int)(penY) + 1, data.msgText.effectColor, this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX), (int)(penY) + 1, data.msgText.effectColor, this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX) - 1, (int)(penY) + 1, data.msgText.effectColor, this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX) - 1, (int)(penY), data.msgText.effectColor, this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX) - 1, (int)(penY) - 1, data.msgText.effectColor, this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX), (int)(penY) - 1, data.msgText.effectColor, this.fontSize);
+                    talkDraw.drawTextQ(ch, (int)(penX) + 1, (int)(penY) - 1, data.msgText.effectColor, this.fontSize);
                 }
-                talkDraw.drawTextQ(ch, (int)(wx), (int)(wy), this.color, this.fontSize);
+                talkDraw.drawTextQ(ch, (int)(penX), (int)(penY), this.color, this.fontSize);
 
                 // The pen moves by the glyph width times spacingH. With spacingH 1.2, a 20 px wide
                 // glyph moves the pen by 24 px.
-                wx += IFont.getWidth(ch, this.fontSize) * spacingH;
+                penX += IFont.getWidth(ch, this.fontSize) * spacingH;
 
                 if (talkBack != null && talkBack.Visible)
                 {
                     // Wrap within a group once the pen passes the text width minus the space kept
                     // for a right-hand face (dw).
-                    if (wx > data.msgText.width - this.dw)
+                    if (penX > data.msgText.width - this.dw)
                     {
-                        wx = dx;
-                        wy += IFont.getHeight(ch, this.fontSize) * spacingV;
+                        penX = dx;
+                        penY += IFont.getHeight(ch, this.fontSize) * spacingV;
                     }
                 }
             }
@@ -513,18 +513,18 @@ namespace garneLix.Game
             // Measures the widest line of a group in the same way drawMsg draws it, so the two
             // loops must skip the same markers. Line height here uses a fixed 1.2 rather than
             // spacingV. It does not affect the returned width.
-            string str = new string(msg.ToCharArray());
+            string rest = msg;
             int fontsize = fs;
             double maxwidth = 0;
             double dwidth = 0;
             double dheight = 0;
             while (true)
             {
-                if (str.Length <= 0)//结束
+                if (rest.Length <= 0)//结束
                     break;
 
-                string ch = str.Substring(0, 1);
-                str = str.Substring(1);
+                string ch = rest.Substring(0, 1);
+                rest = rest.Substring(1);
 
                 char c = ch.ToCharArray()[0];
                 if (c == 0xea60)//换行
@@ -535,16 +535,16 @@ namespace garneLix.Game
                 }
                 else if (c == 0xea61)//颜色修改
                 {
-                    string[] strs = TextToTemp(str, "#","e",@"(,|，)");
-                    str = strs[1];
+                    string[] strs = TextToTemp(rest, "#","e",@"(,|，)");
+                    rest = strs[1];
                     continue;
                 }
                 else if (c == 0xea62)//字体大小修改
                 {
-                    string[] strs = TextToTemp(str, "#", "e", @"(,|，)");
+                    string[] strs = TextToTemp(rest, "#", "e", @"(,|，)");
                     // A size change inside the group affects the width of the glyphs after it.
                     fontsize =int.Parse(strs[0]);
-                    str = strs[1];
+                    rest = strs[1];
                     continue;
                 }
                 else if (c == 0xeac4)
@@ -565,8 +565,8 @@ namespace garneLix.Game
                 }
                 else if (c == 0xeac8)
                 {
-                    string[] strs = TextToTemp(str, "#", "e", @"(,|，)");
-                    str = strs[1];
+                    string[] strs = TextToTemp(rest, "#", "e", @"(,|，)");
+                    rest = strs[1];
                     continue;
                 }
                 else if (c == 0xeac9)
@@ -579,19 +579,19 @@ namespace garneLix.Game
                 }
                 else if (c == 0xea63)
                 {
-                    string[] strs = TextToTemp(str, "#", "e", @"(,|，)");
+                    string[] strs = TextToTemp(rest, "#", "e", @"(,|，)");
 
-                    int did = int.Parse(strs[0]);
-                    DValue val = RF.FindValue(did);
+                    int valueId = int.Parse(strs[0]);
+                    DValue val = RF.FindValue(valueId);
                     if (val != null)
                     {
                         // The variable's value is measured as plain text in place of the
                         // reference.
-                        str = val.getStringValue() + strs[1];
+                        rest = val.getStringValue() + strs[1];
                     }
                     else
                     {
-                        str = strs[1];
+                        rest = strs[1];
                     }
 
                     continue;
@@ -617,31 +617,30 @@ namespace garneLix.Game
             // Takes the text between the first "#" and the first "e" as the argument. For
             // "#FF0000e,hi" the argument is "FF0000" and the rest is ",hi". Both searches run on
             // the whole string, so the argument itself must not contain "e".
-            string str = mainText.Substring(mainText.IndexOf(s) + 1, mainText.IndexOf(e) - (mainText.IndexOf(s) + 1));
+            string argument = mainText.Substring(mainText.IndexOf(s) + 1, mainText.IndexOf(e) - (mainText.IndexOf(s) + 1));
             // Drops the argument plus one character per delimiter, on the assumption that "#" is
             // the first character of mainText.
-            mainText = mainText.Substring(str.Length + s.Length + e.Length);
+            mainText = mainText.Substring(argument.Length + s.Length + e.Length);
 
             // ASCII and full-width commas inside the argument become ";", so "1，2" gives "1;2".
-            string temp = Regex.Replace(str, rex, ";");
+            string semicolons = Regex.Replace(argument, rex, ";");
 
             // Only hex digits and ";" survive, so a colour or a number argument keeps its digits
             // but loses any spaces or letters beyond f.
-            string temp1 = Regex.Replace(temp, @"[^0-9a-fA-F;]", "");
+            string hexOnly = Regex.Replace(semicolons, @"[^0-9a-fA-F;]", "");
             // Repeated separators collapse into one, so "1;;2" becomes "1;2".
-            string fff = Regex.Replace(temp1, @";{2,}", ";");
+            string collapsed = Regex.Replace(hexOnly, @";{2,}", ";");
 
-            return new string[]{ fff , mainText};
+            return new string[]{ collapsed , mainText};
         }
 
         /// <summary>
         /// 解析文本
         /// </summary>
-        private string textAnalysis(string str)
+        private string textAnalysis(string group)
         {
-            string fin = str;
             // The literal two characters backslash and n count as a line break, just like "<br>".
-            fin = str.Replace("\\n", ISprite.intToCharToASCII(0xea60));
+            string fin = group.Replace("\\n", ISprite.intToCharToASCII(0xea60));
             fin = Regex.Replace(fin, @"(<br>)", ISprite.intToCharToASCII(0xea60));
             // "#c", "#cc" and so on become the colour marker followed by "#". TextToTemp then
             // finds that "#" as the start of the argument.
@@ -670,8 +669,8 @@ namespace garneLix.Game
         /// </summary>
         public void setPoint(int x, int y)
         {
-            rX = x;
-            rY = y;
+            lastX = x;
+            lastY = y;
 
             if (talkBack != null)
             {
@@ -738,7 +737,7 @@ namespace garneLix.Game
         /// <summary>
         /// 设置这句话
         /// </summary>
-        public void setThis(bool b,string pointX,string pointY)
+        public void setThis(bool showBox,string pointX,string pointY)
         {
             // Face offsets are reset for each line. setFace and setOther then add to them again,
             // so they must be called after setThis.
@@ -746,11 +745,11 @@ namespace garneLix.Game
             dy = 0;
             dw = 0;
             if (nameBack != null)
-                nameBack.Visible = b;
+                nameBack.Visible = showBox;
             if (talkBack != null)
-                talkBack.Visible = b;
+                talkBack.Visible = showBox;
 
-            if (b)
+            if (showBox)
             {
                 if (buttonSkip != null)
                     buttonSkip.Visible = data.buttonJump.isVisible;
@@ -762,16 +761,16 @@ namespace garneLix.Game
             else
             {
                 if (buttonSkip != null)
-                    buttonSkip.Visible = b;
+                    buttonSkip.Visible = showBox;
                 if (buttonAuto != null)
-                    buttonAuto.Visible = b;
+                    buttonAuto.Visible = showBox;
                 if (buttonMenu != null)
-                    buttonMenu.Visible = b;
+                    buttonMenu.Visible = showBox;
             }
             if (pos != null)
-                pos.Visible = b;
+                pos.Visible = showBox;
 
-            this.setB = b;
+            this.boxVisible = showBox;
             // "left", "center" and "right" choose top, centred or bottom placement vertically, all
             // at data.dx. Anything else must be two integers, or int.Parse throws.
             if (pointX == "left")
@@ -797,23 +796,23 @@ namespace garneLix.Game
         /// <summary>
         /// 设置其他
         /// </summary>
-        public void setOther(double hd, double vd,int ndx,int ndy,int mdx,int mdy)
+        public void setOther(double spacingH, double spacingV,int nameDx,int nameDy,int msgDx,int msgDy)
         {
-            this.spacingH = hd;
-            this.spacingV = vd;
+            this.spacingH = spacingH;
+            this.spacingV = spacingV;
 
             if (nameBack != null)
-                this.nameBack.X += ndx;
+                this.nameBack.X += nameDx;
             // nameDraw is always created in the constructor, so only nameBack needs a null check.
-            this.nameDraw.X += ndx;
+            this.nameDraw.X += nameDx;
 
             if (nameBack != null)
-                this.nameBack.Y += ndy;
-            this.nameDraw.Y += ndy;
+                this.nameBack.Y += nameDy;
+            this.nameDraw.Y += nameDy;
 
             // Adds to the face offsets, so it moves text on top of what setFace set.
-            dx += mdx;
-            dy += mdy;
+            dx += msgDx;
+            dy += msgDy;
         }
 
         //面板
@@ -861,22 +860,22 @@ namespace garneLix.Game
             else
             {
 
-                string[] xstrs = pointX.Split('_');
-                string[] ystrs = pointY.Split('_');
-                if (xstrs[0] == "left")
+                string[] xParts = pointX.Split('_');
+                string[] yParts = pointY.Split('_');
+                if (xParts[0] == "left")
                 {
-                    face.X = this.talkBack.X + int.Parse(xstrs[1]);
-                    face.Y = this.talkBack.Y + this.talkBack.Height - face.Height + int.Parse(ystrs[1]);
+                    face.X = this.talkBack.X + int.Parse(xParts[1]);
+                    face.Y = this.talkBack.Y + this.talkBack.Height - face.Height + int.Parse(yParts[1]);
 
-                    dx += face.Width + int.Parse(xstrs[1]);
+                    dx += face.Width + int.Parse(xParts[1]);
                 }
                 else
                 {
-                    face.X = this.talkBack.X + this.talkBack.Width - face.Width + int.Parse(xstrs[1]);
-                    face.Y = this.talkBack.Y + this.talkBack.Height - face.Height + int.Parse(ystrs[1]);
+                    face.X = this.talkBack.X + this.talkBack.Width - face.Width + int.Parse(xParts[1]);
+                    face.Y = this.talkBack.Y + this.talkBack.Height - face.Height + int.Parse(yParts[1]);
 
                     // With "right_10" and a face 100 px wide, 90 px is reserved at the line end.
-                    dw = face.Width-int.Parse(xstrs[1]);
+                    dw = face.Width-int.Parse(xParts[1]);
                 }
             }
         }
@@ -909,13 +908,13 @@ namespace garneLix.Game
         public void fadeIn()
         {
             // Fading in restores the state from the last setThis. The buttons use their configured
-            // visibility, not setB.
+            // visibility, not boxVisible.
             if (talkBack != null)
-                talkBack.Visible = setB;
-            this.talkDraw.Visible = setB;
+                talkBack.Visible = boxVisible;
+            this.talkDraw.Visible = boxVisible;
             if (nameBack != null)
-                this.nameBack.Visible = setB;
-            this.nameDraw.Visible = setB;
+                this.nameBack.Visible = boxVisible;
+            this.nameDraw.Visible = boxVisible;
 
             if (buttonSkip != null)
                 this.buttonSkip.Visible = data.buttonJump.isVisible;
@@ -924,7 +923,7 @@ namespace garneLix.Game
             if (buttonMenu != null)
                 this.buttonMenu.Visible = data.buttonMenu.isVisible;
             if (this.pos != null)
-                this.pos.Visible = setB;
+                this.pos.Visible = boxVisible;
         }
 
         /// <summary>
@@ -932,11 +931,11 @@ namespace garneLix.Game
         /// </summary>
         private void Sp_onDown(UBase uCtrl, System.Windows.Input.MouseButtonEventArgs e)
         {
-            if (si != null)
-                si();
+            if (click != null)
+                click();
         }
         
-        int rX;
-        int rY;
+        int lastX;
+        int lastY;
     }
 }
