@@ -6,7 +6,7 @@ using System.Windows.Media.Imaging;
 namespace GarneLix.Contrl
 {
     /// <summary>
-    /// A picture frame: shows an image fitted into w by h, a pixels in from each side.
+    /// A picture frame: shows an image fitted into w by h, inset pixels in from each side.
     /// </summary>
     public class iFPicBox : UserControl
     {
@@ -19,12 +19,12 @@ namespace GarneLix.Contrl
             Content = image;
         }
 
-        public void initBackground(BitmapImage bi, int a, int w, int h)
+        public void initBackground(BitmapImage bi, int inset, int w, int h)
         {
             image.Source = bi;
-            image.Margin = new Thickness(a);
-            image.MaxWidth = System.Math.Max(0, w - 2 * a);
-            image.MaxHeight = System.Math.Max(0, h - 2 * a);
+            image.Margin = new Thickness(inset);
+            image.MaxWidth = System.Math.Max(0, w - 2 * inset);
+            image.MaxHeight = System.Math.Max(0, h - 2 * inset);
         }
     }
 }
