@@ -127,13 +127,13 @@ namespace GarneLix.Contrl
         private void draw()
         {
             canvas.Children.Clear();
-            for (int l = 0; l < DMap.Levels; l++)
+            for (int level = 0; level < DMap.Levels; level++)
             {
                 for (int x = 0; x < map.width; x++)
                 {
                     for (int y = 0; y < map.height; y++)
                     {
-                        DBlock b = map.blocks[l, x, y];
+                        DBlock b = map.blocks[level, x, y];
                         DResBaseBlock res = b == null ? null : b.GetResBlock(map);
                         if (res == null) continue;
                         Rectangle r = new Rectangle { Width = DBlock.Size, Height = DBlock.Size };
