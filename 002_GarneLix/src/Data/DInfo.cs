@@ -44,14 +44,14 @@ namespace GarneLix.Data
         /// </summary>
         public BitmapImage getImage(int backIndex)
         {
-            string apath = AppDomain.CurrentDomain.BaseDirectory;
+            string appDir = AppDomain.CurrentDomain.BaseDirectory;
             if (isAutoback)
             {
-                return RF.CacheGet(apath + (CONST_STRING.STR_SMALL_DATA + DefaultSave.GAME_DATA_MANAGE_DIR[0] + CONST_STRING.SLASH_RIGHT) + (backIndex.ToString() + CONST_STRING.SLASH_RIGHT) + file);
+                return RF.CacheGet(appDir + (CONST_STRING.STR_SMALL_DATA + DefaultSave.GAME_DATA_MANAGE_DIR[0] + CONST_STRING.SLASH_RIGHT) + (backIndex.ToString() + CONST_STRING.SLASH_RIGHT) + file);
             }
             else
             {
-                return RF.CacheGet(apath + (CONST_STRING.STR_SMALL_DATA + DefaultSave.GAME_DATA_MANAGE_DIR[0] + CONST_STRING.SLASH_RIGHT) + file);
+                return RF.CacheGet(appDir + (CONST_STRING.STR_SMALL_DATA + DefaultSave.GAME_DATA_MANAGE_DIR[0] + CONST_STRING.SLASH_RIGHT) + file);
             }
         }
 
@@ -60,19 +60,19 @@ namespace GarneLix.Data
         /// </summary>
         public void setBitmap()
         {
-            string apath = AppDomain.CurrentDomain.BaseDirectory;
+            string appDir = AppDomain.CurrentDomain.BaseDirectory;
             if (isAutoback)
             {
                 // Preloads subfolders 0 to 6, so getImage can only hit the cache when backIndex is
                 // between 0 and 6.
                 for (int a = 0; a < 7; a++)
                 {
-                    RF.CacheLoad(apath + (CONST_STRING.STR_SMALL_DATA + DefaultSave.GAME_DATA_MANAGE_DIR[0] + CONST_STRING.SLASH_RIGHT) + (a.ToString() + CONST_STRING.SLASH_RIGHT) + file);
+                    RF.CacheLoad(appDir + (CONST_STRING.STR_SMALL_DATA + DefaultSave.GAME_DATA_MANAGE_DIR[0] + CONST_STRING.SLASH_RIGHT) + (a.ToString() + CONST_STRING.SLASH_RIGHT) + file);
                 }
             }
             else
             {
-                RF.CacheLoad(apath + (CONST_STRING.STR_SMALL_DATA + DefaultSave.GAME_DATA_MANAGE_DIR[0] + CONST_STRING.SLASH_RIGHT) + file);
+                RF.CacheLoad(appDir + (CONST_STRING.STR_SMALL_DATA + DefaultSave.GAME_DATA_MANAGE_DIR[0] + CONST_STRING.SLASH_RIGHT) + file);
             }
         }
     }
