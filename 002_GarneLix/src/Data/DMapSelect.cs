@@ -32,12 +32,12 @@ namespace GarneLix.Data
         /// </summary>
         public override string ToString()
         {
-            DStory s = RV.NowProject == null ? null : RV.NowProject.findStory(id);
-            if (s == null)
+            DStory story = RV.NowProject == null ? null : RV.NowProject.findStory(id);
+            if (story == null)
             {
                 return RF.T("无");
             }
-            return s.id + ":" + s.name;
+            return story.id + ":" + story.name;
         }
     }
 }
