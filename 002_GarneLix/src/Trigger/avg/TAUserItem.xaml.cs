@@ -8,7 +8,7 @@ using System.Windows.Controls;
 namespace GarneLix.Trigger.avg
 {
     /// <summary>
-    /// setTA_雾用户动作.xaml 的交互逻辑
+    /// TAUserItem.xaml 的交互逻辑
     /// </summary>
     public partial class TAUserItem
     {
