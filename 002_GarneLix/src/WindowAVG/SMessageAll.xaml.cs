@@ -7,7 +7,7 @@ using garneLix.SelfUI.ctrl;
 namespace garneLix.WindowAVG
 {
     /// <summary>
-    /// WSMessageAll.xaml 的交互逻辑
+    /// SMessageAll.xaml 的交互逻辑
     /// </summary>
     public partial class SMessageAll : UserControl
     {

@@ -9,7 +9,7 @@ using garneLix.SelfUI.ctrl;
 namespace garneLix.WindowAVG
 {
     /// <summary>
-    /// WSMessage.xaml 的交互逻辑
+    /// SMessageBlock.xaml 的交互逻辑
     /// </summary>
     public partial class SMessageBlock : UserControl
     {
