@@ -7,7 +7,7 @@ using Microsoft.Win32;
 namespace garneLix.WindowAVG
 {
     /// <summary>
-    /// WXontentInfoT.xaml 的交互逻辑
+    /// WTextInT.xaml 的交互逻辑
     /// </summary>
     public partial class WTextInT : WToolsBase
     {
