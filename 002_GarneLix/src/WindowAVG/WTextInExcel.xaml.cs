@@ -1,8 +1,6 @@
 using GarneLix.Data;
 using GarneLix.window;
 using garneLix._selviza;
-using garneLix.Game;
-using garneLix.pinfo;
 using Newtonsoft.Json.Linq;
 using NPOI.SS.UserModel;
 using System;
@@ -16,46 +14,6 @@ using System.Windows;
 namespace garneLix.WindowAVG
 {
     using Root = GarneLix.Root;
-    /// <summary>
-    /// WTextInP.xaml 的交互逻辑
-    /// </summary>
-    public partial class WTextInP : WToolsBase
-    {
-        int newLine;
-        int newSection;
-        public garneLix.Game.UMessage message;
-        public WTextInP(int nL, int nS)
-        {
-            InitializeComponent();
-            newLine = nL;
-            newSection = nS;
-        }
-
-        private void WToolsBase_Loaded(object sender, RoutedEventArgs e)
-        {
-            // The canvas takes the game's resolution so the message box lays out as it would in
-            // game.
-            canvas.Width = Root.RV.NowProject.gameWidth;
-            canvas.Height = Root.RV.NowProject.gameHeight;
-
-            string text = "";
-            for (int i = 0; i < newSection; i++)
-            {
-                // The preview uses the same rule as the import: a break before every nL-th block,
-                // none when nL is 0 or less. For example, nL = 3 and nS = 7 give "■■■\n■■■\n■".
-                if (newLine>0&&i!=0&&(i%newLine==0))
-                {
-                    text += "\n";
-                }
-                text += "■";
-            }
-
-            message = new UMessage(canvas, Root.RV.NowSettingAVG.setMessage);
-            message.setPoint(0, 0);
-            message.talk("三上悠亚", text);
-        }
-    }
-
     /// <summary>
     /// WTextInExcel.xaml 的交互逻辑
     /// </summary>
@@ -353,109 +311,6 @@ namespace garneLix.WindowAVG
         private void Button_Click_2(object sender, RoutedEventArgs e)
         {
             Root.RV.WPlayer.Stop();
-        }
-    }
-
-    /// <summary>
-    /// WTextInSelect.xaml 的交互逻辑
-    /// </summary>
-    public partial class WTextInSelect : WToolsBase
-    {
-        public int SelectIndex;
-
-        public WTextInSelect()
-        {
-            InitializeComponent();
-            // -1 means the window was closed without choosing a mode.
-            SelectIndex = -1;
-        }
-
-        private void in1_Click(object sender, RoutedEventArgs e)
-        {
-            SelectIndex = 0;
-            DialogResult = true;
-        }
-
-        private void in2_Click(object sender, RoutedEventArgs e)
-        {
-            SelectIndex = 1;
-            DialogResult = true;
-        }
-
-        private void in3_Click(object sender, RoutedEventArgs e)
-        {
-            SelectIndex = 2;
-            DialogResult = true;
-        }
-    }
-
-    /// <summary>
-    /// WProjectSet.xaml 的交互逻辑
-    /// </summary>
-    public partial class WProjectSet : WToolsBase
-    {
-        public PMain nowData;
-
-        public bool isInit;
-
-        public WProjectSet()
-        {
-            InitializeComponent();
-            isInit = false;
-        }
-
-        private void WToolsBase_Loaded(object sender, RoutedEventArgs e)
-        {
-            // The window edits a copy, so Cancel leaves Root.RV.PInfo unchanged until alns runs.
-            nowData = Root.RP.Copy(Root.RV.PInfo);
-            // isInit stays false while the controls are filled from nowData and turns true after.
-            isInit = false;
-            helf1_dx.Value = nowData.leftHalf.dx;
-            helf1_dy.Value = nowData.leftHalf.dy;
-            helf2_dx.Value = nowData.centerHalf.dx;
-            helf2_dy.Value = nowData.centerHalf.dy;
-            helf3_dx.Value = nowData.rightHalf.dx;
-            helf3_dy.Value = nowData.rightHalf.dy;
-            isupdate.IsChecked = nowData.isUpdateScript;
-            isInit = true;
-        }
-
-        private void Button_Click(object sender, RoutedEventArgs e)
-        {
-            alns();
-            Close();
-        }
-
-        private void Button_Click_1(object sender, RoutedEventArgs e)
-        {
-            Close();
-        }
-
-        private void aln_Click(object sender, RoutedEventArgs e)
-        {
-            alns();
-            // Apply stays disabled until edit() enables it again.
-            aln.IsEnabled = false;
-        }
-
-        public void alns()
-        {
-            nowData.leftHalf.dx = (int)helf1_dx.Value;
-            nowData.leftHalf.dy = (int)helf1_dy.Value;
-            nowData.centerHalf.dx = (int)helf2_dx.Value;
-            nowData.centerHalf.dy = (int)helf2_dy.Value;
-            nowData.rightHalf.dx = (int)helf3_dx.Value;
-            nowData.rightHalf.dy = (int)helf3_dy.Value;
-            // IsChecked is nullable. An indeterminate state counts as false.
-            nowData.isUpdateScript = isupdate.IsChecked == true;
-            // After this line, nowData and Root.RV.PInfo are the same object.
-            Root.RV.PInfo = nowData;
-            Root.RV.PInfo.Save();
-        }
-
-        public void edit()
-        {
-            aln.IsEnabled = true;
         }
     }
 }
