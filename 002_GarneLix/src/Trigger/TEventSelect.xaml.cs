@@ -283,11 +283,11 @@ namespace GarneLix.Trigger
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            TMTalk aa = new TMTalk(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TMTalk win = new TMTalk(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -298,21 +298,21 @@ namespace GarneLix.Trigger
             // map.
             if(RV.NowProject.gameType == 2)
             {
-                TAMMsg aa = new TAMMsg(null, data);
-                aa.Owner = this;
-                if (aa.ShowDialog() == true)
+                TAMMsg win = new TAMMsg(null, data);
+                win.Owner = this;
+                if (win.ShowDialog() == true)
                 {
-                    this.RData = aa.data;
+                    this.RData = win.data;
                     this.DialogResult = true;
                 }
             }
             else
             {
-                TMMsg aa = new TMMsg(map, data);
-                aa.Owner = this;
-                if (aa.ShowDialog() == true)
+                TMMsg win = new TMMsg(map, data);
+                win.Owner = this;
+                if (win.ShowDialog() == true)
                 {
-                    this.RData = aa.data;
+                    this.RData = win.data;
                     this.DialogResult = true;
                 }
             }
@@ -321,33 +321,33 @@ namespace GarneLix.Trigger
 
         private void Button_Click_2(object sender, RoutedEventArgs e)
         {
-            TMDif aa = new TMDif(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TMDif win = new TMDif(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_3(object sender, RoutedEventArgs e)
         {
-            TMTip aa = new TMTip(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TMTip win = new TMTip(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_4(object sender, RoutedEventArgs e)
         {
-            TMBox aa = new TMBox(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TMBox win = new TMBox(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -376,22 +376,22 @@ namespace GarneLix.Trigger
 
         private void Button_Click_7(object sender, RoutedEventArgs e)
         {
-            TLWait aa = new TLWait(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TLWait win = new TLWait(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_8(object sender, RoutedEventArgs e)
         {
-            TLValue aa = new TLValue(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TLValue win = new TLValue(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -400,11 +400,11 @@ namespace GarneLix.Trigger
         {
             // TIf returns its own data type, which DIf2DEvent converts to a DEvent. The event
             // being edited is not passed here.
-            TIf aa = new TIf(null, map);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TIf win = new TIf(null, map);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = TIf.DIf2DEvent(aa.data);
+                this.RData = TIf.DIf2DEvent(win.data);
                 this.DialogResult = true;
             }
         }
@@ -434,22 +434,22 @@ namespace GarneLix.Trigger
 
         private void Button_Click_12(object sender, RoutedEventArgs e)
         {
-            TLEvent aa = new TLEvent(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TLEvent win = new TLEvent(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_13(object sender, RoutedEventArgs e)
         {
-            TLMapMove aa = new TLMapMove(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TLMapMove win = new TLMapMove(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -474,22 +474,22 @@ namespace GarneLix.Trigger
 
         private void Button_Click_55(object sender, RoutedEventArgs e)
         {
-            TLTriggerMove aa = new TLTriggerMove(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TLTriggerMove win = new TLTriggerMove(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_58(object sender, RoutedEventArgs e)
         {
-            TLSwitch aa = new TLSwitch(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TLSwitch win = new TLSwitch(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -497,88 +497,88 @@ namespace GarneLix.Trigger
         private void Button_Click_16(object sender, RoutedEventArgs e)
         {
             // These screen-effect dialogs take only the event, not the map.
-            TEFlash aa = new TEFlash(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEFlash win = new TEFlash(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_17(object sender, RoutedEventArgs e)
         {
-            TEShock aa = new TEShock(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEShock win = new TEShock(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_18(object sender, RoutedEventArgs e)
         {
-            TEInColor aa = new TEInColor(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEInColor win = new TEInColor(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_19(object sender, RoutedEventArgs e)
         {
-            TEOutColor aa = new TEOutColor(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEOutColor win = new TEOutColor(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_20(object sender, RoutedEventArgs e)
         {
-            TEWeather aa = new TEWeather(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEWeather win = new TEWeather(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_21(object sender, RoutedEventArgs e)
         {
-            TEPicShow aa = new TEPicShow(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEPicShow win = new TEPicShow(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_22(object sender, RoutedEventArgs e)
         {
-            TEPicMove aa = new TEPicMove(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEPicMove win = new TEPicMove(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_23(object sender, RoutedEventArgs e)
         {
-            TEPicDel aa = new TEPicDel(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEPicDel win = new TEPicDel(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -588,21 +588,21 @@ namespace GarneLix.Trigger
             // Type 2 uses a separate animation dialog, which receives null in place of the map.
             if (RV.NowProject.gameType == 2)
             {
-                TAAnim aa = new TAAnim(null, data);
-                aa.Owner = this;
-                if (aa.ShowDialog() == true)
+                TAAnim win = new TAAnim(null, data);
+                win.Owner = this;
+                if (win.ShowDialog() == true)
                 {
-                    this.RData = aa.data;
+                    this.RData = win.data;
                     this.DialogResult = true;
                 }
             }
             else
             {
-                TEAnim aa = new TEAnim(map, data);
-                aa.Owner = this;
-                if (aa.ShowDialog() == true)
+                TEAnim win = new TEAnim(map, data);
+                win.Owner = this;
+                if (win.ShowDialog() == true)
                 {
-                    this.RData = aa.data;
+                    this.RData = win.data;
                     this.DialogResult = true;
                 }
             }   
@@ -610,22 +610,22 @@ namespace GarneLix.Trigger
 
         private void Button_Click_57(object sender, RoutedEventArgs e)
         {
-            TEAnimDel aa = new TEAnimDel(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEAnimDel win = new TEAnimDel(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_24(object sender, RoutedEventArgs e)
         {
-            TEViewMove aa = new TEViewMove(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEViewMove win = new TEViewMove(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -641,88 +641,88 @@ namespace GarneLix.Trigger
 
         private void Button_Click_26(object sender, RoutedEventArgs e)
         {
-            TEMove aa = new TEMove(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEMove win = new TEMove(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_48(object sender, RoutedEventArgs e)
         {
-            TEBlock aa = new TEBlock(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEBlock win = new TEBlock(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_27(object sender, RoutedEventArgs e)
         {
-            TEValue aa = new TEValue(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEValue win = new TEValue(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_28(object sender, RoutedEventArgs e)
         {
-            TEHPMP aa = new TEHPMP(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEHPMP win = new TEHPMP(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_29(object sender, RoutedEventArgs e)
         {
-            TESkill aa = new TESkill(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TESkill win = new TESkill(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_30(object sender, RoutedEventArgs e)
         {
-            TEState aa = new TEState(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEState win = new TEState(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_31(object sender, RoutedEventArgs e)
         {
-            TEActor aa = new TEActor(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEActor win = new TEActor(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_32(object sender, RoutedEventArgs e)
         {
-            TEEquip aa = new TEEquip(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEEquip win = new TEEquip(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -732,11 +732,11 @@ namespace GarneLix.Trigger
             // Each TENum call passes a title, a prompt, two bounds, the event code (408 here), a
             // starting value and the edited event. The starting value comes from the project's
             // current jumpTimes setting.
-            TENum aa = new TENum(RF.T("范围"), RF.T("请选择一个参数范围"), -1, 99, 408, RV.NowSetting.setAll.jumpTimes, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TENum win = new TENum(RF.T("范围"), RF.T("请选择一个参数范围"), -1, 99, 408, RV.NowSetting.setAll.jumpTimes, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -745,11 +745,11 @@ namespace GarneLix.Trigger
         {
             // Same dialog, with bounds 0 and 999 and code 409. It starts from the project's
             // gravity setting.
-            TENum aa = new TENum(RF.T("重力范围"), RF.T("请选择重力大小范围"), 0, 999, 409, RV.NowSetting.setAll.gravityNum, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TENum win = new TENum(RF.T("重力范围"), RF.T("请选择重力大小范围"), 0, 999, 409, RV.NowSetting.setAll.gravityNum, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -758,11 +758,11 @@ namespace GarneLix.Trigger
         {
             // Same dialog, with bounds 0 and 999 and code 410. It starts from the project's
             // jump-speed setting.
-            TENum aa = new TENum(RF.T("初速范围"), RF.T("请选择初速范围"), 0, 999, 410, RV.NowSetting.setAll.jumpSpeed, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TENum win = new TENum(RF.T("初速范围"), RF.T("请选择初速范围"), 0, 999, 410, RV.NowSetting.setAll.jumpSpeed, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -770,44 +770,44 @@ namespace GarneLix.Trigger
         private void Button_Click_51(object sender, RoutedEventArgs e)
         {
             // These enemy dialogs receive only the map, so an existing event is not prefilled.
-            TEEnemy aa = new TEEnemy(map);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEEnemy win = new TEEnemy(map);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_52(object sender, RoutedEventArgs e)
         {
-            TEBossBar aa = new TEBossBar(map);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEBossBar win = new TEBossBar(map);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_53(object sender, RoutedEventArgs e)
         {
-            TEAddEnemy aa = new TEAddEnemy(map);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEAddEnemy win = new TEAddEnemy(map);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void b4_Click(object sender, RoutedEventArgs e)
         {
-            TELevel aa = new TELevel(map, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TELevel win = new TELevel(map, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -862,22 +862,22 @@ namespace GarneLix.Trigger
         {
             // One fade dialog serves both BGM and BGS; the event code passed in (504 or 505) tells
             // them apart.
-            TEMusicFade ms = new TEMusicFade(504, data);
-            ms.Owner = this;
-            if (ms.ShowDialog() == true)
+            TEMusicFade win = new TEMusicFade(504, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = ms.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_40(object sender, RoutedEventArgs e)
         {
-            TEMusicFade ms = new TEMusicFade(505, data);
-            ms.Owner = this;
-            if (ms.ShowDialog() == true)
+            TEMusicFade win = new TEMusicFade(505, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = ms.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -893,22 +893,22 @@ namespace GarneLix.Trigger
 
         private void Button_Click_42(object sender, RoutedEventArgs e)
         {
-            TENode aa = new TENode(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TENode win = new TENode(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_43(object sender, RoutedEventArgs e)
         {
-            TEShop aa = new TEShop(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEShop win = new TEShop(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -919,21 +919,21 @@ namespace GarneLix.Trigger
             // event. Window.GetWindow(this) returns this window, since it is itself a Window.
             if (RV.NowProject.gameType == 2)
             {
-                TESelfUI aa = new TESelfUI(null);
-                aa.Owner = Window.GetWindow(this);
-                if (aa.ShowDialog() == true)
+                TESelfUI win = new TESelfUI(null);
+                win.Owner = Window.GetWindow(this);
+                if (win.ShowDialog() == true)
                 {
-                    this.RData = aa.data;
+                    this.RData = win.data;
                     this.DialogResult = true;
                 }
             }
             else
             {
-                TEUI aa = new TEUI(data);
-                aa.Owner = this;
-                if (aa.ShowDialog() == true)
+                TEUI win = new TEUI(data);
+                win.Owner = this;
+                if (win.ShowDialog() == true)
                 {
-                    this.RData = aa.data;
+                    this.RData = win.data;
                     this.DialogResult = true;
                 }
             }
@@ -942,11 +942,11 @@ namespace GarneLix.Trigger
         private void Button_Click_45(object sender, RoutedEventArgs e)
         {
             // Money range: bounds -9999999 and 99999999, code 603, and a starting value of 100.
-            TENum aa = new TENum(RF.T("金钱范围"), RF.T("请选择一个参数范围"), -9999999, 99999999, 603, 100, data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TENum win = new TENum(RF.T("金钱范围"), RF.T("请选择一个参数范围"), -9999999, 99999999, 603, 100, data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -971,55 +971,55 @@ namespace GarneLix.Trigger
 
         private void Button_Click_49(object sender, RoutedEventArgs e)
         {
-            TEScript aa = new TEScript(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEScript win = new TEScript(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_50(object sender, RoutedEventArgs e)
         {
-            TEAddItem aa = new TEAddItem(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEAddItem win = new TEAddItem(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_54(object sender, RoutedEventArgs e)
         {
-            TEMainUI aa = new TEMainUI(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TEMainUI win = new TEMainUI(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_60(object sender, RoutedEventArgs e)
         {
-            TUMove aa = new TUMove(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TUMove win = new TUMove(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_61(object sender, RoutedEventArgs e)
         {
-            TUDispose aa = new TUDispose(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TUDispose win = new TUDispose(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -1035,66 +1035,66 @@ namespace GarneLix.Trigger
 
         private void Button_Click_63(object sender, RoutedEventArgs e)
         {
-            TUCheckIndex aa = new TUCheckIndex(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TUCheckIndex win = new TUCheckIndex(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_64(object sender, RoutedEventArgs e)
         {
-            TUPictrue aa = new TUPictrue(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TUPictrue win = new TUPictrue(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_65(object sender, RoutedEventArgs e)
         {
-            TUSize aa = new TUSize(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TUSize win = new TUSize(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_66(object sender, RoutedEventArgs e)
         {
-            TUText aa = new TUText(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TUText win = new TUText(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_67(object sender, RoutedEventArgs e)
         {
-            TUIf aa = new TUIf(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TUIf win = new TUIf(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_68(object sender, RoutedEventArgs e)
         {
-            TESelfUI aa = new TESelfUI(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TESelfUI win = new TESelfUI(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -1110,11 +1110,11 @@ namespace GarneLix.Trigger
 
         private void Button_Click_70(object sender, RoutedEventArgs e)
         {
-            TUAngle aa = new TUAngle(data);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TUAngle win = new TUAngle(data);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -1125,33 +1125,33 @@ namespace GarneLix.Trigger
         /// </summary>
         private void avg_a1_Click(object sender, RoutedEventArgs e)
         {
-            TAStoryMove aa = new TAStoryMove(null, null);
-            aa.Owner = Window.GetWindow(this);
-            if (aa.ShowDialog() == true)
+            TAStoryMove win = new TAStoryMove(null, null);
+            win.Owner = Window.GetWindow(this);
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void avg_a2_Click(object sender, RoutedEventArgs e)
         {
-            TACG aa = new TACG(null, null);
-            aa.Owner = Window.GetWindow(this);
-            if (aa.ShowDialog() == true)
+            TACG win = new TACG(null, null);
+            win.Owner = Window.GetWindow(this);
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void avg_a3_Click(object sender, RoutedEventArgs e)
         {
-            TABGM aa = new TABGM(null, null);
-            aa.Owner = Window.GetWindow(this);
-            if (aa.ShowDialog() == true)
+            TABGM win = new TABGM(null, null);
+            win.Owner = Window.GetWindow(this);
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -1167,11 +1167,11 @@ namespace GarneLix.Trigger
 
         private void avg_a5_Click(object sender, RoutedEventArgs e)
         {
-            TATalkShock aa = new TATalkShock(null);
-            aa.Owner = Window.GetWindow(this);
-            if (aa.ShowDialog() == true)
+            TATalkShock win = new TATalkShock(null);
+            win.Owner = Window.GetWindow(this);
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -1203,11 +1203,11 @@ namespace GarneLix.Trigger
 
         private void avg_b12_Click(object sender, RoutedEventArgs e)
         {
-            TADif aa = new TADif(null, null);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TADif win = new TADif(null, null);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -1229,11 +1229,11 @@ namespace GarneLix.Trigger
         /// </summary>
         private void Button_Click_59(object sender, RoutedEventArgs e)
         {
-            TAInput aa = new TAInput(null, null);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TAInput win = new TAInput(null, null);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
@@ -1249,44 +1249,44 @@ namespace GarneLix.Trigger
 
         private void Button_Click_72(object sender, RoutedEventArgs e)
         {
-            TAUserItem aa = new TAUserItem(null, null);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TAUserItem win = new TAUserItem(null, null);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_73(object sender, RoutedEventArgs e)
         {
-            TALoad aa = new TALoad(null, null);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TALoad win = new TALoad(null, null);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_74(object sender, RoutedEventArgs e)
         {
-            TAShopItem aa = new TAShopItem(null, null);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TAShopItem win = new TAShopItem(null, null);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
 
         private void Button_Click_75(object sender, RoutedEventArgs e)
         {
-            TAWebBGM aa = new TAWebBGM(null, null);
-            aa.Owner = this;
-            if (aa.ShowDialog() == true)
+            TAWebBGM win = new TAWebBGM(null, null);
+            win.Owner = this;
+            if (win.ShowDialog() == true)
             {
-                this.RData = aa.data;
+                this.RData = win.data;
                 this.DialogResult = true;
             }
         }
