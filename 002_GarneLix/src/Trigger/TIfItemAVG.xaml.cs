@@ -244,11 +244,11 @@ namespace GarneLix.Trigger
             c1.SelectedIndex = 0;
             for (int i = 0; i < c1.Items.Count; i++)
             {
-                ComboBoxItem comboBoxItem = c1.Items[i] as ComboBoxItem;
+                ComboBoxItem cbi = c1.Items[i] as ComboBoxItem;
                 if (i > 0)
                 {
-                    OneDChapter oneDChapter = comboBoxItem.Tag as OneDChapter;
-                    if (oneDChapter.id == id)
+                    OneDChapter chapter = cbi.Tag as OneDChapter;
+                    if (chapter.id == id)
                     {
                         c1.SelectedIndex = i;
                         break;
@@ -266,11 +266,11 @@ namespace GarneLix.Trigger
             c.SelectedIndex = 0;
             for (int i = 0; i < c.Items.Count; i++)
             {
-                ComboBoxItem comboBoxItem = c.Items[i] as ComboBoxItem;
+                ComboBoxItem cbi = c.Items[i] as ComboBoxItem;
                 if (i > 0)
                 {
-                    OneDShop oneDShop = comboBoxItem.Tag as OneDShop;
-                    if (oneDShop.id == id)
+                    OneDShop shop = cbi.Tag as OneDShop;
+                    if (shop.id == id)
                     {
                         c.SelectedIndex = i;
                         break;
@@ -454,8 +454,8 @@ namespace GarneLix.Trigger
                         MessageBox.Show(this, "你还没有选择章节");
                         return;
                     }
-                    OneDChapter oneDChapter = (c1.SelectedItem as ComboBoxItem).Tag as OneDChapter;
-                    data.num1Index = oneDChapter.id;
+                    OneDChapter chapter = (c1.SelectedItem as ComboBoxItem).Tag as OneDChapter;
+                    data.num1Index = chapter.id;
                 }
                 else if (r2.IsChecked == true)
                 {
@@ -465,8 +465,8 @@ namespace GarneLix.Trigger
                         MessageBox.Show(this, "你还没有选择商店");
                         return;
                     }
-                    OneDShop oneDShop = (c2.SelectedItem as ComboBoxItem).Tag as OneDShop;
-                    data.num1Index = oneDShop.id;
+                    OneDShop shop = (c2.SelectedItem as ComboBoxItem).Tag as OneDShop;
+                    data.num1Index = shop.id;
                 }
                 else if (r3.IsChecked == true)
                 {
@@ -476,8 +476,8 @@ namespace GarneLix.Trigger
                         MessageBox.Show(this, "你还没有选择商店");
                         return;
                     }
-                    OneDShop oneDShop = (c3.SelectedItem as ComboBoxItem).Tag as OneDShop;
-                    data.num1Index = oneDShop.id;
+                    OneDShop shop = (c3.SelectedItem as ComboBoxItem).Tag as OneDShop;
+                    data.num1Index = shop.id;
                     data.type2 = c4.SelectedIndex;
                     // The amount is cast to int, so any fractional part of the number box is
                     // dropped.
