@@ -49,12 +49,11 @@ namespace GarneLix.Trigger
                 // Tag keeps the object so its id can be read back on OK.
                 for (int i = 0; i < RV.NowSettingAVG.oneSet.chapters.Count; i++)
                 {
-                    ComboBoxItem value = new ComboBoxItem
+                    c1.Items.Add(new ComboBoxItem
                     {
                         Tag = RV.NowSettingAVG.oneSet.chapters[i],
                         Content = RV.NowSettingAVG.oneSet.chapters[i].title
-                    };
-                    c1.Items.Add(value);
+                    });
                 }
                 for (int j = 0; j < RV.NowSettingAVG.oneSet.shops.Count; j++)
                 {
@@ -62,24 +61,22 @@ namespace GarneLix.Trigger
                     // shops only under the shop check (c2). Each shop appears in exactly one list.
                     if (RV.NowSettingAVG.oneSet.shops[j].type != 3)
                     {
-                        ComboBoxItem value = new ComboBoxItem
+                        c2.Items.Add(new ComboBoxItem
                         {
                             Tag = RV.NowSettingAVG.oneSet.shops[j],
                             Content = RV.NowSettingAVG.oneSet.shops[j].name
-                        };
-                        c2.Items.Add(value);
+                        });
                     }
                 }
                 for (int k = 0; k < RV.NowSettingAVG.oneSet.shops.Count; k++)
                 {
                     if (RV.NowSettingAVG.oneSet.shops[k].type == 3)
                     {
-                        ComboBoxItem value = new ComboBoxItem
+                        c3.Items.Add(new ComboBoxItem
                         {
                             Tag = RV.NowSettingAVG.oneSet.shops[k],
                             Content = RV.NowSettingAVG.oneSet.shops[k].name
-                        };
-                        c3.Items.Add(value);
+                        });
                     }
                 }
             }
@@ -158,8 +155,8 @@ namespace GarneLix.Trigger
                 vFuc.SelectedIndex = data.fuc;
                 // The radio states are set here and again in the branches below. The branches also
                 // set which value editor is enabled.
-                vtype1.IsChecked = new bool?(data.type2 == 0);
-                vtype2.IsChecked = new bool?(data.type2 == 1);
+                vtype1.IsChecked = data.type2 == 0;
+                vtype2.IsChecked = data.type2 == 1;
                 updateValuePlane();
                 if (data.type2 == 0)
                 {
@@ -291,22 +288,20 @@ namespace GarneLix.Trigger
             {
                 for (int i = 0; i < cList1.Length; i++)
                 {
-                    ComboBoxItem value = new ComboBoxItem
+                    vFuc.Items.Add(new ComboBoxItem
                     {
                         Content = cList1[i]
-                    };
-                    vFuc.Items.Add(value);
+                    });
                 }
             }
             else
             {
                 for (int j = 0; j < cList2.Length; j++)
                 {
-                    ComboBoxItem value = new ComboBoxItem
+                    vFuc.Items.Add(new ComboBoxItem
                     {
                         Content = cList1[j]
-                    };
-                    vFuc.Items.Add(value);
+                    });
                 }
             }
             // Resets the selection to index 0. init afterwards restores the saved fuc.
@@ -337,8 +332,8 @@ namespace GarneLix.Trigger
                 {
                     data.num2 = "1";
                 }
-                vsw1.IsChecked = new bool?(data.num2 == "1");
-                vsw2.IsChecked = new bool?(data.num2 == "0");
+                vsw1.IsChecked = data.num2 == "1";
+                vsw2.IsChecked = data.num2 == "0";
                 return;
             }
             if (v1.type == 1)
@@ -402,11 +397,11 @@ namespace GarneLix.Trigger
                     // example, a number box showing 12.5 is saved as "12.5".
                     if (v1.type == 0)
                     {
-                        data.num2 = (((bool)vsw1.IsChecked) ? "1" : "0");
+                        data.num2 = (bool)vsw1.IsChecked ? "1" : "0";
                     }
                     else if (v1.type == 1)
                     {
-                        data.num2 = (vNum.Value.ToString() ?? "");
+                        data.num2 = vNum.Value + "";
                     }
                     else if (v1.type == 2)
                     {
@@ -488,13 +483,13 @@ namespace GarneLix.Trigger
             // true, and cancel returns a null item with false, so the caller tells them apart by
             // the pair.
             item = data;
-            base.DialogResult = new bool?(true);
+            DialogResult = true;
         }
 
         private void cancelBtu_Click(object sender, RoutedEventArgs e)
         {
             item = null;
-            base.DialogResult = new bool?(false);
+            DialogResult = false;
         }
 
         private void vtype1_Click(object sender, RoutedEventArgs e)
@@ -564,8 +559,7 @@ namespace GarneLix.Trigger
         {
             TKey tkey = new TKey();
             tkey.Owner = this;
-            bool? flag = tkey.ShowDialog();
-            if (flag == true)
+            if (tkey.ShowDialog() == true)
             {
                 okey.Content = RF.T("按键-") + tkey.code.ToString();
                 okey.Tag = tkey.code;
@@ -578,8 +572,7 @@ namespace GarneLix.Trigger
             // region is written back in the same format.
             TSize tsize = new TSize((string)omouse.Content);
             tsize.Owner = this;
-            bool? flag = tsize.ShowDialog();
-            if (flag == true)
+            if (tsize.ShowDialog() == true)
             {
                 omouse.Content = tsize.x.ToString() + "," + tsize.y.ToString() + "," + tsize.width.ToString() + "," + tsize.height.ToString();
             }
@@ -594,20 +587,17 @@ namespace GarneLix.Trigger
             c1.IsEnabled = false;
             c2.IsEnabled = false;
             s1.IsEnabled = false;
-            bool? flag = r1.IsChecked;
-            if (flag == true)
+            if (r1.IsChecked == true)
             {
                 c1.IsEnabled = true;
                 return;
             }
-            flag = r2.IsChecked;
-            if (flag == true)
+            if (r2.IsChecked == true)
             {
                 c2.IsEnabled = true;
                 return;
             }
-            flag = r3.IsChecked;
-            if (flag == true)
+            if (r3.IsChecked == true)
             {
                 s1.IsEnabled = true;
             }
