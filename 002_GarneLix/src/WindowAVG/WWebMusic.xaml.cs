@@ -28,10 +28,10 @@ namespace garneLix.WindowAVG
 			}
 			if (obj is OneMusicItem)
 			{
-				this.selectMusic = (obj as OneMusicItem);
+				this.selectMusic = obj as OneMusicItem;
 				// Shown path is album, then Resources, then the item id with .mp3, e.g.
 				// "Album\Resources\42.mp3".
-				this.musicPath.Text = ((this.selectMusic.albumName) + "\\Resources\\");
+				this.musicPath.Text = this.selectMusic.albumName + "\\Resources\\";
                 this.musicPath.Text+=this.selectMusic.itemId;
                 this.musicPath.Text+=".mp3";
 			}
@@ -40,17 +40,17 @@ namespace garneLix.WindowAVG
 		private void WToolsBase_Loaded(object sender, RoutedEventArgs e)
 		{
 			// Checking res7 on load makes the list open on that resource category.
-			this.res.res7.IsChecked = new bool?(true);
+			this.res.res7.IsChecked = true;
 		}
 
 		private void okBtn_Click(object sender, RoutedEventArgs e)
 		{
-			base.DialogResult = new bool?(true);
+			this.DialogResult = true;
 		}
 
 		private void cancelBtn_Click(object sender, RoutedEventArgs e)
 		{
-			base.DialogResult = new bool?(false);
+			this.DialogResult = false;
 		}
 	}
 }
