@@ -168,7 +168,7 @@ namespace garneLix.WindowAVG
             if (data == null || isInit) return;
             ComboBoxItem Item = title_ui.SelectedItem as ComboBoxItem;
             if (Item == null) return;
-            data.titleFile = ((int)Item.Tag).ToString() ?? "";
+            data.titleFile = (int)Item.Tag + "";
             win.edit();
         }
 

@@ -67,7 +67,7 @@ namespace GarneLix.Trigger.avg
             if (comb.SelectedItem != null)
             {
                 ComboBoxItem item = comb.SelectedItem as ComboBoxItem;
-                data.args[0] = item.Tag?.ToString() ?? "";
+                data.args[0] = item.Tag + "";
 
             }
 

@@ -91,7 +91,7 @@ namespace GarneLix.Trigger.avg
                     return;
                 }
                 // Stores the shop's own id, not the list index.
-                data.args[1] = ((shops.SelectedItem as ComboBoxItem).Tag as garneLix._selviza.OneDShop).id.ToString() ?? "";
+                data.args[1] = ((shops.SelectedItem as ComboBoxItem).Tag as garneLix._selviza.OneDShop).id + "";
             }
             else
             {
@@ -101,12 +101,12 @@ namespace GarneLix.Trigger.avg
                     MessageBox.Show(this,RF.T("请至少选择一个有效的数值(字符串)"));
                     return;
                 }
-                data.args[1] = v.id.ToString() ?? "";
+                data.args[1] = v.id + "";
 
             }
             // Reached only after a valid source passed its check; an earlier return leaves args
             // untouched and the dialog open.
-            data.args[2] = num.Value.ToString() ?? "";
+            data.args[2] = num.Value + "";
            
 
             this.DialogResult = true;
