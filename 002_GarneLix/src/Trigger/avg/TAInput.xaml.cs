@@ -66,14 +66,14 @@ namespace GarneLix.Trigger.avg
                 "true" : "false";
             // OK is refused while no value is picked, leaving the dialog open and args[3]
             // unchanged.
-            var g = inputValue.tag as DValue;
-            if (g == null)
+            var value = inputValue.tag as DValue;
+            if (value == null)
             {
                 MessageBox.Show(this, RF.T("请选择值"));
                 return;
             }
 
-            data.args[3] = g.id + "";
+            data.args[3] = value.id + "";
             DialogResult = true;
         }
     }

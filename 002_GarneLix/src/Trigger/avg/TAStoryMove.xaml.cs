@@ -72,9 +72,9 @@ namespace GarneLix.Trigger.avg
             data.args[0] = r1.IsChecked == true ? "false" : "true";
             if (data.args[0] == "false")
             {
-                var g = l1.tag as DMapSelect;
+                var story = l1.tag as DMapSelect;
                 // Assumes l1 holds a DMapSelect; if tag is null this throws.
-                data.args[1] = g.id + "";
+                data.args[1] = story.id + "";
             }
             else if (data.args[0] == "true")
             {
