@@ -181,7 +181,7 @@ namespace garneLix.WindowAVG
                 return;
             // Indexes follow the zoom ComboBox order: 0 fit, 1 at 100%, 2 at 50%, 3 at 25%, 4 at
             // 200%.
-            zoomIndex = zoomIndex = this.zoom.SelectedIndex;
+            zoomIndex = this.zoom.SelectedIndex;
             zoomCanvas();
         }
 
