@@ -192,7 +192,7 @@ namespace garneLix.WindowAVG
                 color.Background = inpColor.sColor;
                 System.Windows.Media.Color colorData = (color.Background as SolidColorBrush).Color;
                 // DColor takes R, G, B, A in that order, while FromArgb takes alpha first.
-                data.textColor = new DColor((short)colorData.R, (short)colorData.G, (short)colorData.B, (short)colorData.A);
+                data.textColor = new DColor(colorData.R, colorData.G, colorData.B, colorData.A);
 
                 if (data == win.ESet.setMessage.buttonJump)
                     msg.reButtonJump();

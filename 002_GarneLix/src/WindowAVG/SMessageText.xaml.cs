@@ -86,7 +86,7 @@ namespace garneLix.WindowAVG
                 color.Background = inpColor.sColor;
                 System.Windows.Media.Color colorData = (color.Background as SolidColorBrush).Color;
                 // R, G, B, A order, the same as the effect colour below.
-                data.textColor = new DColor((short)colorData.R, (short)colorData.G, (short)colorData.B, (short)colorData.A);
+                data.textColor = new DColor(colorData.R, colorData.G, colorData.B, colorData.A);
  
                 msg.reDraw();
                 win.edit();
@@ -115,7 +115,7 @@ namespace garneLix.WindowAVG
             {
                 ecolor.Background = inpColor.sColor;
                 System.Windows.Media.Color colorData = (ecolor.Background as SolidColorBrush).Color;
-                data.effectColor = new DColor((short)colorData.R, (short)colorData.G, (short)colorData.B, (short)colorData.A);
+                data.effectColor = new DColor(colorData.R, colorData.G, colorData.B, colorData.A);
  
                 msg.reDraw();
                 win.edit();
