@@ -74,12 +74,12 @@ namespace GarneLix.Block
             {
                 blockImage.Fill = new ImageBrush();
             }
-            ImageBrush ImageBrush = blockImage.Fill as ImageBrush;
-            ImageBrush.ImageSource = data.GetResBlock(map).getBitmapImage();
-            ImageBrush.ViewboxUnits = BrushMappingMode.Absolute;
+            ImageBrush brush = blockImage.Fill as ImageBrush;
+            brush.ImageSource = data.GetResBlock(map).getBitmapImage();
+            brush.ViewboxUnits = BrushMappingMode.Absolute;
             // The viewbox is picked from AutoRectU by the resource block's drawType, in absolute
             // pixel units of the source image.
-            ImageBrush.Viewbox = DBlock.AutoRectU[(int)data.GetResBlock(map).drawType];
+            brush.Viewbox = DBlock.AutoRectU[(int)data.GetResBlock(map).drawType];
         }
         private void zoom_Click(object sender, RoutedEventArgs e)
         {
