@@ -79,7 +79,7 @@ namespace GarneLix.Block
             brush.ViewboxUnits = BrushMappingMode.Absolute;
             // The viewbox is picked from AutoRectU by the resource block's drawType, in absolute
             // pixel units of the source image.
-            brush.Viewbox = DBlock.AutoRectU[(int)data.GetResBlock(map).drawType];
+            brush.Viewbox = DBlock.AutoRectU[data.GetResBlock(map).drawType];
         }
         private void zoom_Click(object sender, RoutedEventArgs e)
         {
