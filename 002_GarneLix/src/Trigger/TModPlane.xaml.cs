@@ -40,7 +40,7 @@ namespace garneLix.Trigger {
 			Button b = sender as Button;
 			DModTrigger t = b.Tag as DModTrigger;
 			if (t.args.Count > 0) {
-				TWMod twm = new TWMod(mod.key, b.Tag as DModTrigger, null);
+				TWMod twm = new TWMod(mod.key, t, null);
 				twm.Owner = Window.GetWindow(this);
 				if (twm.ShowDialog() == true) {
 					if (onSelelct != null) {
@@ -54,12 +54,12 @@ namespace garneLix.Trigger {
 			} else {
 				// Argument format is the mod key, "Φ", then the trigger key, e.g. mod "m1"
 				// and trigger "t2" give "m1Φt2".
-				GarneLix.Data.DEvent twm = new GarneLix.Data.DEvent(null, false);
-				twm.code = (int)EventType.EvtMod;
-				twm.args = new string[] { mod.key + "Φ" + t.key };
+				GarneLix.Data.DEvent evt = new GarneLix.Data.DEvent(null, false);
+				evt.code = (int)EventType.EvtMod;
+				evt.args = new string[] { mod.key + "Φ" + t.key };
 				// Unlike the dialog branch this does not check for subscribers, so the event must
 				// have a handler here.
-				onSelelct(twm);
+				onSelelct(evt);
 			}
 		}
 	}
