@@ -51,19 +51,19 @@ namespace GarneLix.Trigger._2
                 return;
             }
             v2.listType = v.type;
-            int m = v.type == 1 ? 2 : 1;
+            int modeIndex = v.type == 1 ? 2 : 1;
             if (v.type == 2)
             {
                 num.Text = data.args[1];
             }
-            else if (data.args[m] == "false")
+            else if (data.args[modeIndex] == "false")
             {
                 r2.IsChecked = true;
-                v2.init(RF.FindValue(int.Parse(data.args[m + 1])));
+                v2.init(RF.FindValue(int.Parse(data.args[modeIndex + 1])));
             }
             else
             {
-                num.Text = data.args[m + 1];
+                num.Text = data.args[modeIndex + 1];
             }
         }
 
@@ -76,14 +76,14 @@ namespace GarneLix.Trigger._2
         private void okBtn_Click(object sender, RoutedEventArgs e)
         {
             DValue v = v1.tag as DValue;
-            DValue o = v2.tag as DValue;
-            if (v == null || (v.type != 2 && r2.IsChecked == true && o == null))
+            DValue source = v2.tag as DValue;
+            if (v == null || (v.type != 2 && r2.IsChecked == true && source == null))
             {
                 RF.ShowTalks(RF.T("你还没有选择变量"));
                 return;
             }
             string mode = r2.IsChecked == true ? "false" : "=";
-            string value = r2.IsChecked == true ? o.id + "" : num.Text;
+            string value = r2.IsChecked == true ? source.id + "" : num.Text;
             if (v.type == 2)
             {
                 data.args = new string[] { v.id + "", num.Text };
